@@ -69,7 +69,7 @@ namespace PG_SERVER2.PGHOST
             rabbitMQ.RecipeChangeEvent += new AVIProtocolMQ.RecipeChangeDlegate(RabbitMQ_RecipeChangeEvent);
             rabbitMQ.ReceiveDataEvent += new AVIProtocolMQ.ReceiveDataDlegate(RabbitMQ_ReceiveDataEvent);
 
-            return rabbitMQ.bus.IsConnected;
+            return rabbitMQ.IsConnected;
         }
 
         public void CloseMQ()

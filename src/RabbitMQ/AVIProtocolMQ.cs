@@ -128,7 +128,7 @@ namespace PG_SERVER2.RabbitMQ
         {
             // Handlers are registered only if the bus is connected at construction. A later
             // reconnect does not register them again.
-            if (bus.IsConnected)
+            if (IsConnected)
             {
                 RegisterResponse();
                 LogStorage.Logs.Add(LogLevel.INFO, "Rabbit_MQ Connected!");
@@ -168,7 +168,7 @@ namespace PG_SERVER2.RabbitMQ
             string data = "";
             try
             {
-                if (bus.IsConnected)
+                if (IsConnected)
                 {
                     data = JsonConvert.SerializeObject(info);
                     // This is async void, so a caller cannot await the send. Failures only reach

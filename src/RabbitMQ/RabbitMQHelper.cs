@@ -1,7 +1,8 @@
-using EasyNetQ;
-using EasyNetQ.FluentConfiguration;
-using EasyNetQ.Producer;
+﻿using EasyNetQ;
+using EasyNetQ.Persistent;
+using Microsoft.Extensions.DependencyInjection;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -10,6 +11,7 @@ namespace PG_SERVER2.RabbitMQ
     public class RabbitMQHelper
     {
         public IBus bus;
+        private ServiceProvider provider;
         public RabbitMQHelper(string Host, string VirtualHost, string UserName, string Password)
         {
             try
@@ -17,11 +19,32 @@ namespace PG_SERVER2.RabbitMQ
                 // requestedHeartbeat and timeout are both in seconds. If creation fails, bus stays
                 // null, and every later member that uses it throws.
                 string connectionString = string.Format("host={0};virtualHost={1};username={2};password={3};requestedHeartbeat=4;timeout=10", Host, VirtualHost, UserName, Password);
-                bus = RabbitHutch.CreateBus(connectionString);
+                ServiceCollection services = new ServiceCollection();
+                services.AddEasyNetQ(connectionString);
+                provider = services.BuildServiceProvider();
+                bus = provider.GetRequiredService<IBus>();
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// The bus connects lazily: connect first, then read the status
+        /// </summary>
+        public bool IsConnected
+        {
+            get
+            {
+                try
+                {
+                    bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Consumer, CancellationToken.None).Wait(10000);
+                }
+                catch (Exception)
+                {
+                }
+                return bus.Advanced.GetConnectionStatus(PersistentConnectionType.Consumer).State == PersistentConnectionState.Connected;
             }
         }
 
@@ -34,7 +57,7 @@ namespace PG_SERVER2.RabbitMQ
         {
             // When the topic is given as "CIMPC", the message is published with that topic as its
             // routing key.
-            Task t = bus.PublishAsync(msg, x => x.WithTopic(topic));
+            Task t = bus.PubSub.PublishAsync(msg, x => x.WithTopic(topic));
             return t;
         }
 
@@ -42,9 +65,9 @@ namespace PG_SERVER2.RabbitMQ
         /// <param name="topic"></param>
         /// <param name="OnReceiveMsg"></param>
         /// <returns></returns>
-        public ISubscriptionResult SubscribeAsync(string subscriptionId, string topic, Func<string, Task> OnReceiveMsg)
+        public Task<SubscriptionResult> SubscribeAsync(string subscriptionId, string topic, Func<string, Task> OnReceiveMsg)
         {
-            return bus.SubscribeAsync(subscriptionId, OnReceiveMsg, x => x.WithTopic(topic));
+            return bus.PubSub.SubscribeAsync<string>(subscriptionId, (m, ct) => OnReceiveMsg(m), x => x.WithTopic(topic));
         }
 
         /// <summary>
@@ -55,7 +78,7 @@ namespace PG_SERVER2.RabbitMQ
         /// <param name="queue"></param>
         public Task<string> RequestAsync(string msg, string queue)
         {
-            Task<string> task = bus.RequestAsync<string, string>(msg, x => x.WithQueueName(queue));
+            Task<string> task = bus.Rpc.RequestAsync<string, string>(msg, x => x.WithQueueName(queue));
             return task;
         }
 
@@ -71,11 +94,11 @@ namespace PG_SERVER2.RabbitMQ
         {
             // The responder's returned string is sent back as the reply to the requester, on the
             // named queue.
-            bus.RespondAsync(customResponder,cfg => cfg.WithQueueName(queue));
+            bus.Rpc.RespondAsync<string, string>((r, ct) => customResponder(r), cfg => cfg.WithQueueName(queue));
         }
         public void Close()
         {
-            bus.Dispose();
+            provider.DisposeAsync().AsTask().Wait();
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using PACKET_JNCD = PG_SERVER2.MES.DFS.PACKET_JNCD;
 
 namespace EQHost
 {
@@ -367,60 +368,6 @@ namespace EQHost
         }
         #endregion
 
-        #region  Recipe Change
-        [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct ONEPattern
-        {
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
-            public string chPatternName;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
-            public string chJUDGE30;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
-            public string chJUDGE45;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
-            public string chJUDGE60;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
-            public string chCIEX;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
-            public string chCIEY;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
-            public string chLIGHT;
-
-            public ONEPattern(int x)
-            {
-                // ByValTStr with SizeConst 21 holds at most 20 characters plus a terminator. Each
-                // pattern marshals to 7 × 21 = 147 bytes.
-                chPatternName = "  ";
-                chJUDGE30 = "  ";
-                chJUDGE45 = "  ";
-                chJUDGE60 = "  ";
-                chCIEX = "  ";
-                chCIEY = "  ";
-                chLIGHT = "  ";
-
-                int i = Marshal.SizeOf(this);
-            }
-        }
-        #endregion
-
-        #region JND
-
-        [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct PACKET_JNCD
-        {
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
-            public string chGLSID;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4, ArraySubType = UnmanagedType.Struct)]
-            public ONEPattern[] patterns;
-            public PACKET_JNCD(int x)
-            {
-                chGLSID = "  ";
-                // The array must hold exactly 4 entries to match SizeConst = 4 when marshaling.
-                patterns = new ONEPattern[] { new ONEPattern(1), new ONEPattern(1), new ONEPattern(1), new ONEPattern(1) };
-                int i = Marshal.SizeOf(this);
-            }
-        }
-        #endregion
         #endregion
 
         #region 成员变量

@@ -8,9 +8,9 @@ using static EQHost.EQ_Conn;
 using System.Windows.Forms;
 using System.Threading;
 using PG_SERVER2.Gamma;
-using EQHost.Host;
+using static EQHost.Host;
 using PG_SERVER2.PGHOST;
-using PG_SERVER2.MES.DFS;
+using PACKET_JNCD = PG_SERVER2.MES.DFS.PACKET_JNCD;
 
 namespace PG_SERVER2.EQHost
 {

@@ -35,7 +35,7 @@ internal class ThreadInst
 
 	public void StartCapture()
 	{
-		Thread thread = new Thread(delegate
+		Thread thread = new Thread(delegate ()
 		{
 			m_EventEndFlag.Reset();
 			m_EventWaitFlag.Reset();

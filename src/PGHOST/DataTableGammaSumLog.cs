@@ -7,12 +7,6 @@ using System.Linq;
 
 namespace PG_SERVER2.PGHOST
 {
-    /// <summary>
-    /// Each AddValue call raises the total, then exactly one of the success, fail or not-adjusted
-    /// counters.
-    /// </summary>
-    public enum enumCHKType { enumChkOK, enumChkFail, enumChkNone }
-
     public class DataTableGammaSumLog : DataTable
     {
         public static object FileLock { get; set; } = new object();

@@ -11,6 +11,8 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Xml.Linq;
 using CommonLib;
+using LOG = CommonLib.LOG;
+using EQHost;
 using pgdriver;
 using PG_SERVER2.Properties;
 using PG_SERVER2.MES;
@@ -285,7 +287,7 @@ namespace PG_SERVER2.PGHOST
             Dispose(true);
         }
 
-        private static string[] PGHostLoadIPInfo()
+        public string[] LoadIPInfo()
         {
             List<string> listIP = new List<string>();
             PGHost pg = new PGHost();
@@ -2576,5 +2578,25 @@ namespace PG_SERVER2.PGHOST
 
         public string cellID;
 
+    }
+
+    public enum AppState
+    {
+        Starting,
+        Started,
+        Stoping,
+        Stoped,
+        Error
+    }
+    /// <summary>
+    /// enumChkNone is 2, a state separate from pass and fail.
+    /// Each AddValue call raises the total, then exactly one of the success, fail or not-adjusted
+    /// counters.
+    /// </summary>
+    public enum enumCHKType
+    {
+        enumChkOK,
+        enumChkFail,
+        enumChkNone
     }
 }

@@ -9,6 +9,7 @@ using NgiDrivers;
 using NgiInterface;
 using HPSocketCS;
 using static EQHost.EQ_Conn;
+using static PG_SERVER2.RMSData;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using CommonLib.LOG;
@@ -624,6 +625,22 @@ namespace PG_SERVER2.PGHOST
             public string DefectCodeCount_B { get; set; }   //DefectCodeCount
             public string[] DefectCode_B { get; set; }      //DefectCode list … ,no defect, DefectCode[ 0 ] = ”0”
             public string InspectionResult_B { get; set; } //InspectionResult 外観検査 （0 : NG, 1 : PASS)
+        }
+
+        public class Result_CIM_JNCD
+        {
+            public string GLSID { get; set; }
+            public JNCDData[] Data { get; set; } = { new JNCDData(), new JNCDData(), new JNCDData(), new JNCDData() };
+            public class JNCDData
+            {
+                public string RGBW { get; set; }
+                public string JUDGE30 { get; set; }
+                public string JUDGE45 { get; set; }
+                public string JUDGE60 { get; set; }
+                public string CIEX { get; set; }
+                public string CIEY { get; set; }
+                public string LIGHT { get; set; }
+            }
         }
 
         #endregion

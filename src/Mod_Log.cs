@@ -455,8 +455,9 @@ namespace PG_SERVER2
             try
             {
                 // If no data arrives within 5 s, nothing is read, over stays true, and the timeout
-                // is logged with an empty string.
-                if (EventReceive.WaitOne(5 * 1000))
+                // is logged with an empty string. Mono never raises DataReceived, so the port is
+                // polled as well.
+                if (SpinWait.SpinUntil(() => EventReceive.WaitOne(0) || serPort.BytesToRead > 0, 5 * 1000))
                 {
                     while (over)
                     {

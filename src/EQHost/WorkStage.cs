@@ -502,7 +502,6 @@ namespace PG_SERVER2.EQHost
         {
             Server.strIP = IP;
             Server.iPort = Port;
-            Server.SysIPCInit();
             return true;
         }
 

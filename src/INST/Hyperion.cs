@@ -291,7 +291,8 @@ namespace PG_SERVER2.INST
             bool receiveFinished = true;
             try
             {
-                if (EventReceive.WaitOne(5000))
+                // Mono never raises DataReceived, so the port is polled as well.
+                if (SpinWait.SpinUntil(() => EventReceive.WaitOne(0) || serPort.BytesToRead > 0, 5000))
                 {
                     while (receiveFinished)
                     {

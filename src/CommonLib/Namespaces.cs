@@ -1,0 +1,17 @@
+// Namespaces that first-commit files import but take nothing from.
+
+namespace CommonLib.Utils
+{
+}
+
+namespace CommonLib.ServerStateFile
+{
+}
+
+namespace PG_SERVER2.PersistentData
+{
+}
+
+namespace PG_SERVER2.Properties
+{
+}

@@ -229,6 +229,14 @@ namespace PG_SERVER2
 
         private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
         {
+            ShutDown();
+        }
+
+        /// <summary>
+        /// 关闭: the server, the PGs, the EQ link and the analysers; Config.XML is saved
+        /// </summary>
+        public void ShutDown()
+        {
             LogStorage.Logs.Add(LogLevel.INFO, "PG_SERVER2 stop");
             LogStorage.Logs.LogAdded -= Logs_LogAdded;
             if (ConnManger != null)

@@ -8,6 +8,7 @@ using CommonLib.LOG;
 using CommonLib.Localization;
 using CommonLib.UserDB;
 using EQHost;
+using PG_SERVER2.EDITOR;
 using PG_SERVER2.EQHost;
 using PG_SERVER2.INST;
 using PG_SERVER2.PGHOST;
@@ -55,6 +56,9 @@ namespace PG_SERVER2
             AddPage("Gamma", dgvGamma).Controls.Add(lblStage);
             tabMain.Dock = DockStyle.Fill;
 
+            menuMain.Items.Add("Recipe Editor", null, (s, e) => new FormRecipeEditor().Show(this));
+            menuMain.Items.Add("Recipe Change", null, (s, e) => new FormRecipeChage().ShowDialog(this));
+            menuMain.Items.Add("Statistics", null, (s, e) => new FormStatistics().Show(this));
             menuMain.Items.Add("Scan PG", null, (s, e) => ScanPG());
             menuMain.Items.Add("Analyser Settings", null, (s, e) => ShowInstSettings());
 
@@ -95,6 +99,7 @@ namespace PG_SERVER2
             ConnManger.ServerConnectEvent();
             ConnManger.dtPGLoadXML();
             ConnManger.ServerStart();
+            ConnManger.ConnRabbitMQ();
             dgvPG.DataSource = ConnManger.dtPG;
             // PGs are opened once the MAC scan has seen every address
             new Thread(() =>
@@ -111,8 +116,12 @@ namespace PG_SERVER2
             ws.EventStageInfoChange += (s) => UI(() => lblStage.Text = string.Format("{0}  {1}: {2}  {3}: {4}", ws.cellLoadRPT.strRecipeID,
                 ws.EQResult.result[0].workStageID, ws.EQResult.result[0].cellID, ws.EQResult.result[1].workStageID, ws.EQResult.result[1].cellID));
             ws.EQ.OnAddMsgEvent += AddMsg;
+            ws.EQ.RecipeChangeInfo += RecipeChangeRequest;
+            ConnectManager.RecipeChangeInfo = RecipeChangeRequest;
             ws.Connect(ws.EQ, configvalue.strEQIP, (ushort)configvalue.nEQPort);
             ws.EQ.SysIPCConnect();
+
+            PG_SERVER2.RabbitMQ.Common.IsUInit = true;
         }
 
         /// <summary>
@@ -146,6 +155,26 @@ namespace PG_SERVER2
                 ListInst.Add(inst);
                 new Thread(() => inst.InitConnect()) { IsBackground = true, Name = "Inst " + tags[i] }.Start();
             }
+        }
+
+        /// <summary>
+        /// Recipe change asked by the EQ or the host: refused while automatic recipe change is off,
+        /// else the recipe change dialog downloads it by itself
+        /// </summary>
+        private bool RecipeChangeRequest(object sender, ushort nBufType, string recipe)
+        {
+            if (configvalue.bchkAutoRecipe == 0)
+            {
+                LogStorage.Logs.Add(LogLevel.WARN, "手动模式运行,禁止切换 Recipe " + recipe);
+                return false;
+            }
+            UI(() =>
+            {
+                FormRecipeChage frm = new FormRecipeChage { AutoRecipeName = recipe };
+                frm.Show(this);
+                frm.bAutoChangeRecipe = true;
+            });
+            return true;
         }
 
         private void AddMsg(string msg, int msgLevel)
@@ -242,6 +271,7 @@ namespace PG_SERVER2
             if (ConnManger != null)
             {
                 ConnManger.ServerStop();
+                ConnManger.CloseMQ();
                 ConnManger.ClosePG();
             }
             foreach (WorkStage ws in DicWorkStage.Values)

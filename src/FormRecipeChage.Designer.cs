@@ -122,6 +122,7 @@ namespace PG_SERVER2
             this.Name = "FormRecipeChage";
             this.Text = "切换 Recipe";
             this.Load += new System.EventHandler(this.RecipeChage_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormRecipeChage_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridViewRecipe)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

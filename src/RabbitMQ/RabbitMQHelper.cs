@@ -39,7 +39,8 @@ namespace PG_SERVER2.RabbitMQ
             {
                 try
                 {
-                    bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Consumer, CancellationToken.None).Wait(10000);
+                    // off the caller's synchronization context (the UI thread would block the connect)
+                    Task.Run(() => bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Consumer, CancellationToken.None)).Wait(10000);
                 }
                 catch (Exception)
                 {
@@ -98,7 +99,7 @@ namespace PG_SERVER2.RabbitMQ
         }
         public void Close()
         {
-            provider.DisposeAsync().AsTask().Wait();
+            Task.Run(() => provider.DisposeAsync().AsTask()).Wait();
         }
     }
 }

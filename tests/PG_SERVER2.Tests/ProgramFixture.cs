@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using PG_SERVER2.PGHOST;
 using Xunit;
 
@@ -14,17 +15,38 @@ namespace PG_SERVER2.Tests
     public sealed class ProgramFixture : IDisposable
     {
         public readonly BenchProcess Bench;
-        public readonly FormMain Form;
+        public FormMain Form;
         public static readonly string RecipeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mtp", "EXAMPLE", "EXAMPLE.xmlRecipe");
 
         public ProgramFixture()
         {
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             Bench = new BenchProcess(AppDomain.CurrentDomain.BaseDirectory);
-            Form = new FormMain();
-            Form.StartUp();
+            try
+            {
+                Start();
+            }
+            catch
+            {
+                Bench.Dispose();
+                throw;
+            }
+        }
+
+        void Start()
+        {
+            // the program's own start: its window on a UI thread of its own, started by its Load
+            Thread ui = new Thread(() =>
+            {
+                Form = new FormMain();
+                Application.Run(Form);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            WaitUntil(() => PG_SERVER2.RabbitMQ.Common.IsUInit, 60000);
             WaitUntil(() => FormMain.ConnManger.DicPGHost.Count == 2 && FormMain.ConnManger.DicPGHost.Values.All(p => p.bConnect), 20000);
-            FormMain.ConnManger.Download(RecipeFile);
+            Form.Invoke((Action)(() => FormMain.ConnManger.SlientDownload(RecipeFile)));
         }
 
         public static void WaitUntil(Func<bool> condition, int timeoutMs)
@@ -45,8 +67,7 @@ namespace PG_SERVER2.Tests
 
         public void Dispose()
         {
-            Form.ShutDown();
-            Form.Dispose();
+            Form.Invoke((Action)Form.Close);
             Bench.Dispose();
         }
     }

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using EasyNetQ;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PG_SERVER2.RabbitMQ;
+using Xunit;
+
+namespace PG_SERVER2.Tests
+{
+    /// <summary>
+    /// The factory host's requests and the reports over the real broker (guest on 127.0.0.1)
+    /// </summary>
+    [Collection("Program")]
+    public class RabbitMQTests : IDisposable
+    {
+        readonly ProgramFixture program;
+        readonly ServiceProvider provider;
+        readonly IBus host;
+
+        public RabbitMQTests(ProgramFixture program)
+        {
+            this.program = program;
+            ServiceCollection services = new ServiceCollection();
+            services.AddEasyNetQ("host=127.0.0.1;virtualHost=/;username=guest;password=guest;timeout=10");
+            provider = services.BuildServiceProvider();
+            host = provider.GetRequiredService<IBus>();
+        }
+
+        public void Dispose()
+        {
+            provider.DisposeAsync().AsTask().Wait();
+        }
+
+        string Request(string command, JObject body, string queue = "CIMPC_R_Gamma")
+        {
+            JsonMessage msg = new JsonMessage();
+            msg.Header.MessageName = command;
+            msg.Header.TransactionId = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+            msg.Header.UserId = "Gamma";
+            msg.Body = body;
+            return host.Rpc.RequestAsync<string, string>(JsonConvert.SerializeObject(msg), x => x.WithQueueName(queue)).Result;
+        }
+
+        JObject Ask(string command, string stageID, string data = null, string queue = "CIMPC_R_Gamma", string key = "Data")
+        {
+            JObject body = new JObject { ["StageID"] = stageID };
+            if (data != null)
+                body[key] = data;
+            return JObject.Parse(Request(command, body, queue));
+        }
+
+        [Fact]
+        public void InquiriesAreAnsweredFromTheRecipe()
+        {
+            Assert.Equal(new[] { "W", "R", "G", "B" }, JsonConvert.DeserializeObject<string[]>((string)Ask("AllPatternInquire", "1-1")["Body"]["Data"]));
+            Assert.Equal("EXAMPLE", (string)Ask("RecipeInquire", "1-2", queue: "PGCommand")["Body"]["RecipeName"]);
+        }
+
+        [Fact]
+        public void SelectionSignalAndPowerRunOnTheBox()
+        {
+            int mark = program.Bench.Lines.Count;
+            Assert.Equal("B", (string)Ask("PatternName", "1-2", "B")["Body"]["Data"]);
+            program.Bench.WaitFor(l => l == "PG 1-2 <- PATTERN 3", 5000, mark);
+            Assert.Equal("G", (string)Ask("PatternBack", "1-2")["Body"]["Data"]);
+            Assert.Equal("B", (string)Ask("PatternForward", "1-2")["Body"]["Data"]);
+            Assert.Equal("W", (string)Ask("PatternNo", "1-2", "1")["Body"]["Data"]);
+            Assert.Equal("W", (string)Ask("PatternInquire", "1-2")["Body"]["PatternName"]);
+
+            Ask("Signal", "1-2", "ON", key: "Signal");
+            Thread.Sleep(2500);
+            string[] power = JsonConvert.DeserializeObject<string[]>((string)Ask("CurrentPower", "1-2")["Body"]["Data"]);
+            Assert.Equal("4.600", power[0]);
+            Assert.InRange(float.Parse(power[2]), 20f, 40f);
+            Ask("Signal", "1-2", "OFF", key: "Signal");
+            program.Bench.WaitFor(l => l == "PG 1-2 <- POWER OFF", 5000, mark);
+        }
+
+        [Fact]
+        public void InitialReopensThePG()
+        {
+            FormMain.ConnManger.ClosePG("1-1");
+            Assert.False(program.PG("1-1").bConnect);
+            Ask("Initial", "1-1");
+            Assert.True(program.PG("1-1").bConnect);
+        }
+
+        [Fact]
+        public void UnknownStageAndRequestBeforeStartGetEmptyReplies()
+        {
+            Assert.Equal("", Request("PatternInquire", new JObject { ["StageID"] = "9-9" }));
+            Common.IsUInit = false;
+            try
+            {
+                Assert.Equal("", Request("RecipeInquire", new JObject { ["StageID"] = "1-1" }));
+            }
+            finally
+            {
+                Common.IsUInit = true;
+            }
+        }
+
+        [Fact]
+        public void AlarmReportReachesTheHost()
+        {
+            BlockingCollection<string> received = new BlockingCollection<string>();
+            host.PubSub.SubscribeAsync<string>("test-host", (string m) => received.Add(m), x => x.WithTopic("CIMPC")).Wait();
+            bool warn = FormMain.configvalue.EnWarning2EQ;
+            FormMain.configvalue.EnWarning2EQ = true;
+            try
+            {
+                FormMain.DicWorkStage["Gamma"].SendAlarm(7, "test alarm");
+                JObject report;
+                do
+                {
+                    Assert.True(received.TryTake(out string msg, 10000));
+                    report = JObject.Parse(msg);
+                } while ((string)report["Header"]["MessageName"] != "AlarmReport");
+                Assert.Equal(13007, (int)report["Body"]["AlarmCode"]);
+                Assert.Equal("test alarm", (string)report["Body"]["AlarmValue"]);
+            }
+            finally
+            {
+                FormMain.configvalue.EnWarning2EQ = warn;
+            }
+        }
+    }
+}

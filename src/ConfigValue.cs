@@ -14,10 +14,10 @@ namespace PG_SERVER2
         public string model_select = "";
         public int bchkAutoRecipe = 0;
 
-        public string IniLocalPath = @".\DVINI\";
-        public string IniURLPath = "";
-        public string DFSLocalPath = @".\DFS\";
-        public string DFSURLPath = "";
+        public string IniLocalPath = @".\DVINI\$YYYY$$MM$$DD$\$CELLID$.ini";
+        public string IniURLPath = @".\DVINIURL\$YYYY$$MM$$DD$\$CELLID$.ini";
+        public string DFSLocalPath = @".\DFS\$YYYY$$MM$$DD$\$CELLID$_$HHMMSS$.DFS";
+        public string DFSURLPath = @".\DFSURL\$YYYY$$MM$$DD$\$CELLID$_$HHMMSS$.DFS";
         public string Customer = "V2";
         public string[] Customers = { "V2", "t4" };
 

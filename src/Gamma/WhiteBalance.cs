@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -82,11 +82,7 @@ namespace PG_SERVER2.Gamma
 
                 bool bOK = pg.Power_on();
                 string failName = string.Empty;
-                if (!bOK)
-                {
-                    workStage.SendAlarm(Convert.ToByte(WorkStage.EQErrorCode.ErrorRecipeNoteFound), "PG 下载Pattern不正确,请重新下载");
-                }
-                else
+                if (bOK)
                 {
                     AskFlexAngle(pg);
                     foreach (DataRow row in dtGamma.Rows)

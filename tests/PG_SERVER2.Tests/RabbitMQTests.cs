@@ -107,7 +107,7 @@ namespace PG_SERVER2.Tests
         public void AlarmReportReachesTheHost()
         {
             BlockingCollection<string> received = new BlockingCollection<string>();
-            host.PubSub.SubscribeAsync<string>("test-host", (string m) => received.Add(m), x => x.WithTopic("CIMPC")).Wait();
+            host.PubSub.SubscribeAsync<string>("test-host", (string m) => received.Add(m), x => x.WithTopic("CIMPC").WithAutoDelete()).Wait();
             bool warn = FormMain.configvalue.EnWarning2EQ;
             FormMain.configvalue.EnWarning2EQ = true;
             try
@@ -118,9 +118,8 @@ namespace PG_SERVER2.Tests
                 {
                     Assert.True(received.TryTake(out string msg, 10000));
                     report = JObject.Parse(msg);
-                } while ((string)report["Header"]["MessageName"] != "AlarmReport");
+                } while ((string)report["Header"]["MessageName"] != "AlarmReport" || (string)report["Body"]["AlarmValue"] != "test alarm");
                 Assert.Equal(13007, (int)report["Body"]["AlarmCode"]);
-                Assert.Equal("test alarm", (string)report["Body"]["AlarmValue"]);
             }
             finally
             {

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Data;
+using System.Linq;
+using EasyNetQ;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace PG_SERVER2.Tests
+{
+    /// <summary>
+    /// The panel test cycle started by the EQ's cell loading, end to end
+    /// </summary>
+    [Collection("Program")]
+    public class CycleTests : IDisposable
+    {
+        readonly ProgramFixture program;
+        readonly ServiceProvider provider;
+        readonly BlockingCollection<JObject> reports = new BlockingCollection<JObject>();
+
+        public CycleTests(ProgramFixture program)
+        {
+            this.program = program;
+            ServiceCollection services = new ServiceCollection();
+            services.AddEasyNetQ("host=127.0.0.1;virtualHost=/;username=guest;password=guest;timeout=10");
+            provider = services.BuildServiceProvider();
+            provider.GetRequiredService<IBus>().PubSub.SubscribeAsync<string>("test-cycle", (string m) => reports.Add(JObject.Parse(m)), x => x.WithTopic("CIMPC").WithAutoDelete()).Wait();
+        }
+
+        public void Dispose()
+        {
+            provider.DisposeAsync().AsTask().Wait();
+        }
+
+        JObject WaitReport(string name, int timeoutMs)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
+            while (reports.TryTake(out JObject report, Math.Max(0, (int)(end - DateTime.Now).TotalMilliseconds)))
+            {
+                if ((string)report["Header"]["MessageName"] == name)
+                    return report;
+            }
+            throw new TimeoutException(name);
+        }
+
+        static string Today(string folder)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder, DateTime.Now.ToString("yyyyMMdd"));
+        }
+
+        [Fact]
+        public void CellLoadingRunsTheWholeCycle()
+        {
+            program.Bench.Command("cl P01 EXAMPLE 1-1 CELLA01 1 1-2 CELLB01 1");
+            JObject result = (JObject)WaitReport("InspectionResult", 120000)["Body"];
+            Assert.Equal("CELLA01", (string)result["CellID_A"]);
+            Assert.Equal("CELLB01", (string)result["CellID_B"]);
+            // grade A (the pass grade) as the V2 customer sends it
+            Assert.Equal("41-00-00", (string)result["InspectionResult_A"]);
+            Assert.Equal("41-00-00", (string)result["InspectionResult_B"]);
+
+            // the white point the bench's panel reaches at 300 cd/m2, x 0.3127, y 0.3290
+            var learned = Gamma.WhiteBalance.dtVoltageXML.Get1stRGB("W");
+            Assert.InRange(learned.dbR, 5.9f, 6.1f);
+            Assert.InRange(learned.dbG, 5.9f, 6.1f);
+            Assert.InRange(learned.dbB, 4.9f, 5.15f);
+
+            string dfs = Directory.GetFiles(Today("DFS"), "CELLA01_*.DFS").Last();
+            Assert.Contains("GAMMA_IMAGE_NAME:W^GAMMA_DEFECT_CODE:^GAMMA_DEFECT_GRADE:A", File.ReadAllText(dfs));
+            Assert.True(File.Exists(Path.ChangeExtension(dfs, ".CSV")));
+            Assert.NotEmpty(Directory.GetFiles(Today("DFSURL"), "CELLB01_*.DFS"));
+            Assert.Contains("CELL_JUDGE=A", File.ReadAllText(Path.Combine(Today("DVINI"), "CELLB01.ini")));
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "测试结果LOG"), "CELLA01-P01-*.csv", SearchOption.AllDirectories));
+        }
+
+        [Fact]
+        public void UnreachableTargetEndsNGWithItsDefectCodeAndAlarm()
+        {
+            DataRow w = program.PG("1-1").DataSetPGPatternList.Tables["Gamma"].Rows[0];
+            object[] saved = w.ItemArray;
+            ConfigValue cfg = FormMain.configvalue;
+            try
+            {
+                // 700 cd/m2 is beyond the panel at full voltage
+                w["Target-Lv"] = 700f;
+                w["Lv Min"] = 690f;
+                w["Lv Max"] = 710f;
+                cfg.EnWarning2EQ = true;
+                cfg.EnOnePGErrCount = true;
+                cfg.OnePGMaxErrCount = 0;
+                program.Bench.Command("cl P01 EXAMPLE 1-1 CELLNG1 1 1-2 CELLB02 0");
+                JObject alarm = (JObject)WaitReport("AlarmReport", 120000)["Body"];
+                Assert.Contains("1-1", (string)alarm["AlarmValue"]);
+                JObject result = (JObject)WaitReport("InspectionResult", 60000)["Body"];
+                Assert.Equal("CELLNG1", (string)result["CellID_A"]);
+                Assert.Equal("4c-00-00", (string)result["InspectionResult_A"]);
+                Assert.Contains("W_LV", result["DefectCode_A"].ToObject<string[]>());
+                // inspection mode 0 skips stage B: graded R without a test
+                Assert.Equal("52-00-00", (string)result["InspectionResult_B"]);
+            }
+            finally
+            {
+                w.ItemArray = saved;
+                cfg.EnWarning2EQ = cfg.EnOnePGErrCount = false;
+                cfg.OnePGMaxErrCount = 3;
+            }
+        }
+
+        [Fact]
+        public void HeartbeatIsAnsweredOnce()
+        {
+            int mark = program.Bench.Lines.Count;
+            System.Threading.Thread.Sleep(7000);
+            // the bench sends a heartbeat every 3 s: two or three in 7 s, each answered once
+            Assert.InRange(program.Bench.Lines.Skip(mark).Count(l => l.StartsWith("EQ recv HB")), 2, 3);
+        }
+    }
+}

@@ -456,7 +456,7 @@ namespace PG_SERVER2.EDITOR
             string strMTPPATH = PGHost.strMtpPath + ModalName;
             // The extension case differs from the other call sites. Windows file names ignore
             // case, so all of them name the same file.
-            string strRecipePath = strMTPPATH + "\\" + strRecipeName + ".XMLRecipe";
+            string strRecipePath = strMTPPATH + "\\" + strRecipeName + ".xmlRecipe";
             foreach (DataTable table in dsRecipePatternList.Tables)
             {
                 table.Rows.Clear();
@@ -777,7 +777,7 @@ namespace PG_SERVER2.EDITOR
                     try
                     {
                         int iRowIdex = DataGridRecipe.CurrentCell.RowIndex;
-                        File.Delete(PGHost.strMtpPath + ModalName + "\\" + DataGridRecipe.CurrentCell.Value.ToString() + ".xmlrecipe");
+                        File.Delete(PGHost.strMtpPath + ModalName + "\\" + DataGridRecipe.CurrentCell.Value.ToString() + ".xmlRecipe");
                         List<FileInfo> recipes = CommonFile.GetAllFilesInDirectory(PGHost.strMtpPath + ModalName, "*.xmlrecipe");
                         List<FileInfo> patterns = CommonFile.GetAllFilesInDirectory(PGHost.strMtpPath + ModalName, "*.Pattern");
                         // The whole model folder is removed only when no recipe and no pattern
@@ -814,8 +814,8 @@ namespace PG_SERVER2.EDITOR
 
                     if (strNewRecipeName != null)
                     {
-                        string strRecipeName = PGHost.strMtpPath + ModalName + "\\" + DataGridRecipe.CurrentCell.Value.ToString() + ".xmlrecipe";
-                        string newRecipeName = PGHost.strMtpPath + ModalName + "\\" + strNewRecipeName + ".xmlrecipe";
+                        string strRecipeName = PGHost.strMtpPath + ModalName + "\\" + DataGridRecipe.CurrentCell.Value.ToString() + ".xmlRecipe";
+                        string newRecipeName = PGHost.strMtpPath + ModalName + "\\" + strNewRecipeName + ".xmlRecipe";
                         // File.Move throws if the target name already exists, and the catch
                         // reports it.
                         File.Move(strRecipeName, newRecipeName);
@@ -841,8 +841,8 @@ namespace PG_SERVER2.EDITOR
                     strNewRecipeName = CustomWindows.InputBox("Please input New Recipe Name", "    new Recipe name", strNewRecipeName);
                     if (strNewRecipeName != null)
                     {
-                        string recipename = PGHost.strMtpPath + ModalName + "\\" + DataGridRecipe.CurrentCell.Value.ToString() + ".xmlrecipe";
-                        string newRecipeName = PGHost.strMtpPath + ModalName + "\\" + strNewRecipeName + ".xmlrecipe";
+                        string recipename = PGHost.strMtpPath + ModalName + "\\" + DataGridRecipe.CurrentCell.Value.ToString() + ".xmlRecipe";
+                        string newRecipeName = PGHost.strMtpPath + ModalName + "\\" + strNewRecipeName + ".xmlRecipe";
                         // Without overwrite, File.Copy throws if the new recipe name already
                         // exists.
                         File.Copy(recipename, newRecipeName);
@@ -1483,7 +1483,7 @@ namespace PG_SERVER2.EDITOR
                     recipeName = Path.Combine(
                         PGHost.strMtpPath,
                         ModalName,
-                        recipeName + ".XMLRECIPE");
+                        recipeName + ".xmlRecipe");
                     XMLDataSetRemovePattern(recipeName, PatternName);
                 }
                 DataSetRemovePattern(dsRecipePatternList, PatternName);
@@ -1514,7 +1514,7 @@ namespace PG_SERVER2.EDITOR
                     recipeName = Path.Combine(
                         PGHost.strMtpPath,
                         ModalName,
-                        recipeName + ".XMLRECIPE");
+                        recipeName + ".xmlRecipe");
                     XMLDataSetRenPattern(recipeName, oldPatternname, newPatternName);
                 }
                 DataSetRenPattern(dsRecipePatternList, oldPatternname, newPatternName);
@@ -1576,7 +1576,7 @@ namespace PG_SERVER2.EDITOR
                     recipeName = Path.Combine(
                         PGHost.strMtpPath,
                         ModalName,
-                        recipeName + ".XMLRECIPE");
+                        recipeName + ".xmlRecipe");
                     XMLDataSetAddPattern(recipeName, PatternName);
                 }
                 DataSetAddPattern(dsRecipePatternList, PatternName);

@@ -96,6 +96,8 @@ namespace PG_SERVER2
 
             ConnManger = new ConnectManager(this);
             ConnManger.AddMsgEvent += AddMsg;
+            ConnManger.EventServerStageChange += (s, e) => UI(() => Text = "PG_SERVER2  Server: " + e.connectState);
+            ConnManger.EventPGStageChange += (s, e) => UI(() => ShowPG(s as PGHost));
             ConnManger.ServerConnectEvent();
             ConnManger.dtPGLoadXML();
             ConnManger.ServerStart();
@@ -197,6 +199,24 @@ namespace PG_SERVER2
                     lstLog.Items.RemoveAt(0);
                 lstLog.TopIndex = lstLog.Items.Count - 1;
             });
+        }
+
+        /// <summary>
+        /// PG状态: the PG's row of the PG table
+        /// </summary>
+        private void ShowPG(PGHost pg)
+        {
+            if (pg == null)
+                return;
+            foreach (DataRow dr in ConnManger.dtPG.Select(string.Format("Stage_ID='{0}'", pg.TagName)))
+            {
+                dr["PGConnect"] = pg.bConnect ? "ON" : "OFF";
+                dr["OutState"] = pg.GetOutputState() ? "ON" : "OFF";
+                dr["VDD"] = pg.powerInfo.vol_cur[3].Voltage.ToString("F3");
+                dr["VSS"] = pg.powerInfo.vol_cur[4].Voltage.ToString("F3");
+                dr["Current"] = pg.powerInfo.vol_cur[3].Current.ToString("F3");
+                dr["CurrentPattern"] = pg.CurrentPattern;
+            }
         }
 
         /// <summary>

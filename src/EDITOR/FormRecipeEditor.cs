@@ -1431,6 +1431,7 @@ namespace PG_SERVER2.EDITOR
         {
             foreach (DataTable dt in ds.Tables)
             {
+                if (!dt.Columns.Contains("Name")) continue;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     if (dt.Rows[i]["Name"].ToString() == PatternName)
@@ -1526,6 +1527,7 @@ namespace PG_SERVER2.EDITOR
         {
             foreach (DataTable dt in ds.Tables)
             {
+                if (!dt.Columns.Contains("Name")) continue;
                 // Single quotes are doubled for the DataView filter syntax. For example, the name
                 // O'K becomes [Name]='O''K'.
                 string strRowFilter = string.Format("[Name]='{0}'", strPatternOldFileName.Replace("'", "''"));

@@ -120,5 +120,43 @@ namespace HPSocketCS
                 return HandleResult.Error;
             }
         }
+
+        /// <summary>
+        /// Receives until the link ends, one handler call per chunk; a handler's Error closes it.
+        /// </summary>
+        internal static void ReceiveLoop(Socket socket, Func<byte[], HandleResult> onReceive, Action<SocketOperation, int> close)
+        {
+            byte[] buf = new byte[8192];
+            while (true)
+            {
+                int n;
+                try
+                {
+                    n = socket.Receive(buf);
+                }
+                catch (SocketException ex)
+                {
+                    close(SocketOperation.Receive, (int)ex.SocketErrorCode);
+                    return;
+                }
+                catch (ObjectDisposedException)
+                {
+                    close(SocketOperation.Close, 0);
+                    return;
+                }
+                if (n == 0)
+                {
+                    close(SocketOperation.Close, 0);
+                    return;
+                }
+                byte[] data = new byte[n];
+                Buffer.BlockCopy(buf, 0, data, 0, n);
+                if (onReceive(data) == HandleResult.Error)
+                {
+                    close(SocketOperation.Receive, (int)System.Net.Sockets.SocketError.ConnectionAborted);
+                    return;
+                }
+            }
+        }
     }
 }

@@ -172,37 +172,7 @@ namespace HPSocketCS
 
         private void ReceiveLoop(Link link)
         {
-            byte[] buf = new byte[8192];
-            while (true)
-            {
-                int n;
-                try
-                {
-                    n = link.Socket.Receive(buf);
-                }
-                catch (SocketException ex)
-                {
-                    CloseLink(link, SocketOperation.Receive, (int)ex.SocketErrorCode);
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    CloseLink(link, SocketOperation.Close, 0);
-                    return;
-                }
-                if (n == 0)
-                {
-                    CloseLink(link, SocketOperation.Close, 0);
-                    return;
-                }
-                byte[] data = new byte[n];
-                Buffer.BlockCopy(buf, 0, data, 0, n);
-                if (Sdk.Fire(() => OnReceive?.Invoke(this, data)) == HandleResult.Error)
-                {
-                    CloseLink(link, SocketOperation.Receive, (int)System.Net.Sockets.SocketError.ConnectionAborted);
-                    return;
-                }
-            }
+            Sdk.ReceiveLoop(link.Socket, data => Sdk.Fire(() => OnReceive?.Invoke(this, data)), (op, code) => CloseLink(link, op, code));
         }
 
         // Closes the socket and raises OnClose, once per link. The client is free for a new

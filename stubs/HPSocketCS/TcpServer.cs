@@ -255,37 +255,7 @@ namespace HPSocketCS
 
         private void ReceiveLoop(Conn c)
         {
-            byte[] buf = new byte[8192];
-            while (true)
-            {
-                int n;
-                try
-                {
-                    n = c.Socket.Receive(buf);
-                }
-                catch (SocketException ex)
-                {
-                    CloseConn(c, SocketOperation.Receive, (int)ex.SocketErrorCode);
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    CloseConn(c, SocketOperation.Close, 0);
-                    return;
-                }
-                if (n == 0)
-                {
-                    CloseConn(c, SocketOperation.Close, 0);
-                    return;
-                }
-                byte[] data = new byte[n];
-                Buffer.BlockCopy(buf, 0, data, 0, n);
-                if (Sdk.Fire(() => OnReceive?.Invoke(c.Id, data)) == HandleResult.Error)
-                {
-                    CloseConn(c, SocketOperation.Receive, (int)System.Net.Sockets.SocketError.ConnectionAborted);
-                    return;
-                }
-            }
+            Sdk.ReceiveLoop(c.Socket, data => Sdk.Fire(() => OnReceive?.Invoke(c.Id, data)), (op, code) => CloseConn(c, op, code));
         }
 
         // Closes the socket and raises OnClose, once per connection. The connection stays

@@ -4,7 +4,8 @@
 //   old (8 columns):  PG_PIN,Name,V1,V2,Td,Tw,Tp,Negative
 // Voltages in V, times in us. The gamma voltages of a pattern are the V1 of the rows whose
 // PG_PIN is VR, VG and VB (PatternData.RGBPins). Periods live in PatternPeriod.csv
-// (lines "<pattern>,<period us>") in the pattern folder.
+// (lines "<pattern>,<period us>") in the pattern folder; a pattern without one has the period
+// of one 60 Hz frame.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -28,6 +29,8 @@ namespace pgdriver
         const string PeriodFile = "PatternPeriod.csv";
         /// <summary>Wave script time ticks per microsecond (1 tick = 1 ns).</summary>
         const int TicksPerUs = 1000;
+        /// <summary>Period (us) of a pattern that has none stored: one 60 Hz frame.</summary>
+        const float DefaultPeriod = 16666.67f;
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
         public string PatternDirectory { get; private set; } = string.Empty;
@@ -146,12 +149,12 @@ namespace pgdriver
             return string.Join(",", row.ItemArray.Select(o => Convert.ToString(o, Inv)));
         }
 
-        /// <summary>Period (us) of a pattern from the folder's period file; null when not set.</summary>
+        /// <summary>Period (us) of a pattern from the folder's period file, DefaultPeriod when not set.</summary>
         public float? LoadPeriodInfo(string dir, string pattern)
         {
             periodDirectory = dir;
             string file = LocalPath(dir + "\\" + PeriodFile);
-            if (!File.Exists(file)) return null;
+            if (!File.Exists(file)) return DefaultPeriod;
             foreach (string line in File.ReadAllLines(file))
             {
                 string[] f = line.Split(',');
@@ -161,7 +164,7 @@ namespace pgdriver
                     return period;
                 }
             }
-            return null;
+            return DefaultPeriod;
         }
 
         /// <summary>Stores a pattern's period in the folder last read by LoadPeriodInfo.</summary>

@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Data;
 using System.Linq;
-using EasyNetQ;
-using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -17,32 +14,16 @@ namespace PG_SERVER2.Tests
     public class CycleTests : IDisposable
     {
         readonly ProgramFixture program;
-        readonly ServiceProvider provider;
-        readonly BlockingCollection<JObject> reports = new BlockingCollection<JObject>();
+        readonly HostListener host = new HostListener();
 
         public CycleTests(ProgramFixture program)
         {
             this.program = program;
-            ServiceCollection services = new ServiceCollection();
-            services.AddEasyNetQ("host=127.0.0.1;virtualHost=/;username=guest;password=guest;timeout=10");
-            provider = services.BuildServiceProvider();
-            provider.GetRequiredService<IBus>().PubSub.SubscribeAsync<string>("test-cycle", (string m) => reports.Add(JObject.Parse(m)), x => x.WithTopic("CIMPC").WithAutoDelete()).Wait();
         }
 
         public void Dispose()
         {
-            provider.DisposeAsync().AsTask().Wait();
-        }
-
-        JObject WaitReport(string name, int timeoutMs)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
-            while (reports.TryTake(out JObject report, Math.Max(0, (int)(end - DateTime.Now).TotalMilliseconds)))
-            {
-                if ((string)report["Header"]["MessageName"] == name)
-                    return report;
-            }
-            throw new TimeoutException(name);
+            host.Dispose();
         }
 
         static string Today(string folder)
@@ -54,7 +35,7 @@ namespace PG_SERVER2.Tests
         public void CellLoadingRunsTheWholeCycle()
         {
             program.Bench.Command("cl P01 EXAMPLE 1-1 CELLA01 1 1-2 CELLB01 1");
-            JObject result = (JObject)WaitReport("InspectionResult", 120000)["Body"];
+            JObject result = host.Wait("InspectionResult", r => (string)r["CellID_A"] == "CELLA01", 120000);
             Assert.Equal("CELLA01", (string)result["CellID_A"]);
             Assert.Equal("CELLB01", (string)result["CellID_B"]);
             // grade A (the pass grade) as the V2 customer sends it
@@ -91,10 +72,8 @@ namespace PG_SERVER2.Tests
                 cfg.EnOnePGErrCount = true;
                 cfg.OnePGMaxErrCount = 0;
                 program.Bench.Command("cl P01 EXAMPLE 1-1 CELLNG1 1 1-2 CELLB02 0");
-                JObject alarm = (JObject)WaitReport("AlarmReport", 120000)["Body"];
-                Assert.Contains("1-1", (string)alarm["AlarmValue"]);
-                JObject result = (JObject)WaitReport("InspectionResult", 60000)["Body"];
-                Assert.Equal("CELLNG1", (string)result["CellID_A"]);
+                JObject result = host.Wait("InspectionResult", r => (string)r["CellID_A"] == "CELLNG1", 120000);
+                host.Wait("AlarmReport", a => ((string)a["AlarmValue"]).Contains("PG 1-1"), 1000);
                 Assert.Equal("4c-00-00", (string)result["InspectionResult_A"]);
                 Assert.Contains("W_LV", result["DefectCode_A"].ToObject<string[]>());
                 // inspection mode 0 skips stage B: graded R without a test

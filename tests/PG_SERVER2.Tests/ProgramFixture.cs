@@ -35,18 +35,15 @@ namespace PG_SERVER2.Tests
 
         void Start()
         {
-            // the program's own start: its window on a UI thread of its own, started by its Load
-            Thread ui = new Thread(() =>
+            // the program's own start: its window shown, started by its Load
+            UiThread.Invoke(() =>
             {
                 Form = new FormMain();
-                Application.Run(Form);
+                Form.Show();
             });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.IsBackground = true;
-            ui.Start();
             WaitUntil(() => PG_SERVER2.RabbitMQ.Common.IsUInit, 60000);
             WaitUntil(() => FormMain.ConnManger.DicPGHost.Count == 2 && FormMain.ConnManger.DicPGHost.Values.All(p => p.bConnect), 20000);
-            Form.Invoke((Action)(() => FormMain.ConnManger.SlientDownload(RecipeFile)));
+            UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(RecipeFile));
         }
 
         public static void WaitUntil(Func<bool> condition, int timeoutMs)
@@ -67,7 +64,7 @@ namespace PG_SERVER2.Tests
 
         public void Dispose()
         {
-            Form.Invoke((Action)Form.Close);
+            UiThread.Invoke(Form.Close);
             Bench.Dispose();
         }
     }

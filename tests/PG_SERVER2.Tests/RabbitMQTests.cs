@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Concurrent;
 using System.Threading;
-using EasyNetQ;
-using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PG_SERVER2.RabbitMQ;
@@ -17,21 +14,16 @@ namespace PG_SERVER2.Tests
     public class RabbitMQTests : IDisposable
     {
         readonly ProgramFixture program;
-        readonly ServiceProvider provider;
-        readonly IBus host;
+        readonly HostListener host = new HostListener();
 
         public RabbitMQTests(ProgramFixture program)
         {
             this.program = program;
-            ServiceCollection services = new ServiceCollection();
-            services.AddEasyNetQ("host=127.0.0.1;virtualHost=/;username=guest;password=guest;timeout=10");
-            provider = services.BuildServiceProvider();
-            host = provider.GetRequiredService<IBus>();
         }
 
         public void Dispose()
         {
-            provider.DisposeAsync().AsTask().Wait();
+            host.Dispose();
         }
 
         string Request(string command, JObject body, string queue = "CIMPC_R_Gamma")
@@ -41,7 +33,7 @@ namespace PG_SERVER2.Tests
             msg.Header.TransactionId = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             msg.Header.UserId = "Gamma";
             msg.Body = body;
-            return host.Rpc.RequestAsync<string, string>(JsonConvert.SerializeObject(msg), x => x.WithQueueName(queue)).Result;
+            return host.Bus.Rpc.RequestAsync<string, string>(JsonConvert.SerializeObject(msg), x => x.WithQueueName(queue)).Result;
         }
 
         JObject Ask(string command, string stageID, string data = null, string queue = "CIMPC_R_Gamma", string key = "Data")
@@ -106,20 +98,12 @@ namespace PG_SERVER2.Tests
         [Fact]
         public void AlarmReportReachesTheHost()
         {
-            BlockingCollection<string> received = new BlockingCollection<string>();
-            host.PubSub.SubscribeAsync<string>("test-host", (string m) => received.Add(m), x => x.WithTopic("CIMPC").WithAutoDelete()).Wait();
             bool warn = FormMain.configvalue.EnWarning2EQ;
             FormMain.configvalue.EnWarning2EQ = true;
             try
             {
                 FormMain.DicWorkStage["Gamma"].SendAlarm(7, "test alarm");
-                JObject report;
-                do
-                {
-                    Assert.True(received.TryTake(out string msg, 10000));
-                    report = JObject.Parse(msg);
-                } while ((string)report["Header"]["MessageName"] != "AlarmReport" || (string)report["Body"]["AlarmValue"] != "test alarm");
-                Assert.Equal(13007, (int)report["Body"]["AlarmCode"]);
+                Assert.Equal(13007, (int)host.Wait("AlarmReport", a => (string)a["AlarmValue"] == "test alarm", 10000)["AlarmCode"]);
             }
             finally
             {

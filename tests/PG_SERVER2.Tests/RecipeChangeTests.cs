@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using EasyNetQ;
-using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PG_SERVER2.RabbitMQ;
@@ -18,32 +15,16 @@ namespace PG_SERVER2.Tests
     public class RecipeChangeTests : IDisposable
     {
         readonly ProgramFixture program;
-        readonly ServiceProvider provider;
-        readonly BlockingCollection<JObject> reports = new BlockingCollection<JObject>();
+        readonly HostListener host = new HostListener();
 
         public RecipeChangeTests(ProgramFixture program)
         {
             this.program = program;
-            ServiceCollection services = new ServiceCollection();
-            services.AddEasyNetQ("host=127.0.0.1;virtualHost=/;username=guest;password=guest;timeout=10");
-            provider = services.BuildServiceProvider();
-            provider.GetRequiredService<IBus>().PubSub.SubscribeAsync<string>("test-recipe", (string m) => reports.Add(JObject.Parse(m)), x => x.WithTopic("CIMPC").WithAutoDelete()).Wait();
         }
 
         public void Dispose()
         {
-            provider.DisposeAsync().AsTask().Wait();
-        }
-
-        JObject WaitReport(string name, int timeoutMs)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
-            while (reports.TryTake(out JObject report, Math.Max(0, (int)(end - DateTime.Now).TotalMilliseconds)))
-            {
-                if ((string)report["Header"]["MessageName"] == name)
-                    return report;
-            }
-            throw new TimeoutException(name);
+            host.Dispose();
         }
 
         [Fact]
@@ -57,14 +38,13 @@ namespace PG_SERVER2.Tests
                 msg.Header.MessageName = "RecipeChange";
                 msg.Header.UserId = "Gamma";
                 msg.Body = new JObject { ["RecipeID"] = "example" };
-                provider.GetRequiredService<IBus>().Rpc.RequestAsync<string, string>(JsonConvert.SerializeObject(msg), x => x.WithQueueName("CIMPC_R_Gamma")).Wait();
+                host.Bus.Rpc.RequestAsync<string, string>(JsonConvert.SerializeObject(msg), x => x.WithQueueName("CIMPC_R_Gamma")).Wait();
             }
             finally
             {
                 FormMain.configvalue.bchkAutoRecipe = 0;
             }
-            JObject report = (JObject)WaitReport("RecipeParameterReport", 60000)["Body"];
-            Assert.Equal("EXAMPLE", (string)report["RecipeID"]);
+            host.Wait("RecipeParameterReport", r => (string)r["RecipeID"] == "EXAMPLE", 60000);
             program.Bench.WaitFor(l => l.StartsWith("PG 1-1 <- UPLOAD 3"), 5000, mark);
             program.Bench.WaitFor(l => l.StartsWith("PG 1-2 <- UPLOAD 3"), 5000, mark);
             foreach (string stage in new[] { "1-1", "1-2" })
@@ -91,14 +71,10 @@ namespace PG_SERVER2.Tests
                 mark = program.Bench.Lines.Count;
                 program.Bench.Command("rc EXAMPLE");
                 program.Bench.WaitFor(l => l.StartsWith("PG 1-2 <- UPLOAD 3"), 30000, mark);
-                Assert.Equal("EXAMPLE", (string)WaitReport("RecipeParameterReport", 30000)["Body"]["RecipeID"]);
+                host.Wait("RecipeParameterReport", r => (string)r["RecipeID"] == "EXAMPLE", 30000);
 
                 program.Bench.Command("rc NO_SUCH_RECIPE");
-                JObject alarm;
-                do
-                    alarm = (JObject)WaitReport("AlarmReport", 30000)["Body"];
-                while (!((string)alarm["AlarmValue"]).Contains("NO_SUCH_RECIPE"));
-                Assert.StartsWith("没有找到Recipe", (string)alarm["AlarmValue"]);
+                host.Wait("AlarmReport", a => (string)a["AlarmValue"] == "没有找到RecipeNO_SUCH_RECIPE", 30000);
             }
             finally
             {

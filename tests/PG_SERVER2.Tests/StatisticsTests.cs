@@ -31,6 +31,8 @@ namespace PG_SERVER2.Tests
             sum.SaveStatisticsInfo(enumCHKType.enumChkFail, "1-2", day);
             try
             {
+                UiThread.Invoke(() =>
+                {
                 using (FormStatistics form = new FormStatistics())
                 {
                     form.Show();
@@ -45,6 +47,7 @@ namespace PG_SERVER2.Tests
                     Assert.Equal(0, Shown(form, day.AddDays(1)).Rows.Count);
                     form.Close();
                 }
+                });
             }
             finally
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace CommonLib.IO
 {
@@ -10,17 +11,22 @@ namespace CommonLib.IO
     /// 目录监视: a FileSystemWatcher that starts watching when it is created. The file name
     /// filter ("*.Pattern") ignores case, as on Windows, also where the file system does not.
     /// A folder that does not exist is not watched.
-    /// Created, Deleted and Renamed come from comparing the folder's matching files with the
-    /// last look at them, so a rename is reported as Renamed also where the system watcher
-    /// reports it as a delete and a create (Mono on Linux): one file gone and one new file of
-    /// the same size and time is a rename. Changes made while stopped are not reported.
+    /// Created, Deleted and Renamed come from comparing the folder's matching file names with
+    /// the last look at them, taken at each event of the system watcher, so a rename is reported
+    /// as Renamed also where the system watcher reports it as a create and a delete (Mono on
+    /// Linux, where a move also shows the new name for a moment before the old one goes): one
+    /// name gone and one new name in the same look is a rename. Changes made while stopped are
+    /// not reported.
     /// </summary>
     public class MyFileSystemWatchcher : IDisposable
     {
+        /// <summary>Wait after an event before looking, so a move is seen done.</summary>
+        private const int SettleMs = 100;
         private readonly FileSystemWatcher watcher = new FileSystemWatcher();
         private readonly Regex filter;
         private readonly object snapLock = new object();
-        private Dictionary<string, Tuple<long, DateTime>> snapshot = new Dictionary<string, Tuple<long, DateTime>>();
+        private HashSet<string> snapshot = new HashSet<string>();
+        private bool disposed;
 
         public event FileSystemEventHandler Changed;
         public event FileSystemEventHandler Created;
@@ -48,10 +54,10 @@ namespace CommonLib.IO
 
         public bool EnableRaisingEvents
         {
-            get { return watcher.EnableRaisingEvents; }
+            get { return !disposed && watcher.EnableRaisingEvents; }
             set
             {
-                if (watcher.Path == string.Empty) return;
+                if (disposed || watcher.Path == string.Empty) return;
                 if (value && !watcher.EnableRaisingEvents)
                 {
                     lock (snapLock) snapshot = Scan();
@@ -70,8 +76,14 @@ namespace CommonLib.IO
             EnableRaisingEvents = false;
         }
 
+        /// <summary>
+        /// Stops and releases the watcher; may be called again (the editor disposes it before it
+        /// deletes a model folder, and again when another model is chosen).
+        /// </summary>
         public void Dispose()
         {
+            if (disposed) return;
+            disposed = true;
             watcher.EnableRaisingEvents = false;
             watcher.Dispose();
         }
@@ -82,24 +94,20 @@ namespace CommonLib.IO
         }
 
         /// <summary>
-        /// Name, size and time of each matching file of the folder.
+        /// Names of the matching files of the folder.
         /// </summary>
-        private Dictionary<string, Tuple<long, DateTime>> Scan()
+        private HashSet<string> Scan()
         {
-            var files = new Dictionary<string, Tuple<long, DateTime>>();
-            foreach (FileInfo info in new DirectoryInfo(watcher.Path).GetFiles())
-            {
-                if (Match(info.Name)) files[info.Name] = Tuple.Create(info.Length, info.LastWriteTimeUtc);
-            }
-            return files;
+            return new HashSet<string>(new DirectoryInfo(watcher.Path).GetFiles().Select(f => f.Name).Where(Match));
         }
 
         private void Rescan()
         {
+            Thread.Sleep(SettleMs);
             var events = new List<FileSystemEventArgs>();
             lock (snapLock)
             {
-                Dictionary<string, Tuple<long, DateTime>> now;
+                HashSet<string> now;
                 try
                 {
                     now = Scan();
@@ -109,9 +117,9 @@ namespace CommonLib.IO
                     // the folder itself is gone
                     return;
                 }
-                List<string> gone = snapshot.Keys.Where(k => !now.ContainsKey(k)).ToList();
-                List<string> added = now.Keys.Where(k => !snapshot.ContainsKey(k)).ToList();
-                if (gone.Count == 1 && added.Count == 1 && snapshot[gone[0]].Equals(now[added[0]]))
+                List<string> gone = snapshot.Where(n => !now.Contains(n)).ToList();
+                List<string> added = now.Where(n => !snapshot.Contains(n)).ToList();
+                if (gone.Count == 1 && added.Count == 1)
                 {
                     events.Add(new RenamedEventArgs(WatcherChangeTypes.Renamed, watcher.Path, added[0], gone[0]));
                 }

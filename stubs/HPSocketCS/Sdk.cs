@@ -122,6 +122,34 @@ namespace HPSocketCS
         }
 
         /// <summary>
+        /// Sends every byte; the error text on failure (code: the socket error, 0 when the socket
+        /// was already closed), else null.
+        /// </summary>
+        internal static string SendAll(Socket socket, object sendLock, byte[] bytes, int size, out int code)
+        {
+            code = 0;
+            try
+            {
+                lock (sendLock)
+                {
+                    int sent = 0;
+                    while (sent < size)
+                        sent += socket.Send(bytes, sent, size - sent, SocketFlags.None);
+                }
+                return null;
+            }
+            catch (SocketException ex)
+            {
+                code = (int)ex.SocketErrorCode;
+                return ex.Message;
+            }
+            catch (ObjectDisposedException ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>
         /// Receives until the link ends, one handler call per chunk; a handler's Error closes it.
         /// </summary>
         internal static void ReceiveLoop(Socket socket, Func<byte[], HandleResult> onReceive, Action<SocketOperation, int> close)

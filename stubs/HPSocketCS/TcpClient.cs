@@ -116,24 +116,12 @@ namespace HPSocketCS
                 SetError(SocketError.IllegalState, "client not connected");
                 return false;
             }
-            try
+            string error = Sdk.SendAll(link.Socket, link.SendLock, bytes, size, out int code);
+            if (error != null)
             {
-                lock (link.SendLock)
-                {
-                    int sent = 0;
-                    while (sent < size)
-                        sent += link.Socket.Send(bytes, sent, size - sent, SocketFlags.None);
-                }
-            }
-            catch (SocketException ex)
-            {
-                SetError(SocketError.DataSend, ex.Message);
-                CloseLink(link, SocketOperation.Send, (int)ex.SocketErrorCode);
-                return false;
-            }
-            catch (ObjectDisposedException ex)
-            {
-                SetError(SocketError.DataSend, ex.Message);
+                SetError(SocketError.DataSend, error);
+                if (code != 0)
+                    CloseLink(link, SocketOperation.Send, code);
                 return false;
             }
             byte[] data = new byte[size];

@@ -161,24 +161,12 @@ namespace HPSocketCS
                 SetError(SocketError.InvalidParam, "no connection " + connId);
                 return false;
             }
-            try
+            string error = Sdk.SendAll(c.Socket, c.SendLock, bytes, size, out int code);
+            if (error != null)
             {
-                lock (c.SendLock)
-                {
-                    int sent = 0;
-                    while (sent < size)
-                        sent += c.Socket.Send(bytes, sent, size - sent, SocketFlags.None);
-                }
-            }
-            catch (SocketException ex)
-            {
-                SetError(SocketError.DataSend, ex.Message);
-                CloseConn(c, SocketOperation.Send, (int)ex.SocketErrorCode);
-                return false;
-            }
-            catch (ObjectDisposedException ex)
-            {
-                SetError(SocketError.DataSend, ex.Message);
+                SetError(SocketError.DataSend, error);
+                if (code != 0)
+                    CloseConn(c, SocketOperation.Send, code);
                 return false;
             }
             byte[] data = new byte[size];

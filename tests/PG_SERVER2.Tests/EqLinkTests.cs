@@ -37,7 +37,7 @@ namespace PG_SERVER2.Tests
             return body;
         }
 
-        static byte[] ReadExactly(NetworkStream s, int n)
+        public static byte[] ReadExactly(NetworkStream s, int n)
         {
             byte[] buf = new byte[n];
             for (int got = 0; got < n;)

@@ -37,24 +37,12 @@ namespace PG_SERVER2.Tests
                 frame.Write(json, 0, json.Length);
                 frame.WriteByte(2);
                 s.Write(frame.ToArray(), 0, (int)frame.Length);
-                byte[] head = Read(s, 7);
+                byte[] head = EqLinkTests.ReadExactly(s, 7);
                 Assert.Equal("PG", Encoding.ASCII.GetString(head, 3, 2));
-                byte[] body = Read(s, head[5] | head[6] << 8);
-                Assert.Equal(2, Read(s, 1)[0]);
+                byte[] body = EqLinkTests.ReadExactly(s, head[5] | head[6] << 8);
+                Assert.Equal(2, EqLinkTests.ReadExactly(s, 1)[0]);
                 return JObject.Parse(Encoding.Default.GetString(body));
             }
-        }
-
-        static byte[] Read(NetworkStream s, int n)
-        {
-            byte[] buf = new byte[n];
-            for (int got = 0; got < n;)
-            {
-                int k = s.Read(buf, got, n - got);
-                if (k == 0) throw new EndOfStreamException();
-                got += k;
-            }
-            return buf;
         }
 
         [Fact]

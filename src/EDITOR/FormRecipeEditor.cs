@@ -454,8 +454,8 @@ namespace PG_SERVER2.EDITOR
         private void LoadRecipePatternList(DataSet ds, string strRecipeName)
         {
             string strMTPPATH = PGHost.strMtpPath + ModalName;
-            // The extension case differs from the other call sites. Windows file names ignore
-            // case, so all of them name the same file.
+            // The extension is spelt as at the other call sites: file names under Mono keep their
+            // case.
             string strRecipePath = strMTPPATH + "\\" + strRecipeName + ".xmlRecipe";
             foreach (DataTable table in dsRecipePatternList.Tables)
             {

@@ -189,9 +189,7 @@ namespace PG_SERVER2.Gamma
             if (!Enum.TryParse(row["CHECKType"].ToString(), true, out color))
                 color = PGDriver.BalanceColor.WHITE;
             float[] v = Limit(StartVoltage(pg, row, name, color));
-            row["BeforeVoltage R"] = v[0].ToString("F3");
-            row["BeforeVoltage G"] = v[1].ToString("F3");
-            row["BeforeVoltage B"] = v[2].ToString("F3");
+            PutVoltage(row, "BeforeVoltage", v);
 
             bool bRead = false;
             double[] m = new double[3];
@@ -205,16 +203,12 @@ namespace PG_SERVER2.Gamma
                 bRead = Measure(pg, v, out m);
                 if (bRead)
                 {
-                    row["Before L"] = m[2].ToString("F3");
-                    row["Before LX"] = m[0].ToString("F4");
-                    row["Before LY"] = m[1].ToString("F4");
+                    PutLxy(row, "Before", m);
                 }
                 double[] f;
                 if (Read(flexInst, out f))
                 {
-                    row["BeforeFlex L"] = f[2].ToString("F3");
-                    row["BeforeFlex LX"] = f[0].ToString("F4");
-                    row["BeforeFlex LY"] = f[1].ToString("F4");
+                    PutLxy(row, "BeforeFlex", f);
                 }
                 row["BeforeCurrent"] = pg.GetCurrent().ToString();
                 // Pre-check: the analyser reads and the panel lights.
@@ -233,24 +227,18 @@ namespace PG_SERVER2.Gamma
                 }
                 if (bRead)
                 {
-                    row["Result L"] = m[2].ToString("F3");
-                    row["Result LX"] = m[0].ToString("F4");
-                    row["Result LY"] = m[1].ToString("F4");
+                    PutLxy(row, "Result", m);
                 }
                 if (Read(flexInst, out f))
                 {
-                    row["Flex L"] = f[2].ToString("F3");
-                    row["Flex LX"] = f[0].ToString("F4");
-                    row["Flex LY"] = f[1].ToString("F4");
+                    PutLxy(row, "Flex", f);
                 }
                 row["EndCurrent"] = pg.GetCurrent().ToString();
             }
             if (pg.bOCP) bOCP = true;
             bool ok = bRead && !bOCP && InRange(row, m);
 
-            row["Voltage R"] = v[0].ToString("F3");
-            row["Voltage G"] = v[1].ToString("F3");
-            row["Voltage B"] = v[2].ToString("F3");
+            PutVoltage(row, "Voltage", v);
             row["AdjCnt"] = adj;
             row["CostTime"] = (DateTime.Now - rowStart).TotalSeconds.ToString("F2");
             row["OCP_Result"] = (!bOCP).ToString();
@@ -517,6 +505,23 @@ namespace PG_SERVER2.Gamma
             double d;
             double.TryParse(row[col].ToString(), out d);
             return d;
+        }
+
+        /// <summary>
+        /// The row's "&lt;prefix&gt; L", "LX", "LY" columns from a reading {x, y, L}
+        /// </summary>
+        static void PutLxy(DataRow row, string prefix, double[] m)
+        {
+            row[prefix + " L"] = m[2].ToString("F3");
+            row[prefix + " LX"] = m[0].ToString("F4");
+            row[prefix + " LY"] = m[1].ToString("F4");
+        }
+
+        static void PutVoltage(DataRow row, string prefix, float[] v)
+        {
+            row[prefix + " R"] = v[0].ToString("F3");
+            row[prefix + " G"] = v[1].ToString("F3");
+            row[prefix + " B"] = v[2].ToString("F3");
         }
 
         static bool GetBool(DataRow row, string col)

@@ -26,13 +26,20 @@ namespace CommonLib.IO
             DirectoryInfo info = new DirectoryInfo(dir);
             if (!info.Exists) return list;
 
-            string regex = "^" + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + "$";
-            Regex r = new Regex(regex, RegexOptions.IgnoreCase);
+            Regex r = WildcardRegex(pattern);
             foreach (FileInfo file in info.GetFiles())
             {
                 if (r.IsMatch(file.Name)) list.Add(file);
             }
             return list.OrderBy(f => f.Name, StringComparer.OrdinalIgnoreCase).ToList();
+        }
+
+        /// <summary>
+        /// A file name pattern ("*.pattern", "a?.xml") as a regex that ignores case, as on Windows.
+        /// </summary>
+        internal static Regex WildcardRegex(string pattern)
+        {
+            return new Regex("^" + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase);
         }
 
         /// <summary>

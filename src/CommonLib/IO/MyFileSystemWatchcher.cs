@@ -35,7 +35,7 @@ namespace CommonLib.IO
 
         public MyFileSystemWatchcher(string path, string filter, NotifyFilters notifyFilters)
         {
-            this.filter = new Regex("^" + Regex.Escape(filter).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase);
+            this.filter = CommonFile.WildcardRegex(filter);
             watcher.Filter = "*";
             watcher.NotifyFilter = notifyFilters;
             watcher.IncludeSubdirectories = false;

@@ -23,7 +23,8 @@ namespace WINAPI
 
         /// <summary>
         /// Sets the Windows clock to the local time dt; false when Windows refuses (no right to
-        /// change the time). Where there is no kernel32 (Mono on Linux) the call throws.
+        /// change the time). Under Mono on Linux kernel32's SetLocalTime comes from the preloaded
+        /// stubs/clockshim, which leaves the clock alone.
         /// </summary>
         public static bool SetSysTime(DateTime dt)
         {

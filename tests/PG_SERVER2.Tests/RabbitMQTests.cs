@@ -96,6 +96,16 @@ namespace PG_SERVER2.Tests
         }
 
         [Fact]
+        public void DateTimeSetIsEchoedAndABadTimeGetsAnEmptyReply()
+        {
+            JObject reply = JObject.Parse(Request("DateTimeSet", new JObject { ["DateTime"] = "20261214090000" }));
+            Assert.Equal("DateTimeSet", (string)reply["Header"]["MessageName"]);
+            Assert.Equal("Gamma", (string)reply["Header"]["UserId"]);
+            Assert.Equal("20261214090000", (string)reply["Body"]["DateTime"]);
+            Assert.Equal("", Request("DateTimeSet", new JObject { ["DateTime"] = "2026-12-14 09:00" }));
+        }
+
+        [Fact]
         public void AlarmReportReachesTheHost()
         {
             bool warn = FormMain.configvalue.EnWarning2EQ;

@@ -220,13 +220,16 @@ namespace PG_SERVER2
         }
 
         /// <summary>
-        /// 扫描PG: the driver's IP list dialog, then the PG table follows it
+        /// 扫描PG: the driver's IP list dialog, then the PG table follows it and the PGs are opened again
+        /// (the table's PGs are made anew)
         /// </summary>
         private void ScanPG()
         {
             string[] ips = ConnManger.ScanPG();
+            ConnManger.ClosePG();
             ConnManger.dtAddIPs(ips);
             ConnManger.dtSaveXML();
+            ConnManger.OpenPG();
         }
 
         /// <summary>

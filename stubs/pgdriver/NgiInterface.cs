@@ -52,6 +52,7 @@ namespace NgiDrivers
             MinimizeBox = false;
 
             textIPs.Multiline = true;
+            textIPs.AcceptsReturn = true;
             textIPs.ScrollBars = ScrollBars.Vertical;
             textIPs.Location = new Point(10, 10);
             textIPs.Size = new Size(280, 260);

@@ -126,11 +126,11 @@ namespace PG_SERVER2.RabbitMQ
         /// <param name="Password"></param>
         public AVIProtocolMQ(string Host, string VirtualHost, string UserName, string Password) : base(Host, VirtualHost, UserName, Password)
         {
-            // Handlers are registered only if the bus is connected at construction. A later
-            // reconnect does not register them again.
+            // Handlers are registered whether or not the bus is connected yet: the registration waits for the
+            // connection up to its timeout.
+            RegisterResponse();
             if (IsConnected)
             {
-                RegisterResponse();
                 LogStorage.Logs.Add(LogLevel.INFO, "Rabbit_MQ Connected!");
             }
             else
@@ -152,6 +152,8 @@ namespace PG_SERVER2.RabbitMQ
             }
             catch (Exception ex)
             {
+                // called from the constructor, before anyone subscribes to MsgEvent or ErrorEvent
+                LogStorage.Logs.Add(LogLevel.Error, "注册回复请求失败 " + ex);
                 MsgEvent?.Invoke(ex.ToString());
                 ErrorEvent?.Invoke("注册回复请求失败");
             }
@@ -164,7 +166,7 @@ namespace PG_SERVER2.RabbitMQ
         public async void SendData(JsonMessage info)
         {
             // Every call is logged, including when the bus is disconnected and nothing is sent.
-            LogStorage.Logs.Add(LogLevel.INFO, "Rabbit_MQ ACK:" + info);
+            LogStorage.Logs.Add(LogLevel.INFO, "Rabbit_MQ ACK:" + JsonConvert.SerializeObject(info));
             string data = "";
             try
             {

@@ -1,4 +1,8 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using System.Linq;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -118,6 +122,38 @@ namespace PG_SERVER2.Tests
             finally
             {
                 FormMain.configvalue.EnWarning2EQ = warn;
+            }
+        }
+
+        [Fact]
+        public void CommandsAreAnsweredWhenTheBrokerComesUpAfterTheStart()
+        {
+            // a port that refuses at the start, then forwards to the broker
+            TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            int port = ((IPEndPoint)proxy.LocalEndpoint).Port;
+            proxy.Stop();
+            proxy = new TcpListener(IPAddress.Loopback, port);
+            AVIProtocolMQ late = new AVIProtocolMQ("127.0.0.1:" + port, "/", "guest", "guest");
+            try
+            {
+                late.RecipeInquireEvent += (JsonMessage info, ref string returnData) => returnData = "late";
+                proxy.Start();
+                Task.Run(() =>
+                {
+                    while (true)
+                    {
+                        TcpClient a = proxy.AcceptTcpClient(), b = new TcpClient("127.0.0.1", 5672);
+                        a.GetStream().CopyToAsync(b.GetStream());
+                        b.GetStream().CopyToAsync(a.GetStream());
+                    }
+                });
+                Assert.Contains("late", Enumerable.Range(0, 6).Select(i => { Thread.Sleep(1000); return Request("RecipeInquire", new JObject { ["StageID"] = "1-1" }); }).ToList());
+            }
+            finally
+            {
+                late.Close();
+                proxy.Stop();
             }
         }
     }

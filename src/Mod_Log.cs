@@ -524,7 +524,7 @@ namespace PG_SERVER2
         /// <summary>
         /// The dataset must contain a "Gamma" table of results keyed by [Name] and a "DVList"
         /// table. In DVList, column 0 is the DV name prefix and column 1 is the pattern name. The
-        /// method returns false if either table is missing.
+        /// method returns false if the dataset or either table is missing.
         /// </summary>
         public bool MakeDV(DataSetRecipe DataSetPGPatternList, string strTestResult, DateTime datetime, string strPanelID)
         {
@@ -549,6 +549,8 @@ namespace PG_SERVER2
                     return false;
                 }
             }
+            else
+                return false;
             Func<string, DataRow[]> selectDataRow = (string PatternName) =>
             {
                 DataRow[] rs = null;

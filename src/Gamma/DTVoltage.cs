@@ -71,9 +71,10 @@ namespace PG_SERVER2.Gamma
                         string RecipeFileName = Path.ChangeExtension(VoltageFileName, "xmlRecipe");
                         ImportDefaultVoltageFromRecipe(RecipeFileName);
                     }
-                    // This is set after the import. The import also sets the file name itself (as
-                    // the recipe path with an XMLVoltage extension) so its own save can run.
-                    this.VoltageFileName = VoltageFileName;
+                    // This is set after the import, and only when the file is there: read above or
+                    // written by the import's own save. After a failed import nothing is saved, so
+                    // an empty set never takes the recipe's place next time.
+                    if (File.Exists(VoltageFileName)) this.VoltageFileName = VoltageFileName;
                 }
                 catch (Exception ex)
                 {
@@ -169,13 +170,17 @@ namespace PG_SERVER2.Gamma
                 }
 
                 dt = ds.Tables["dtPreVoltage"];
-                dt.Rows.Clear();
+                lock (dt.Rows.SyncRoot)
+                {
+                    dt.Rows.Clear();
+                }
 
                 SRGBVoltageData CurrentData = new SRGBVoltageData();
                 int whiteBalanceOKCnt = 0;
 
-                // This records a zero sample under the name "NULL", which also creates a "NULL"
-                // config row if one does not exist yet.
+                // The "NULL" config row is written with the new depth first, so the depth is kept
+                // even when no pattern has a config row yet; then a zero sample is recorded under it.
+                WritePatternInfo("NULL", PG.BalanceColor.RGB, depth, 0);
                 AddDtPreVoltage("NULL", ref CurrentData, ref whiteBalanceOKCnt);
             }
 
@@ -420,6 +425,7 @@ namespace PG_SERVER2.Gamma
                     if (dtGamma == null)
                     {
                         LogStorage.Logs.Add(LogLevel.Error, RecipeFileName + "格式不正确,没有Gamma数据");
+                        VoltageFileName = string.Empty;
                         return;
                     }
 
@@ -441,7 +447,7 @@ namespace PG_SERVER2.Gamma
                     {
                         // Each Gamma row names a .Pattern file in the recipe's folder, and its
                         // CHECKType must be a BalanceColor member name, otherwise the import stops
-                        // at that row and is logged.
+                        // at that row and is logged, and the half-filled set is not saved.
                         string PatternFileName = RootPath + "\\" + dr["Name"].ToString() + ".Pattern";
 
                         string strBalanceColor = dr["CHECKType"].ToString();
@@ -456,6 +462,7 @@ namespace PG_SERVER2.Gamma
                 }
                 catch (Exception ex)
                 {
+                    VoltageFileName = string.Empty;
                     LogStorage.Logs.Add(LogLevel.Error, ex.ToString());
                 }
 
@@ -614,9 +621,9 @@ namespace PG_SERVER2.Gamma
             {
                 DataTable dt = ds.Tables["dtVoltage"];
                 SRGBVoltageData ret = default(SRGBVoltageData);
-                // This locks the column collection, whereas the other methods lock dt.Rows, so the
-                // two do not exclude each other.
-                lock (dt.Columns.SyncRoot)
+                // The same row lock as the other methods, so a recipe import on another thread
+                // does not add rows while this one selects or adds.
+                lock (dt.Rows.SyncRoot)
                 {
                     string restrice = string.Format("[Name]='{0}'", PatternName);
                     DataRow[] drs = dt.Select(restrice);

@@ -27,7 +27,8 @@ namespace PG_SERVER2.PGHOST
         public string strSheetName = string.Empty;
 
         /// <summary>
-        /// Date-derived file prefix of the last save; a change starts a new day's counts.
+        /// Date-derived file prefix of the day loaded or last saved; a change starts a new day's
+        /// counts.
         /// </summary>
         string strPreDate = string.Empty;
 
@@ -75,6 +76,8 @@ namespace PG_SERVER2.PGHOST
                             InitDefaultRows();
                         }
                     }
+                    // The rows now hold this day's counts, so its first save adds to them.
+                    DBCSVFile.GetLogDate(DateTime.Now, string.Empty, out _, out _, out strPreDate);
                 }
             }
             catch (Exception e)

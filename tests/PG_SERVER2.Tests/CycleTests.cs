@@ -88,6 +88,39 @@ namespace PG_SERVER2.Tests
         }
 
         [Fact]
+        public void LearnedVoltageAveragesTheLastSamplesOfTheChosenDepth()
+        {
+            Gamma.DTVoltage voltages = new Gamma.DTVoltage();
+            voltages.MaxCount = 2;
+            voltages.AddPatternVoltage(Path.Combine(Path.GetDirectoryName(ProgramFixture.RecipeFile), "W.pattern"), pgdriver.PGDriver.BalanceColor.WHITE);
+            int count = 0;
+            foreach (float v in new[] { 5f, 6f, 7f })
+                voltages.UpdateNewVoltage2File("W", new CommonLib.Gamma.SRGBVoltageData(v, v, v), ref count);
+            // the first sample has left the average of the last two
+            Assert.Equal(2, count);
+            Assert.Equal(6.5f, voltages.Get1stRGB("W").dbR);
+        }
+
+        [Fact]
+        public void VoltagesOfARecipeNotThereYetAreImportedOnceItIs()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "voltage-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string file = Path.Combine(dir, "EXAMPLE.XMLVoltage");
+                // the white balance's save of a set whose recipe could not be read
+                new Gamma.DTVoltage(file).SaveDt2XML();
+                File.Copy(ProgramFixture.RecipeFile, Path.ChangeExtension(file, "xmlRecipe"));
+                Assert.Equal(4, new Gamma.DTVoltage(file).dtVoltage.Rows.Count);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void HeartbeatIsAnsweredOnce()
         {
             int mark = program.Bench.Lines.Count;

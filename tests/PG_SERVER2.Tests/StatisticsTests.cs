@@ -54,5 +54,28 @@ namespace PG_SERVER2.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ARestartTheSameDayKeepsTheCountsOfItsWorkbook()
+        {
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            DateTime now = DateTime.Now;
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "产能LOG", now.ToString("yyyy"), now.ToString("yyyy-MM"), now.ToString("yyyy-MM-dd") + "_重启.xls");
+            try
+            {
+                new DataTableGammaSumLog { GammaLogFileName = "_重启.xls" }.SaveStatisticsInfo(enumCHKType.enumChkOK, "1-1", now);
+                // started again: the day's workbook is loaded, then one more panel is counted
+                DataTableGammaSumLog sum = new DataTableGammaSumLog { GammaLogFileName = "_重启.xls" };
+                sum.Load();
+                sum.SaveStatisticsInfo(enumCHKType.enumChkFail, "1-1", now);
+                DataRow stage = sum.Select("平台编号='1-1'")[0];
+                Assert.Equal(2, Convert.ToInt32(stage["生产总数"]));
+                Assert.Equal(1, Convert.ToInt32(stage["调节成功数量"]));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

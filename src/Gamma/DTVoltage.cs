@@ -434,7 +434,10 @@ namespace PG_SERVER2.Gamma
 
                     // The import replaces all per-pattern voltages, config rows and stored samples
                     // rather than merging them with existing data.
-                    dt1.Rows.Clear();
+                    lock (dt1.Rows.SyncRoot)
+                    {
+                        dt1.Rows.Clear();
+                    }
                     DataTable dt2 = ds.Tables["dtConfig"];
                     dt2.Rows.Clear();
 

@@ -129,7 +129,7 @@ namespace PG_SERVER2.INST
             }
         }
         #endregion
-        public void Dispose()
+        public override void Dispose()
         {
             Dispose(true);
         }

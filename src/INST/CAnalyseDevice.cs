@@ -59,7 +59,7 @@ namespace PG_SERVER2.INST
         }
 
         #region Dispose Member
-        public void Dispose()
+        public virtual void Dispose()
         {
         }
         #endregion

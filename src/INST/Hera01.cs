@@ -105,6 +105,9 @@ namespace PG_SERVER2.INST
         public  bool InitSYNCConnect()
         {
             bool bRslt = false;
+            // Connect threads and reads take turns on the one client, so concurrent connects
+            // cannot replace it under each other.
+            lock (lockObject)
             try
             {
                 string strSend = string.Empty;
@@ -116,8 +119,9 @@ namespace PG_SERVER2.INST
                     return true;
                 }
 
-                // A new client is created for every connection attempt because a closed TcpClient
-                // cannot be reused.
+                // The previous client is closed and a new one created for every connection attempt,
+                // because a closed TcpClient cannot be reused.
+                tcpclnt.Close();
                 tcpclnt = new System.Net.Sockets.TcpClient();//在此处只进行了一次TcpClient实例化。如果频繁实例化，会在实例化点，引起处理器占用飙高。
                 SetAppState(AppState.Starting);
                 tcpclnt.ReceiveTimeout = 20000;
@@ -184,8 +188,8 @@ namespace PG_SERVER2.INST
                 lock (lockObject)
                 {
                     string strCommand = ":meas:Yxy 0\\n";
-                    // A reconnect started from here runs asynchronously, so this read usually
-                    // returns false and a later call finds the connection ready.
+                    // A reconnect started from here runs asynchronously once this read has
+                    // returned false, so a later call waits for it and finds the connection ready.
                     if (!tcpclnt.Connected) InitConnect();
                     if (tcpclnt.Connected)
                     {
@@ -253,7 +257,7 @@ namespace PG_SERVER2.INST
             AddMsg("Hera " + Tag + "色度分析仪 Dispose " , 2);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Dispose(true);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using PG_SERVER2.INST;
@@ -27,7 +28,7 @@ namespace PG_SERVER2.Tests
                 "strHera01_1_1IP", "strHera01_1_2IP", "strHera01_2_1IP", "strHera01_2_2IP",
             };
             readonly string dir = Path.Combine(Path.GetTempPath(), "analyser-" + Guid.NewGuid().ToString("N"));
-            readonly BenchProcess bench;
+            BenchProcess bench;
             bool gone;
             public readonly pgdriver.PGDriver PG = new pgdriver.PGDriver();
 
@@ -90,6 +91,15 @@ namespace PG_SERVER2.Tests
                 gone = true;
                 bench.Dispose();
                 Thread.Sleep(500);
+            }
+
+            /// <summary>
+            /// Brings the bench back, its panels dark
+            /// </summary>
+            public void Back()
+            {
+                bench = new BenchProcess(dir);
+                gone = false;
             }
 
             public void Dispose()
@@ -159,6 +169,27 @@ namespace PG_SERVER2.Tests
             {
                 AssertLit(main, flex);
                 FailsDarkAndGone(bench, main);
+            });
+        }
+
+        /// <summary>
+        /// Reads while the bench is gone each start a reconnect; once it is back, the driver holds one connection
+        /// </summary>
+        [Fact]
+        public void Hera01ReconnectsOnceWhenTheBenchIsBack()
+        {
+            Run("Hera01", i => new Hera01("127.0.0." + (21 + i)), (bench, main, flex) =>
+            {
+                double[] xyL = new double[3];
+                bench.Gone();
+                ProgramFixture.WaitUntil(() => !main.ReadLxy(ref xyL) && !main.Connected, 5000);
+                bench.Back();
+                for (int i = 0; i < 50; i++)
+                    main.ReadLxy(ref xyL);
+                ProgramFixture.WaitUntil(() => main.Connected, 10000);
+                Thread.Sleep(500);
+                // established connections to 127.0.0.21:10001, seen from the driver's side
+                Assert.Equal(1, File.ReadAllLines("/proc/net/tcp").Count(l => l.Contains(" 1500007F:2711 01 ")));
             });
         }
 

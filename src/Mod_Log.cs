@@ -352,8 +352,10 @@ namespace PG_SERVER2
             }
             catch (Exception ex)
             {
-                // On any exception, Connected keeps whatever value it had when the exception was
-                // thrown. If the port opened and a later command failed, Connected is still true.
+                // On any exception the port is closed again, so a failed setup reads as not
+                // connected and the next InitConnect starts over.
+                serPort?.Close();
+                Connected = false;
                 SetAppState(INST.CAnalyseDevice.AppState.Error);
                 LogStorage.Logs.Add(LogLevel.DEBUG, ex.Message + ex.StackTrace);
                 var msg = "CA410 " + Tag + "\n" + ex.Message + "\n" + ex.StackTrace;

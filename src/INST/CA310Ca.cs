@@ -57,7 +57,6 @@ namespace PG_SERVER2.INST
         {
             try
             {
-                List<Char> lsProbeChar = new List<char>();
                 if (DicCA310Ca.Count == 0)
                 {
                     objCa200 = new CA200SRVRLib.Ca200();
@@ -70,10 +69,9 @@ namespace PG_SERVER2.INST
                         CA310Ca objInst = new CA310Ca();
                         CA200SRVRLib.Ca pca = objCa200.Cas[HostId];
 
-                        // Probe numbers 1..Count are stored as their first digit character.
-                        // lsProbeChar is created once outside the host loop, so every host shares
-                        // the same list and the count keeps growing: two hosts with 2 probes each
-                        // give counts of 2 and then 4.
+                        // Probe numbers 1..Count are stored as their first digit character, in a
+                        // list of each host's own.
+                        List<Char> lsProbeChar = new List<char>();
                         for (int k = 1; k < pca.Probes.Count + 1; k++)
                         {
                             lsProbeChar.Add(k.ToString()[0]);

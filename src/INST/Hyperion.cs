@@ -296,7 +296,7 @@ namespace PG_SERVER2.INST
                 {
                     while (receiveFinished)
                     {
-                        receivedCount = serPort.Read(defMessageReceive, ret_value, 50);  //在这加了一个参数pos，相当于让数组每次从第 pos位开始向屋里填充值。这样就解决了只能读出最后一个值的问题
+                        receivedCount = serPort.Read(defMessageReceive, ret_value, Math.Min(50, defMessageReceive.Length - ret_value));  //在这加了一个参数pos，相当于让数组每次从第 pos位开始向屋里填充值。这样就解决了只能读出最后一个值的问题
                         ret_value = ret_value + receivedCount;
                         if (ret_value > defMessageReceive.Count() - 20)
                             break;

@@ -193,10 +193,9 @@ namespace PG_SERVER2.INST
             {
                 if (bConnected)
                 {
-                    // Failures inside ReadLxy1 that return early do not throw. In that case this
-                    // still reports true and Lxy keeps whatever the caller passed in.
-                    ReadLxy1(ref Lxy);
-                    rslt = true;
+                    // Failures inside ReadLxy1 that return early do not throw; it returns false
+                    // then, and Lxy keeps whatever the caller passed in.
+                    rslt = ReadLxy1(ref Lxy);
                 }
             }
             catch (Exception er)
@@ -210,9 +209,9 @@ namespace PG_SERVER2.INST
         /// Sends autorange, the factory spectral bandwidth setting, then a measure command, and
         /// reads the reply. The order matters because the settings must be in place before
         /// ":meas:xyz" triggers the measurement. The array must hold at least 3 elements and
-        /// receives x, y and Y, in that order.
+        /// receives x, y and Y, in that order. Returns false when a write or the read fails.
         /// </summary>
-        public void ReadLxy1(ref double [] bRefresh)
+        public bool ReadLxy1(ref double [] bRefresh)
         {
             System.Text.StringBuilder cmd = new StringBuilder();
             Byte[] defMessageReceive = new Byte[4096];
@@ -229,7 +228,7 @@ namespace PG_SERVER2.INST
             {
                 AdmesyLibError(statusWrite);
                 LogStorage.Logs.Add(LogLevel.Error, "usbtmc_write1 Error!");
-                return;
+                return false;
             }
 
 
@@ -239,7 +238,7 @@ namespace PG_SERVER2.INST
             {
                 AdmesyLibError(statusWrite);
                 LogStorage.Logs.Add(LogLevel.Error, "usbtmc_write2 Error!");
-                return;
+                return false;
             }
 
 
@@ -250,7 +249,7 @@ namespace PG_SERVER2.INST
             {
                 AdmesyLibError(statusWrite);
                 LogStorage.Logs.Add(LogLevel.Error, "usbtmc_write4 Error!");
-                return;
+                return false;
             }
 
 
@@ -261,7 +260,7 @@ namespace PG_SERVER2.INST
             {
                 AdmesyLibError(statusWrite);
                 LogStorage.Logs.Add(LogLevel.Error, "usbtmc_write5 Error!");
-                return;
+                return false;
             }
 
 
@@ -277,6 +276,7 @@ namespace PG_SERVER2.INST
             bRefresh[0] = mYxy.x;
             bRefresh[1] = mYxy.y;
             bRefresh[2] = mYxy.YY;
+            return true;
         }
         #region This is the error messages related to libusbtmc-1.0.dll
         /// <summary>

@@ -35,10 +35,10 @@ internal class ThreadInst
 
 	public void StartCapture()
 	{
+		m_EventEndFlag.Reset();
+		m_EventWaitFlag.Reset();
 		Thread thread = new Thread(delegate ()
 		{
-			m_EventEndFlag.Reset();
-			m_EventWaitFlag.Reset();
 			CommonLib.LOG.LogStorage.Logs.Add(CommonLib.LOG.LogLevel.INFO, $"Hera {Inst.Tag}捕获线程开始!");
 			// Paces reads at about 33 ms plus read time, and ends as soon as stop is requested.
 			while (!m_EventWaitFlag.WaitOne(33))

@@ -343,14 +343,14 @@ namespace PG_SERVER2.PGHOST
         /// <param name="XmlRecipeFileName"></param>
         public void Download(string XmlRecipeFileName)
         {
-            // Runs on a background thread. m_EventEndFlag is reset for the whole download and set
+            // Runs on a background thread. m_EventEndFlag is reset before the thread starts and set
             // in finally, so a waiter resumes after success, failure or exception alike;
             // EventDoAction also fires in every case.
+            m_EventEndFlag.Reset();
             Thread t = new Thread(new ThreadStart(() =>
             {
                 try
                 {
-                    m_EventEndFlag.Reset();
                     string strPatternDirectory = Path.GetDirectoryName(XmlRecipeFileName);
                     // This local hides the RecipeName property; the name is written directly with
                     // WriteRecipeName.
@@ -748,7 +748,7 @@ namespace PG_SERVER2.PGHOST
         /// The order of each field list is the column order of the DFS and CSV files built in
         /// SaveDFS. Only the customers listed here can save a DFS file.
         /// </summary>
-        static Dictionary<string, string[]> dicCustomer = new Dictionary<string, string[]>(0) { { "V2", strFieldNamesV2 }, { "t4", strFieldNames_t4 } };
+        static Dictionary<string, string[]> dicCustomer = new Dictionary<string, string[]>(0) { { "V2", strFieldNamesV2 }, { "V3", strFieldNamesV3 }, { "t4", strFieldNames_t4 } };
 
 
         //SD发给MES的数据   键为自定义表格的标题  值为dtgamma中的列名
@@ -934,8 +934,8 @@ namespace PG_SERVER2.PGHOST
                 glXMLPatternsListFileName = XMLPatternListFileName;
 
                 #region 检查必须添加表
-                // All seven tables must be present. A missing one throws, and the catch below only
-                // logs it.
+                // All seven tables must be present. A missing one throws, and the catch below logs it
+                // and returns false.
                 string[] strTableNameFC = new string[] { "Manual", "TP", "AOI", "Mura", "Gamma", "Align", "PGPattern" };
                 List<string> strExitsTableArray = new List<string>(8);
                 foreach (System.Data.DataTable table in this.DataSetPGPatternList.Tables)
@@ -968,8 +968,9 @@ namespace PG_SERVER2.PGHOST
             catch (Exception e)
             {
                 LOG.LogStorage.Logs.Add(LOG.LogLevel.ERROR, e.ToString());
+                return false;
             }
-            // Errors are logged and not rethrown; the result is true in every case.
+            // Errors are logged and not rethrown; the result is false after an error.
             return true;
         }
 
@@ -1217,6 +1218,7 @@ namespace PG_SERVER2.PGHOST
             }
             catch (Exception ex)
             {
+                RetVal = false;
                 if (!CommonLib.Debug.Debugger.isInDebug())
                     LOG.LogStorage.Logs.Add(LOG.LogLevel.ERROR, this.TagName + ex.Message + ex.Source);
             }

@@ -806,7 +806,8 @@ namespace PG_SERVER2.PGHOST
                     PGHost.ClearGammaDefaultVoltage();
                     foreach (PGHost pgHost in DicPGHost.Values)
                     {
-                        pgHost.LoadPGPatternList(XMLRecipeFileName);
+                        if (!pgHost.LoadPGPatternList(XMLRecipeFileName))
+                            throw new Exception(XMLRecipeFileName + " 载入失败");
                     }
                 }
                 else
@@ -818,6 +819,7 @@ namespace PG_SERVER2.PGHOST
             catch (Exception e)
             {
                 AddMsg(e.ToString(), 0);
+                throw;
             }
         }
         /// <summary>
@@ -1372,7 +1374,7 @@ namespace PG_SERVER2.PGHOST
                         ClientInfo clientInfo = extra.Get(connId);
                         HandleResult result = ProcessReceive(connId, Encoding.Default.GetBytes(strBytes), iLen, clientInfo);
                         pointindex = pointindex + headSize + len + EndSize;
-                        if (headSize + len + EndSize == iLen)
+                        if (pointindex == totalLen)
                         {
                             Byte[] bb = null;
                             dic.TryRemove(connId, out bb);

@@ -88,6 +88,30 @@ namespace PG_SERVER2.Tests
         }
 
         [Fact]
+        public void V3CustomerSavesItsDFS()
+        {
+            ConfigValue cfg = FormMain.configvalue;
+            string[] customers = cfg.Customers;
+            var pg = program.PG("1-2");
+            string panel = pg.strPanelID;
+            try
+            {
+                // a customer added to Config.XML's list, as InitDic asks
+                cfg.Customers = new[] { "V2", "t4", "V3" };
+                cfg.Customer = "V3";
+                pg.strPanelID = "CELLV3";
+                Assert.True(pg.SaveDFS());
+                Assert.Contains("GAMMA_IMAGE_NAME:W", File.ReadAllText(pg.DFSLocalPath));
+            }
+            finally
+            {
+                cfg.Customer = "V2";
+                cfg.Customers = customers;
+                pg.strPanelID = panel;
+            }
+        }
+
+        [Fact]
         public void HeartbeatIsAnsweredOnce()
         {
             int mark = program.Bench.Lines.Count;

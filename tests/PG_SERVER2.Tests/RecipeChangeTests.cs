@@ -56,6 +56,24 @@ namespace PG_SERVER2.Tests
         }
 
         [Fact]
+        public void RecipeThatFailsToLoadIsNotDownloaded()
+        {
+            // a Gamma row with a check type the driver doesn't know
+            string bad = Path.Combine(Path.GetDirectoryName(ProgramFixture.RecipeFile), "BADCHECK.xmlRecipe");
+            File.WriteAllText(bad, File.ReadAllText(ProgramFixture.RecipeFile).Replace("<CHECKType>RED</CHECKType>", "<CHECKType>PINK</CHECKType>"));
+            try
+            {
+                UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(bad));
+                Assert.Equal("EXAMPLE", program.PG("1-1").RecipeName);
+            }
+            finally
+            {
+                UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(ProgramFixture.RecipeFile));
+                File.Delete(bad);
+            }
+        }
+
+        [Fact]
         public void RecipeChangeFromTheEQ()
         {
             ConfigValue cfg = FormMain.configvalue;

@@ -23,7 +23,29 @@ namespace PG_SERVER2.Tests
         }
 
         /// <summary>
-        /// One request frame (01 01 00 "PG" len16 json 02), one reply frame back
+        /// One request frame: 01 01 00 "PG" len16 json 02
+        /// </summary>
+        static byte[] Frame(string id, string cmd, string data = "", int station = 2)
+        {
+            byte[] json = Encoding.Default.GetBytes(new JObject { ["ID"] = id, ["STATION_ID"] = station, ["CMD"] = cmd, ["Data"] = data }.ToString());
+            MemoryStream frame = new MemoryStream();
+            frame.Write(new byte[] { 1, 1, 0, (byte)'P', (byte)'G', (byte)(json.Length & 0xFF), (byte)(json.Length >> 8) }, 0, 7);
+            frame.Write(json, 0, json.Length);
+            frame.WriteByte(2);
+            return frame.ToArray();
+        }
+
+        static JObject Reply(NetworkStream s)
+        {
+            byte[] head = EqLinkTests.ReadExactly(s, 7);
+            Assert.Equal("PG", Encoding.ASCII.GetString(head, 3, 2));
+            byte[] body = EqLinkTests.ReadExactly(s, head[5] | head[6] << 8);
+            Assert.Equal(2, EqLinkTests.ReadExactly(s, 1)[0]);
+            return JObject.Parse(Encoding.Default.GetString(body));
+        }
+
+        /// <summary>
+        /// One request frame, one reply frame back
         /// </summary>
         static JObject Ask(string id, string cmd, string data = "", int station = 2)
         {
@@ -31,17 +53,28 @@ namespace PG_SERVER2.Tests
             {
                 NetworkStream s = client.GetStream();
                 s.ReadTimeout = 15000;
-                byte[] json = Encoding.Default.GetBytes(new JObject { ["ID"] = id, ["STATION_ID"] = station, ["CMD"] = cmd, ["Data"] = data }.ToString());
-                MemoryStream frame = new MemoryStream();
-                frame.Write(new byte[] { 1, 1, 0, (byte)'P', (byte)'G', (byte)(json.Length & 0xFF), (byte)(json.Length >> 8) }, 0, 7);
-                frame.Write(json, 0, json.Length);
-                frame.WriteByte(2);
-                s.Write(frame.ToArray(), 0, (int)frame.Length);
-                byte[] head = EqLinkTests.ReadExactly(s, 7);
-                Assert.Equal("PG", Encoding.ASCII.GetString(head, 3, 2));
-                byte[] body = EqLinkTests.ReadExactly(s, head[5] | head[6] << 8);
-                Assert.Equal(2, EqLinkTests.ReadExactly(s, 1)[0]);
-                return JObject.Parse(Encoding.Default.GetString(body));
+                byte[] frame = Frame(id, cmd, data, station);
+                s.Write(frame, 0, frame.Length);
+                return Reply(s);
+            }
+        }
+
+        [Fact]
+        public void FramesSplitAcrossReadsAreEachAnswered()
+        {
+            byte[] frame = Frame("1-1", "RecipeInquire");
+            using (TcpClient client = new TcpClient("127.0.0.1", 7000) { NoDelay = true })
+            {
+                NetworkStream s = client.GetStream();
+                s.ReadTimeout = 15000;
+                // a frame's head, then its tail with the next frame's head (one frame long), then that frame's tail
+                foreach (byte[] part in new[] { frame.Take(10), frame.Skip(10).Concat(frame.Take(10)), frame.Skip(10) }.Select(p => p.ToArray()))
+                {
+                    s.Write(part, 0, part.Length);
+                    Thread.Sleep(300);
+                }
+                Assert.Equal("EXAMPLE", (string)Reply(s)["Data"]);
+                Assert.Equal("EXAMPLE", (string)Reply(s)["Data"]);
             }
         }
 

@@ -1080,7 +1080,7 @@ namespace PG_SERVER2.PGHOST
                             && (OldOCPArgs.OCPEvent[r * col + c] & (1 << i)) == 0)//上次没有异常
                         {
                             var str = this.TagName + "   " + (r + 1) +
-                                "层PG  " + (c * Marshal.SizeOf(typeof(uint)) + i + 1) +
+                                "层PG  " + (c * Marshal.SizeOf(typeof(uint)) * 8 + i + 1) +
                                 "通道发生OCP过流事件,当前Pattern " + strPatternName;
                             LOG.LogStorage.Logs.Add(LOG.LogLevel.WARN, str);
                             bOCP = true;
@@ -1089,7 +1089,7 @@ namespace PG_SERVER2.PGHOST
                               && (OldOCPArgs.OCPEvent[r * col + c] & (1 << i)) != 0)//上次有异常
                         {
                             var str = this.TagName + "   " + (r + 1) +
-                                              "层PG  " + (c * Marshal.SizeOf(typeof(uint)) + i + 1) +
+                                              "层PG  " + (c * Marshal.SizeOf(typeof(uint)) * 8 + i + 1) +
                                               "通道OCP事件解除,当前Pattern " + strPatternName;
                             LOG.LogStorage.Logs.Add(LOG.LogLevel.WARN, str);
                         }
@@ -2515,13 +2515,13 @@ namespace PG_SERVER2.PGHOST
                     }
                 }
                 int cbSize2 = Marshal.SizeOf(packJNCD);
+                bokJNCD = true;
             }
             catch (Exception exp)
             {
                 LOG.LogStorage.Logs.Add(LOG.LogLevel.ERROR, exp.Message + exp.StackTrace);
             }
-            // Returns true even when an exception was logged above.
-            bokJNCD = true;
+            // Returns false when an exception was logged above.
             return bokJNCD;
 
         }
@@ -2560,7 +2560,7 @@ namespace PG_SERVER2.PGHOST
             {
                 throw new Exception(string.Format("客户类型 {0} 尚未定义,请在Config.XML中定义", customer));
             }
-            lock (dicDFSResult)
+            lock (DicNamePair)
             {
                 // The three maps and KValue are static and built only while dicDFSResult is empty.
                 // They therefore reflect the customer and K value seen on the first call in the

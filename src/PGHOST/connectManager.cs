@@ -935,6 +935,7 @@ namespace PG_SERVER2.PGHOST
                 ClosePG(StageID);//一个PG只能由一个连接
                 if (DicPGHost.ContainsKey(StageID))
                 {
+                    DicPGHost[StageID].m_EventStateUpdate -= OnEventStateUpdate;
                     DicPGHost[StageID].m_EventStateUpdate += OnEventStateUpdate;
                     string strMACAloha = "00-00-00-00-00-00";
                     string strMac = "00-00-00-00-00-00";
@@ -1000,6 +1001,7 @@ namespace PG_SERVER2.PGHOST
                     {
                         AddMsg("PG " + p1.Key + " 离线,请检查网线或者PG", WARNING);
                     }
+                    p1.Value.m_EventStateUpdate -= OnEventStateUpdate;
                     p1.Value.m_EventStateUpdate += OnEventStateUpdate;
                 }
             }
@@ -1548,6 +1550,7 @@ namespace PG_SERVER2.PGHOST
             }
             catch (Exception e1)
             {
+                txAck.ErrorCode = e1.Message;
                 Debug.WriteLine(e1.Message);
                 AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
             }
@@ -1667,6 +1670,7 @@ namespace PG_SERVER2.PGHOST
                             }
                             catch (Exception e1)
                             {
+                                txAck.ErrorCode = e1.Message;
                                 AddMsg(e1.Message + e1.StackTrace, 0);
                             }
                             break;
@@ -1803,6 +1807,7 @@ namespace PG_SERVER2.PGHOST
             }
             catch (Exception e1)
             {
+                txAck.ErrorCode = e1.Message;
                 Debug.WriteLine(e1.Message);
                 AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
             }

@@ -806,7 +806,8 @@ namespace PG_SERVER2.PGHOST
                     PGHost.ClearGammaDefaultVoltage();
                     foreach (PGHost pgHost in DicPGHost.Values)
                     {
-                        pgHost.LoadPGPatternList(XMLRecipeFileName);
+                        if (!pgHost.LoadPGPatternList(XMLRecipeFileName))
+                            throw new Exception(XMLRecipeFileName + " 载入失败");
                     }
                 }
                 else
@@ -818,6 +819,7 @@ namespace PG_SERVER2.PGHOST
             catch (Exception e)
             {
                 AddMsg(e.ToString(), 0);
+                throw;
             }
         }
         /// <summary>
@@ -933,6 +935,7 @@ namespace PG_SERVER2.PGHOST
                 ClosePG(StageID);//一个PG只能由一个连接
                 if (DicPGHost.ContainsKey(StageID))
                 {
+                    DicPGHost[StageID].m_EventStateUpdate -= OnEventStateUpdate;
                     DicPGHost[StageID].m_EventStateUpdate += OnEventStateUpdate;
                     string strMACAloha = "00-00-00-00-00-00";
                     string strMac = "00-00-00-00-00-00";
@@ -998,6 +1001,7 @@ namespace PG_SERVER2.PGHOST
                     {
                         AddMsg("PG " + p1.Key + " 离线,请检查网线或者PG", WARNING);
                     }
+                    p1.Value.m_EventStateUpdate -= OnEventStateUpdate;
                     p1.Value.m_EventStateUpdate += OnEventStateUpdate;
                 }
             }
@@ -1372,7 +1376,7 @@ namespace PG_SERVER2.PGHOST
                         ClientInfo clientInfo = extra.Get(connId);
                         HandleResult result = ProcessReceive(connId, Encoding.Default.GetBytes(strBytes), iLen, clientInfo);
                         pointindex = pointindex + headSize + len + EndSize;
-                        if (headSize + len + EndSize == iLen)
+                        if (pointindex == totalLen)
                         {
                             Byte[] bb = null;
                             dic.TryRemove(connId, out bb);
@@ -1546,6 +1550,7 @@ namespace PG_SERVER2.PGHOST
             }
             catch (Exception e1)
             {
+                txAck.ErrorCode = e1.Message;
                 Debug.WriteLine(e1.Message);
                 AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
             }
@@ -1665,6 +1670,7 @@ namespace PG_SERVER2.PGHOST
                             }
                             catch (Exception e1)
                             {
+                                txAck.ErrorCode = e1.Message;
                                 AddMsg(e1.Message + e1.StackTrace, 0);
                             }
                             break;
@@ -1801,6 +1807,7 @@ namespace PG_SERVER2.PGHOST
             }
             catch (Exception e1)
             {
+                txAck.ErrorCode = e1.Message;
                 Debug.WriteLine(e1.Message);
                 AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
             }

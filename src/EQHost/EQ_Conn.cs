@@ -60,8 +60,8 @@ namespace EQHost
             /// 2 code1 ng 推动芯片后出料
             /// </summary>
             public byte inspModA;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-            public string[] resultA; //OK/NG/CI...
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 3)]
+            public string resultA; //OK/NG/CI...
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
             public byte[] workStageIDB;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 21)]
@@ -72,15 +72,15 @@ namespace EQHost
             /// 2 code1 ng 推动芯片后出料
             /// </summary>
             public byte inspModB;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-            public string[] resultB;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 3)]
+            public string resultB;
             public INSPECTRESULT_IPC2EQ_RPT(int x)
             {
                 DataOK = (byte)(0x00);
                 inspModA = (byte)(0x00);
                 inspModB = (byte)(0x00);
-                resultA = new string[] { string.Empty, string.Empty, string.Empty };
-                resultB = new string[] { string.Empty, string.Empty, string.Empty };
+                resultA = string.Empty;
+                resultB = string.Empty;
                 workStageIDA = new byte[4];
                 cellIDA = new byte[21];
                 workStageIDB = new byte[4];
@@ -616,7 +616,7 @@ namespace EQHost
                             {
 
                                 string Mes = "手动模式运行,禁止切换";
-                                Array.Copy(Encoding.Default.GetBytes(Mes), 0, SpecialMeassge, 1, Mes.Length);
+                                Array.Copy(Encoding.Default.GetBytes(Mes), 0, SpecialMeassge, 1, Math.Min(Encoding.Default.GetByteCount(Mes), SpecialMeassge.Length - 1));
                             }
                         }
                         // Reply body is 21 bytes. Byte 0 is 0 to accept or 1 to refuse, and bytes
@@ -877,12 +877,12 @@ namespace EQHost
             Array.Copy(Encoding.Default.GetBytes(classRpt.result[0].workStageID), HostR.workStageIDA, classRpt.result[0].workStageID.Length);
             Array.Copy(Encoding.Default.GetBytes(classRpt.result[0].cellID), HostR.cellIDA, classRpt.result[0].cellID.Length);
             HostR.inspModA = classRpt.result[0].inspMod;
-            // Only the first of the three result strings is filled; the others stay empty.
-            HostR.resultA[0] = classRpt.result[0].result;
+            // The result field holds 3 bytes: at most 2 characters of the result and a trailing zero.
+            HostR.resultA = classRpt.result[0].result;
             Array.Copy(Encoding.Default.GetBytes(classRpt.result[1].workStageID), HostR.workStageIDB, classRpt.result[1].workStageID.Length);
             Array.Copy(Encoding.Default.GetBytes(classRpt.result[1].cellID), HostR.cellIDB, classRpt.result[1].cellID.Length);
             HostR.inspModB = classRpt.result[1].inspMod;
-            HostR.resultB[0] = classRpt.result[1].result;
+            HostR.resultB = classRpt.result[1].result;
             return HostR;
         }
         /// <summary>
@@ -1085,7 +1085,7 @@ namespace EQHost
             byte[] Type = BitConverter.GetBytes(Pos);
             Angelmessage.AddRange(Type);
             Angelmessage.Add(Angel);
-            if (Pos < 2 && Pos > 0)
+            if (Pos <= 2 && Pos > 0)
             {
                 int i = Pos - 1;
                 InstAngleOK_RPT_Array[i].Angel = 0;
@@ -1115,8 +1115,8 @@ namespace EQHost
                 // A failed send throws, so the wait for feedback is never started.
                 throw new Exception(string.Format("发送 {0} 色分仪旋转{1}度失败!!!EQ没有联机?", Pos, Angel));
             }
-            if (!GetCurrentAngelOK(ref Angelr, Pos)) { }
-            if (Angelr != Angel) { }
+            if (!GetCurrentAngelOK(ref Angelr, Pos)) { IsAngelOKr = false; }
+            if (Angelr != Angel) { IsAngelOKr = false; }
             return IsAngelOKr;
         }
         public bool GetCurrentAngelOK(ref int Angel, int Pos)
@@ -1130,9 +1130,8 @@ namespace EQHost
                 default: throw new Exception(string.Format("Pos {0} 不符合要求!", Pos));
             }
 
-            // The event is reset before waiting, so only feedback that arrives after this call
-            // starts is counted.
-            RcvAngelEvents[i].Reset();
+            // The event was reset before the request went out, so feedback that arrives before this
+            // call starts is counted too.
             // Waits at most 15000 ms. On timeout Angel is left unchanged and false is returned.
             bool rt = RcvAngelEvents[i].WaitOne(15000);
             if (rt)

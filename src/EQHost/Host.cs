@@ -185,7 +185,7 @@ namespace EQHost
             // timer.
             bAutoConnect = false;
             TimerAutoReconnect.Enabled = false;
-            if (bConnect)
+            if (bConnect || appState == AppState.Starting)
             {
                 this.AddMsg(String.Format("{0}客户端断开{1}服务端连接", StringClientName[Convert.ToInt32(m_eClientID)], StringServerName[Convert.ToInt32(m_eServerType)]), Host.TRACE);
                 Stop();
@@ -265,10 +265,8 @@ namespace EQHost
                     SysIPCMsgProc(bufType, pBuf);
 
                     index = index + HeadSize + BodySize + 1;
-                    // This compares one frame's size with the latest chunk size, not with the
-                    // buffer. It only clears the buffer when a single frame arrived in exactly one
-                    // chunk.
-                    if ((HeadSize + BodySize + 1 ) == iLen)
+                    // The buffer is cleared when it held exactly this one frame.
+                    if ((HeadSize + BodySize + 1 ) == totalLength)
                     {
                         surplusBuffer = null;
                         totalLength = 0;
@@ -280,8 +278,8 @@ namespace EQHost
         public void SysIPCUnInit()
         {
 
-            //连接状态下关闭服务前.先断开连接
-            if (bConnect)
+            //连接或自动重连状态下关闭服务前.先断开连接
+            if (bConnect || bAutoConnect)
                 SysIPCDisconnect();
             // A short pause lets the close event finish before the handlers are detached.
             System.Threading.Thread.Sleep(20);

@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using EQHost;
 using Xunit;
 
@@ -97,6 +99,116 @@ namespace PG_SERVER2.Tests
                 Assert.Equal(22, ack.Length);
                 Assert.Equal("CELLA01/CELLB02", cells);
             }
+            conn.SysIPCUnInit();
+            eq.Stop();
+        }
+
+        /// <summary>
+        /// An EQ_Conn connected to a listener on a free port, with the listener's end of the link
+        /// </summary>
+        static EQ_Conn Link(out TcpListener eq, out System.Net.Sockets.TcpClient link)
+        {
+            eq = new TcpListener(IPAddress.Loopback, 0);
+            eq.Start();
+            EQ_Conn conn = new EQ_Conn();
+            conn.strIP = "127.0.0.1";
+            conn.iPort = (ushort)((IPEndPoint)eq.LocalEndpoint).Port;
+            Assert.True(conn.SysIPCConnect());
+            link = eq.AcceptTcpClient();
+            link.NoDelay = true;
+            link.GetStream().ReadTimeout = 5000;
+            EQ_Conn c = conn;
+            ProgramFixture.WaitUntil(() => c.bConnected, 5000);
+            return conn;
+        }
+
+        [Fact]
+        public void ReadsFramesSplitAcrossReceives()
+        {
+            EQ_Conn conn = Link(out TcpListener eq, out System.Net.Sockets.TcpClient link);
+            NetworkStream s = link.GetStream();
+            byte[] hb = Frame("HB", new byte[0]);
+            byte[] two = hb.Concat(hb).ToArray();
+            // the middle receive, one frame long, ends the first heartbeat and starts the second
+            s.Write(two, 0, 5);
+            Thread.Sleep(300);
+            s.Write(two, 5, 9);
+            Thread.Sleep(300);
+            s.Write(two, 14, 4);
+            for (int i = 0; i < 2; i++)
+            {
+                ReadFrame(s, out string cmd);
+                Assert.Equal("HB", cmd);
+            }
+            link.Close();
+            conn.SysIPCUnInit();
+            eq.Stop();
+        }
+
+        [Fact]
+        public void FlexAngleWaitTakesAnAnswerAtOnceAndReportsAWrongAngle()
+        {
+            EQ_Conn conn = Link(out TcpListener eq, out System.Net.Sockets.TcpClient link);
+            NetworkStream s = link.GetStream();
+            // the EQ answers before the program starts waiting: it goes on only a while after its CA is out
+            conn.OnAddMsgEvent += (m, l) => { if (m.StartsWith("eEQ  Send CA")) Thread.Sleep(500); };
+            for (byte turn = 0; turn < 2; turn++)
+            {
+                Task<bool> wait = Task.Run(() => conn.SendFlexInstAngel2EQ_WaitAck(45, "1-2"));
+                string cmd;
+                byte[] ca;
+                do ca = ReadFrame(s, out cmd); while (cmd != "CA");
+                // the second answer stands at another angle
+                ca[4] += turn;
+                s.Write(Frame("DA", ca), 0, 14);
+                Assert.Equal(turn == 0, wait.Result);
+            }
+            link.Close();
+            conn.SysIPCUnInit();
+            eq.Stop();
+        }
+
+        [Fact]
+        public void InspectionResultCarriesTheResultText()
+        {
+            EQ_Conn conn = Link(out TcpListener eq, out System.Net.Sockets.TcpClient link);
+            EQ_Conn.EQResult result = new EQ_Conn.EQResult();
+            result.result[0].result = "OK";
+            result.result[1].result = "NG";
+            conn.Insp_Result(EQ_Conn.ClassHostRPT2EQRPT(result));
+            // DataOK, stage[4], cell[21], mode, result[3] for A, then the same for B
+            byte[] body = ReadFrame(link.GetStream(), out string cmd);
+            Assert.Equal("IR", cmd);
+            Assert.Equal(59, body.Length);
+            Assert.Equal("OK\0", Encoding.ASCII.GetString(body, 27, 3));
+            Assert.Equal("NG\0", Encoding.ASCII.GetString(body, 56, 3));
+            link.Close();
+            conn.SysIPCUnInit();
+            eq.Stop();
+        }
+
+        [Fact]
+        public void DisconnectWhileConnectingStaysDisconnected()
+        {
+            // the EQ's accept queue is full, so the program's connect stays pending
+            TcpListener eq = new TcpListener(IPAddress.Loopback, 0);
+            eq.Start(1);
+            int port = ((IPEndPoint)eq.LocalEndpoint).Port;
+            System.Net.Sockets.TcpClient[] queued = { new System.Net.Sockets.TcpClient("127.0.0.1", port), new System.Net.Sockets.TcpClient("127.0.0.1", port) };
+            EQ_Conn conn = new EQ_Conn();
+            conn.strIP = "127.0.0.1";
+            conn.iPort = (ushort)port;
+            Assert.True(conn.SysIPCConnect());
+            Thread.Sleep(300);
+            conn.SysIPCDisconnect();
+            foreach (System.Net.Sockets.TcpClient q in queued)
+            {
+                eq.AcceptTcpClient().Close();
+                q.Close();
+            }
+            // the connect would now go through at its next try
+            Thread.Sleep(3000);
+            Assert.False(conn.bConnected);
             conn.SysIPCUnInit();
             eq.Stop();
         }

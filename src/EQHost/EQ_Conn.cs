@@ -901,6 +901,9 @@ namespace EQHost
                 hostResult.result[i].m_StrCellID = cellLoadRpt.result[i].strcellID;
                 hostResult.result[i].m_iInspectMode = cellLoadRpt.result[i].inspMOD;
                 hostResult.result[i].m_defCodeNum = 0;
+                // The result and defect codes are cleared so the slot waits for a new inspection outcome.
+                hostResult.result[i].m_StrInspectResult = string.Empty;
+                hostResult.result[i].ListmDefCode.Clear();
             }
         }
         /// <summary>

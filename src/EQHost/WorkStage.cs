@@ -107,22 +107,23 @@ namespace PG_SERVER2.EQHost
         }
 
         /// <summary>
-        /// Reading or writing this reads or writes both PG_HOST entries, so both stations must
-        /// already be assigned. The getter is true if the flag was set here or on either PG.
+        /// Reading or writing this reads or writes each assigned PG_HOST entry. The getter is true if
+        /// the flag was set here or on either PG.
         /// </summary>
         public bool bManualTest
         {
             get
             {
-                bool bFlag1 = PG_HOST[0].bManualTest;
-                bool bFlag2 = PG_HOST[1].bManualTest;
+                bool bFlag1 = PG_HOST[0] != null && PG_HOST[0].bManualTest;
+                bool bFlag2 = PG_HOST[1] != null && PG_HOST[1].bManualTest;
 
                 return M_bManualTest || bFlag2 || bFlag1;
             }
             set
             {
                 this.M_bManualTest = value;
-                PG_HOST[0].bManualTest = PG_HOST[1].bManualTest = value;
+                if (PG_HOST[0] != null) PG_HOST[0].bManualTest = value;
+                if (PG_HOST[1] != null) PG_HOST[1].bManualTest = value;
             }
         }
 
@@ -161,8 +162,9 @@ namespace PG_SERVER2.EQHost
                 if (!DicConnect2PGLink.ContainsKey(StageID))
                 {
                     CommonLib.LOG.LogStorage.Logs.Add(CommonLib.LOG.LogLevel.Error, StageID + "PG不存在,请确认PG");
-                    // A station with no linked PG is only logged. Its PG_HOST slot keeps the value
-                    // from the last cycle.
+                    // A station with no linked PG is only logged. Its PG_HOST slot is emptied so that
+                    // nothing of the last cycle's PG is reported for it.
+                    PG_HOST[i] = null;
                     continue;
                 }
 
@@ -218,7 +220,8 @@ namespace PG_SERVER2.EQHost
                     {
                         string[] lstDefect = new string[] { };
                         string StageID = this.EQResult.result[i].workStageID;
-                        PGHOST.PGHost pgHost = DicConnect2PGLink[StageID];
+                        // A station with no linked PG was not tested and keeps its empty result.
+                        if (!DicConnect2PGLink.TryGetValue(StageID, out PGHOST.PGHost pgHost)) continue;
                         string sResultTmp = pgHost.DataSetPGPatternList.DefectCodes[0];
                         lstDefect = pgHost.GetDefCode();
                         // An empty strTestResult falls back to the first recipe defect code. If
@@ -232,8 +235,7 @@ namespace PG_SERVER2.EQHost
                         this.HostResult.result[i].m_StrInspectResult = sResult;
                         this.HostResult.result[i].dtEnd = pgHost.dtPowerOFF;
                         this.HostResult.result[i].m_defCodeNum = lstDefect.Count();
-                        // AddRange appends. Defect codes from a previous cycle stay unless
-                        // ListmDefCode is cleared elsewhere.
+                        // AddRange appends to the list that the cell loading cleared.
                         this.HostResult.result[i].ListmDefCode.AddRange(lstDefect);
                     }
                     break;
@@ -242,7 +244,7 @@ namespace PG_SERVER2.EQHost
                     {
                         string[] lstDefect = new string[] { };
                         string StageID = this.EQResult.result[i].workStageID;
-                        PGHOST.PGHost pgHost = DicConnect2PGLink[StageID];
+                        if (!DicConnect2PGLink.TryGetValue(StageID, out PGHOST.PGHost pgHost)) continue;
                         string sResultTmp = pgHost.DataSetPGPatternList.DefectCodes[0];
                         lstDefect = pgHost.GetDefCode();
                         if (pgHost.strTestResult != "") sResultTmp = pgHost.strTestResult;

@@ -85,6 +85,12 @@ namespace PG_SERVER2.Tests
                 cfg.EnWarning2EQ = cfg.EnOnePGErrCount = false;
                 cfg.OnePGMaxErrCount = 3;
             }
+            // the next panel carries nothing of this one; its stage B has no PG and stays unjudged
+            program.Bench.Command("cl P01 EXAMPLE 1-1 CELLA03 1 9-9 CELLB03 1");
+            JObject next = host.Wait("InspectionResult", r => (string)r["CellID_A"] == "CELLA03", 120000);
+            Assert.Equal("41-00-00", (string)next["InspectionResult_A"]);
+            Assert.Empty(next["DefectCode_A"]);
+            Assert.Equal("", (string)next["InspectionResult_B"]);
         }
 
         [Fact]

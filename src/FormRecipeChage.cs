@@ -195,12 +195,12 @@ namespace PG_SERVER2
                 // This handler is also the timer's Tick. Stopping the timer first keeps another
                 // tick from starting a download while this one runs.
                 timerAutoDownload.Enabled = false;
-                // With no model or no grid cell selected this throws. The outer catch logs it and
-                // nothing is downloaded.
-                string modelName = CmbModel.SelectedItem.ToString();
-                string recipeName = dataGridViewRecipe.CurrentCell.Value.ToString();
+                // With no model or no grid cell selected the manual path has nothing to download.
+                // The automatic path needs neither.
+                string modelName = CmbModel.SelectedItem?.ToString() ?? string.Empty;
+                string recipeName = dataGridViewRecipe.CurrentCell?.Value?.ToString() ?? string.Empty;
 
-                if (modelName != null && recipeName != null)
+                if (AutoRecipeName != string.Empty || modelName != string.Empty && recipeName != string.Empty)
                 {
                     string modelPath = Path.Combine(PGHost.strMtpPath, modelName, recipeName);
                     string recipeMainFile = modelPath + ".XMLRecipe";
@@ -221,7 +221,7 @@ namespace PG_SERVER2
                                 // From here AutoRecipeName holds the full path of the matched
                                 // file, which becomes recipeMainFile below.
                                 AutoRecipeName = item;
-                                CmbModel.Text = recipefilename;
+                                CmbModel.Text = Path.GetFileName(Path.GetDirectoryName(item));
                                 bno = true;
                                 break;
                             }
@@ -256,11 +256,11 @@ namespace PG_SERVER2
                     DataSetRecipe dsRecipe = new DataSetRecipe();
                     dsRecipe.ReadXml(recipeMainFile);
                     var pgpatterntable = dsRecipe.Tables["PGPattern"];
-                    // A recipe without a PGPattern table is not downloaded.
-                    if (pgpatterntable == null)
+                    // A recipe without a PGPattern table (read as an empty one) is not downloaded;
+                    // the catch below handles it as a failed download.
+                    if (pgpatterntable == null || pgpatterntable.Rows.Count == 0)
                     {
-                        LogStorage.Logs.Add(LogLevel.Error, recipeMainFile + "不存在 PGPattern,请检查编辑列表是否正确");
-                        return;
+                        throw new InvalidDataException(recipeMainFile + "不存在 PGPattern,请检查编辑列表是否正确");
                     }
                     // Each bar's Maximum equals the number of pattern rows, matching the e+1 steps
                     // set in OnProgressChange.
@@ -273,7 +273,7 @@ namespace PG_SERVER2
 
                     ShowAllProgress(100, false);
                     FormMain.configvalue.strRecipeNow = recipeMainFile;
-                    SendRecipeParameterReport(dsRecipe, CmbModel.Text);
+                    SendRecipeParameterReport(dsRecipe, Path.GetFileNameWithoutExtension(recipeMainFile));
                     // Persisted so LoadModelInfo preselects this model next time.
                     Config.WriteConfig("model_select", CmbModel.Text);
                     // In automatic mode the dialog closes after each download.
@@ -288,6 +288,18 @@ namespace PG_SERVER2
             catch (Exception ex)
             {
                 LogStorage.Logs.Add(LogLevel.Error, ex.Message + ex.StackTrace);
+                // A failed download shows the list again; the automatic caller gets an alarm and
+                // the dialog closes.
+                dataGridViewRecipe.Visible = true;
+                ShowAllProgress(100, false);
+                if (AutoRecipeName != string.Empty)
+                {
+                    var eClientID = global::EQHost.Host.eClientID.eClient_Gamma;
+                    string stationKey = ConnectManager.stationType[(int)eClientID];
+                    FormMain.DicWorkStage[stationKey].SendAlarm(Convert.ToByte(PG_SERVER2.EQHost.WorkStage.EQErrorCode.ErrorCommon),
+                        "下载失败Recipe" + Path.GetFileNameWithoutExtension(AutoRecipeName));
+                    this.Close();
+                }
             }
         }
 

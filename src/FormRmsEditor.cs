@@ -263,6 +263,7 @@ namespace PG_SERVER2
             // 
             // BtnCancel
             // 
+            this.BtnCancel.DialogResult = DialogResult.Cancel;
             this.BtnCancel.Location = new Point(431, 168);
             this.BtnCancel.Name = "BtnCancel";
             this.BtnCancel.Size = new Size(75, 23);

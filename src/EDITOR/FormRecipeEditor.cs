@@ -29,10 +29,10 @@ namespace PG_SERVER2.EDITOR
         public DataSet dsRecipePatternList = new DataSet();
 
         /// <summary>
-        /// Once a recipe is loaded, this holds its name without extension; MakeAbsoltePath appends
-        /// ".xmlRecipe".
+        /// The recipe's name without extension ("Default" before one is loaded); MakeAbsoltePath
+        /// appends ".xmlRecipe".
         /// </summary>
-        string strDatasetRecipePatternsList = "Default.xmlRecipe";
+        string strDatasetRecipePatternsList = "Default";
 
         readonly string PG_PIN_DEF_FILE_EXAMPLE = "Pattern.EXAMPLE.xml";
 
@@ -433,6 +433,15 @@ namespace PG_SERVER2.EDITOR
                 textBoxAlignMinCurrent.Text = dtAl.Rows[0]["Min_I"].ToString();
                 textBoxLightTime.Text = dtAl.Rows[0]["LightTime"].ToString();
             }
+            else
+            {
+                // A recipe without an Align row shows the designer's values, as a new editor does,
+                // not the previous recipe's.
+                textBoxAlignPatternName.Text = string.Empty;
+                textBoxAlignMaxCurrent.Text = "10";
+                textBoxAlignMinCurrent.Text = "1";
+                textBoxLightTime.Text = "1000";
+            }
         }
 
         private void LoadPatternListInfo()
@@ -620,9 +629,11 @@ namespace PG_SERVER2.EDITOR
             {
                 if (Directory.Exists(strRecipePath))
                 {
-                    // Without the recursive flag, Directory.Delete throws on a non-empty folder.
-                    // Only an empty model folder is removed, and otherwise the error is shown.
-                    Directory.Delete(strRecipePath);
+                    // The model goes with its definition files once it holds no recipe and no
+                    // pattern, as in BtnDelRecipe_Click. Otherwise the non-recursive delete throws
+                    // and the error is shown.
+                    bool bEmpty = CommonFile.GetAllFilesInDirectory(strRecipePath, "*.xmlrecipe").Count == 0 && CommonFile.GetAllFilesInDirectory(strRecipePath, "*.Pattern").Count == 0;
+                    Directory.Delete(strRecipePath, bEmpty);
                     MessageBox.Show(strRecipePath + "已经删除完毕!");
                     LoadRecipeInfo();
                     LoadRecipeInfo();
@@ -1426,18 +1437,19 @@ namespace PG_SERVER2.EDITOR
 
         /// <summary>
         /// Every table is searched, so the name leaves the PGPattern list and all station lists.
+        /// Pending changes are kept, so the open recipe's unsaved edits still ask to be saved.
         /// </summary>
         private void DataSetRemovePattern(DataSet ds, string PatternName)
         {
             foreach (DataTable dt in ds.Tables)
             {
                 if (!dt.Columns.Contains("Name")) continue;
-                for (int i = 0; i < dt.Rows.Count; i++)
+                // From the end, so a removal shifts no row still to be checked.
+                for (int i = dt.Rows.Count - 1; i >= 0; i--)
                 {
                     if (dt.Rows[i]["Name"].ToString() == PatternName)
                         dt.Rows.Remove(dt.Rows[i]);
                 }
-                dt.AcceptChanges();
                 DataTableOperation.DataTableSortIndex(dt, "No.");//sort index
 
 
@@ -1476,11 +1488,11 @@ namespace PG_SERVER2.EDITOR
             {
                 if (DataGridRecipe.CurrentRow == null) return;
 
-                string strCurrentRecipePatternsList = DataGridRecipe.CurrentRow.Cells["Recipe"].Value.ToString();
+                // The open recipe's file is changed too: a removed row is no pending change, so no
+                // save prompt would bring the removal to it.
                 foreach (DataGridViewRow dr in DataGridRecipe.Rows)
                 {
                     string recipeName = dr.Cells["Recipe"].Value.ToString();
-                    if (strCurrentRecipePatternsList == recipeName) continue;
                     recipeName = Path.Combine(
                         PGHost.strMtpPath,
                         ModalName,

@@ -589,7 +589,13 @@ namespace PG_SERVER2.EDITOR
 			bool isAllValid = true;
 			List<DataPoint> points = new List<DataPoint>();
 
-			float period = Convert.ToSingle(textBoxCycle.Text);
+			float period;
+			// A period that doesn't parse fails the check, as a wrong step sum does.
+			if (!float.TryParse(textBoxCycle.Text, out period))
+			{
+				MessageBox.Show(textBoxCycle.Text + "不是有效的周期");
+				return false;
+			}
 
 			foreach (DataRow row in pattFile.PatternTable.Rows)
 			{

@@ -359,9 +359,8 @@ namespace PG_SERVER2.EDITOR
             catch (Exception e1)
             {
                 MessageBox.Show(e1.Message);
+                return false;
             }
-            // Returns true even when the write failed. The only sign of a failure is the message
-            // box.
             return true;
         }
 

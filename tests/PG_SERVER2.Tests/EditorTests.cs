@@ -95,6 +95,16 @@ namespace PG_SERVER2.Tests
             return (T)o.GetType().GetField(name, Any).GetValue(o);
         }
 
+        /// <summary>
+        /// Chooses the recipe as a click on its row does
+        /// </summary>
+        static void Choose(FormRecipeEditor editor, string recipe)
+        {
+            DataGridView recipes = Field<DataGridView>(editor, "DataGridRecipe");
+            recipes.CurrentCell = recipes.Rows.Cast<DataGridViewRow>().Single(r => r.Cells[0].Value.ToString() == recipe).Cells[0];
+            Call(editor, "DataGridRecipe_MouseClick", recipes, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+        }
+
         static string[] Names(DataTable dt)
         {
             return dt.Rows.Cast<DataRow>().Select(r => r["Name"].ToString()).ToArray();
@@ -119,10 +129,9 @@ namespace PG_SERVER2.Tests
                 Click(editor, "BtnAddRecipe_Click");
                 Assert.True(File.Exists(file));
 
-                // chosen as a click on its row does, then W and R put in each station list, W as Align
-                DataGridView recipes = Field<DataGridView>(editor, "DataGridRecipe");
-                recipes.CurrentCell = recipes.Rows.Cast<DataGridViewRow>().Single(r => r.Cells[0].Value.ToString() == "T1").Cells[0];
-                Call(editor, "DataGridRecipe_MouseClick", recipes, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                // chosen after EXAMPLE (with its Align row), then W and R put in each station list, W as Align
+                Choose(editor, "EXAMPLE");
+                Choose(editor, "T1");
                 DataGridView patterns = Field<DataGridView>(editor, "DataGridPatternList");
                 DataGridViewRow[] rows = patterns.Rows.Cast<DataGridViewRow>().Where(r => new[] { "W", "R" }.Contains(r.Cells["Name"].Value.ToString())).ToArray();
                 patterns.CurrentCell = rows[0].Cells["Name"];
@@ -146,6 +155,8 @@ namespace PG_SERVER2.Tests
             foreach (string table in new[] { "Manual", "TP", "AOI", "Mura", "Gamma" })
                 Assert.Equal(new[] { "R", "W" }, Names(recipe.Tables[table]).OrderBy(n => n));
             Assert.Equal("W", recipe.Tables["Align"].Rows[0]["Name"]);
+            // T1 had no Align row: its limits are the editor's own, not those of the recipe shown before (60)
+            Assert.Equal(10f, recipe.Tables["Align"].Rows[0]["Max_I"]);
             Assert.Equal(300f, recipe.Tables["Gamma"].Select("Name = 'W'")[0]["Target-Lv"]);
 
             List<string> errors = new List<string>();
@@ -210,6 +221,10 @@ namespace PG_SERVER2.Tests
                 Assert.Equal(1, FormMain.userDB.userLevel);
                 Assert.Equal(DialogResult.None, wave.DialogResult);
                 Assert.Equal(before, File.ReadAllText(file));
+                // a period that isn't a number: refused the same way
+                Field<TextBox>(wave, "textBoxCycle").Text = "x";
+                Click(wave, "BtnSave_Click");
+                Assert.Equal(DialogResult.None, wave.DialogResult);
 
                 Field<TextBox>(wave, "textBoxCycle").Text = "16.6";
                 Click(wave, "BtnSave_Click");
@@ -221,6 +236,58 @@ namespace PG_SERVER2.Tests
             Assert.Equal("VR", vr["PG_PIN"]);
             Assert.Equal(new object[] { 6f, 8.6f, -1f, 8f, 0f, 0f }, new[] { "V1", "T1", "V2", "T2", "V3", "T3" }.Select(c => vr[c]));
             Assert.Equal(16.6f, new pgdriver.PGDriver().LoadPeriodInfo(dir, "W"));
+        }
+
+        [Fact]
+        public void DeletedPatternLeavesTheOpenRecipeAndANewModelIsDeleted()
+        {
+            UiThread.Invoke(DeletedPatternLeavesTheOpenRecipeAndANewModelIsDeletedOnUi);
+        }
+
+        void DeletedPatternLeavesTheOpenRecipeAndANewModelIsDeletedOnUi()
+        {
+            string file = Path.Combine(dir, "EXAMPLE.xmlRecipe");
+            string added = dir + "N";
+            AnswerDialogs();
+            try
+            {
+                using (FormRecipeEditor editor = new FormRecipeEditor())
+                {
+                    editor.Show();
+                    Application.DoEvents();
+                    Choose(editor, "EXAMPLE");
+                    // an unsaved edit, then R.pattern deleted as the delete pattern button does; the
+                    // folder watcher tells the open editor
+                    editor.dsRecipePatternList.Tables["Gamma"].Select("Name = 'W'")[0]["Target-Lv"] = 300f;
+                    File.Delete(Path.Combine(dir, "R.pattern"));
+                    DateTime end = DateTime.Now.AddSeconds(5);
+                    while (editor.dsRecipePatternList.Tables["PGPattern"].Select("Name = 'R'").Any() && DateTime.Now < end)
+                        Application.DoEvents();
+                    DataSetRecipe saved = new DataSetRecipe();
+                    saved.ReadXml(file);
+                    Assert.Equal(new[] { "W", "G", "B" }, Names(saved.Tables["PGPattern"]));
+                    // choosing a recipe still offers to save the edit
+                    Choose(editor, "EXAMPLE");
+                    saved = new DataSetRecipe();
+                    saved.ReadXml(file);
+                    Assert.Equal(300f, saved.Tables["Gamma"].Select("Name = 'W'")[0]["Target-Lv"]);
+
+                    // a model made by the add model button
+                    ComboBox models = Field<ComboBox>(editor, "CmbModel");
+                    models.Text = Path.GetFileName(added);
+                    Click(editor, "BtnAddModal_Click");
+                    Assert.True(File.Exists(Path.Combine(added, "OLEDDef.xml")));
+                    models.SelectedItem = Path.GetFileName(added);
+                    Click(editor, "BtnDelModal_Click");
+                    Assert.False(Directory.Exists(added));
+                    Field<IDisposable>(editor, "FileWather").Dispose();
+                }
+            }
+            finally
+            {
+                if (Directory.Exists(added))
+                    Directory.Delete(added, true);
+            }
         }
     }
 }

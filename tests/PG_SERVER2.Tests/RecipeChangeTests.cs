@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using CommonLib.Crypt;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PG_SERVER2.RabbitMQ;
@@ -80,6 +83,49 @@ namespace PG_SERVER2.Tests
             {
                 cfg.bchkAutoRecipe = 0;
                 cfg.EnWarning2EQ = false;
+            }
+        }
+
+        [Fact]
+        public void AutomaticChangeWithNoModelChosenReportsTheRecipeAndAnUnusableRecipeRaisesAnAlarm()
+        {
+            ConfigValue cfg = FormMain.configvalue;
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mtp", "M" + id);
+            string chosen = Config.ReadConfig("model_select");
+            // a model M.. with the example's files and recipe R..; recipe N.. without PGPattern, B.. no XML
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramFixture.RecipeFile)))
+                File.Copy(file, Path.Combine(dir, file == ProgramFixture.RecipeFile ? "R" + id + ".xmlRecipe" : Path.GetFileName(file)));
+            XDocument noPatterns = XDocument.Load(ProgramFixture.RecipeFile);
+            noPatterns.Root.Elements("PGPattern").Remove();
+            noPatterns.Save(Path.Combine(dir, "N" + id + ".xmlRecipe"));
+            File.WriteAllText(Path.Combine(dir, "B" + id + ".xmlRecipe"), "no recipe");
+            try
+            {
+                // the model last chosen in Recipe Change is gone
+                Config.WriteConfig("model_select", "NO_SUCH_MODEL");
+                cfg.bchkAutoRecipe = 1;
+                cfg.EnWarning2EQ = true;
+                int mark = program.Bench.Lines.Count;
+                program.Bench.Command("rc R" + id);
+                program.Bench.WaitFor(l => l.StartsWith("PG 1-2 <- UPLOAD 3"), 30000, mark);
+                host.Wait("RecipeParameterReport", r => (string)r["RecipeID"] == "R" + id, 30000);
+
+                foreach (string bad in new[] { "N", "B" })
+                {
+                    program.Bench.Command("rc " + bad + id);
+                    host.Wait("AlarmReport", a => (string)a["AlarmValue"] == "下载失败Recipe" + bad + id, 30000);
+                }
+                UiThread.Invoke(() => Assert.Empty(Application.OpenForms.OfType<FormRecipeChage>()));
+            }
+            finally
+            {
+                cfg.bchkAutoRecipe = 0;
+                cfg.EnWarning2EQ = false;
+                Config.WriteConfig("model_select", chosen);
+                UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(ProgramFixture.RecipeFile));
+                Directory.Delete(dir, true);
             }
         }
     }

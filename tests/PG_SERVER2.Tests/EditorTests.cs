@@ -256,16 +256,16 @@ namespace PG_SERVER2.Tests
                     editor.Show();
                     Application.DoEvents();
                     Choose(editor, "EXAMPLE");
-                    // an unsaved edit, then R.pattern deleted as the delete pattern button does; the
-                    // folder watcher tells the open editor
+                    // an unsaved edit, then B.pattern (last in each list, so no row is renumbered)
+                    // deleted as the delete pattern button does; the folder watcher tells the editor
                     editor.dsRecipePatternList.Tables["Gamma"].Select("Name = 'W'")[0]["Target-Lv"] = 300f;
-                    File.Delete(Path.Combine(dir, "R.pattern"));
+                    File.Delete(Path.Combine(dir, "B.pattern"));
                     DateTime end = DateTime.Now.AddSeconds(5);
-                    while (editor.dsRecipePatternList.Tables["PGPattern"].Select("Name = 'R'").Any() && DateTime.Now < end)
+                    while (editor.dsRecipePatternList.Tables["PGPattern"].Select("Name = 'B'").Any() && DateTime.Now < end)
                         Application.DoEvents();
                     DataSetRecipe saved = new DataSetRecipe();
                     saved.ReadXml(file);
-                    Assert.Equal(new[] { "W", "G", "B" }, Names(saved.Tables["PGPattern"]));
+                    Assert.Equal(new[] { "W", "R", "G" }, Names(saved.Tables["PGPattern"]));
                     // choosing a recipe still offers to save the edit
                     Choose(editor, "EXAMPLE");
                     saved = new DataSetRecipe();

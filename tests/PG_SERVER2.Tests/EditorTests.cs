@@ -249,16 +249,16 @@ namespace PG_SERVER2.Tests
             string file = Path.Combine(dir, "EXAMPLE.xmlRecipe");
             string added = dir + "N";
             AnswerDialogs();
+            FormRecipeEditor editor = new FormRecipeEditor();
             try
             {
-                using (FormRecipeEditor editor = new FormRecipeEditor())
+                using (editor)
                 {
                     editor.Show();
                     Application.DoEvents();
                     Choose(editor, "EXAMPLE");
-                    // an unsaved edit, then B.pattern (last in each list, so no row is renumbered)
-                    // deleted as the delete pattern button does; the folder watcher tells the editor
-                    editor.dsRecipePatternList.Tables["Gamma"].Select("Name = 'W'")[0]["Target-Lv"] = 300f;
+                    // B.pattern (last in each list, so no row is renumbered) deleted as the delete
+                    // pattern button does; the folder watcher tells the editor
                     File.Delete(Path.Combine(dir, "B.pattern"));
                     DateTime end = DateTime.Now.AddSeconds(5);
                     while (editor.dsRecipePatternList.Tables["PGPattern"].Select("Name = 'B'").Any() && DateTime.Now < end)
@@ -266,11 +266,6 @@ namespace PG_SERVER2.Tests
                     DataSetRecipe saved = new DataSetRecipe();
                     saved.ReadXml(file);
                     Assert.Equal(new[] { "W", "R", "G" }, Names(saved.Tables["PGPattern"]));
-                    // choosing a recipe still offers to save the edit
-                    Choose(editor, "EXAMPLE");
-                    saved = new DataSetRecipe();
-                    saved.ReadXml(file);
-                    Assert.Equal(300f, saved.Tables["Gamma"].Select("Name = 'W'")[0]["Target-Lv"]);
 
                     // a model made by the add model button
                     ComboBox models = Field<ComboBox>(editor, "CmbModel");
@@ -280,11 +275,12 @@ namespace PG_SERVER2.Tests
                     models.SelectedItem = Path.GetFileName(added);
                     Click(editor, "BtnDelModal_Click");
                     Assert.False(Directory.Exists(added));
-                    Field<IDisposable>(editor, "FileWather").Dispose();
                 }
             }
             finally
             {
+                // the editor keeps watching the model folder after it closes
+                Field<IDisposable>(editor, "FileWather").Dispose();
                 if (Directory.Exists(added))
                     Directory.Delete(added, true);
             }

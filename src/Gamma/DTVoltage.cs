@@ -43,9 +43,6 @@ namespace PG_SERVER2.Gamma
            /// <param name="VoltageFileName">文件名</param>
             public DTVoltage(String VoltageFileName)
             {
-                DataTable dtVoltage = new DataTable();
-                DataTable dtPreVoltage = new DataTable();
-                DataTable dtConfig = new DataTable();
                 try
                 {
                     // The field initializer and the parameterless constructor do not run here, so
@@ -55,10 +52,6 @@ namespace PG_SERVER2.Gamma
                     if (!ds.Tables.Contains("dtPreVoltage")) { InitPreDTVoltage(); }
 
                     if (!ds.Tables.Contains("dtConfig")) { InitSettingTable(); }
-
-                    dtVoltage = ds.Tables["dtVoltage"];
-                    dtPreVoltage = ds.Tables["dtPreVoltage"];
-                    dtConfig = ds.Tables["dtConfig"];
 
                     // ReadXml merges the file into the existing schema; without the tables made
                     // above, the columns would be inferred from the file instead.
@@ -280,8 +273,6 @@ namespace PG_SERVER2.Gamma
             
                 dt.TableName = "dtPreVoltage";
                 ds.Tables.Add(dt);
-
-                SRGBVoltageData CurrentData = new SRGBVoltageData();
             }
 
             /// <summary>
@@ -443,8 +434,6 @@ namespace PG_SERVER2.Gamma
 
                     DataTable dt = ds.Tables["dtPreVoltage"];
                     dt.Rows.Clear();
-                    SRGBVoltageData CurrentData = new SRGBVoltageData();
-                    int whiteBalanceOKCnt = 0;
 
                     foreach (var dr in drs)
                     {
@@ -488,8 +477,7 @@ namespace PG_SERVER2.Gamma
             {
                 List<Tuple<string, Type, string>> listCols = new List<Tuple<string, Type, string>>();
                 DataTable dtVoltageSource = new DataTable();
-                Type VoltageType = typeof(float);
-                // The table was created two lines above and has no columns yet, so this check
+                // The table was created just above and has no columns yet, so this check
                 // never returns; callers guard against duplicates by testing ds.Tables first.
                 if (dtVoltageSource.Columns.Count > 0) return;      //已经存在了则不初始化
                 listCols.Add(new Tuple<string, Type, string>("Name", typeof(string), " "));

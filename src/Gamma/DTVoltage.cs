@@ -207,9 +207,7 @@ namespace PG_SERVER2.Gamma
                         dr["Index"] = dt.Rows.Count;//自动添加序号
                     }
 
-                    string balanceColorTemp = balanceColor.ToString();
-
-                    dr["BalanceColor"] = balanceColorTemp;
+                    dr["BalanceColor"] = balanceColor.ToString();
                     dr["Name"] = Pattern;
                     dr["MAXCount"] = MAXCount;
                     dr["CurrentPtr"] = CurrentPtr;
@@ -237,10 +235,9 @@ namespace PG_SERVER2.Gamma
                      {
                          dr = drs[0];
                      
-                         string temp =  dr["BalanceColor"].ToString();
                          // The stored text must match a PG.BalanceColor member name; any other
                          // text makes Enum.Parse throw.
-                         balanceColor = (PG.BalanceColor)Enum.Parse(typeof(PG.BalanceColor), temp);
+                         balanceColor = (PG.BalanceColor)Enum.Parse(typeof(PG.BalanceColor), dr["BalanceColor"].ToString());
                          MAXCount =  int.Parse(dr["MAXCount"].ToString());
                          CurrentPtr =  int.Parse(dr["CurrentPtr"].ToString());
                      
@@ -514,8 +511,7 @@ namespace PG_SERVER2.Gamma
                     {
                         VoltageRGBStr += "," + VoltageRGB[index].ToString();
                     }
-                    string name = PatternFileName + " 保存电压数据RGB " + VoltageRGBStr;                  
-                        LogStorage.Logs.Add(LogLevel.DEBUG, name);
+                        LogStorage.Logs.Add(LogLevel.DEBUG, PatternFileName + " 保存电压数据RGB " + VoltageRGBStr);
 
                     PatternFileName = Path.GetFileNameWithoutExtension(PatternFileName);
                     String searchValue = string.Format("[Name]='{0}'", PatternFileName);

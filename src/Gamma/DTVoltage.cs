@@ -612,8 +612,8 @@ namespace PG_SERVER2.Gamma
                 // does not add rows while this one selects or adds.
                 lock (dt.Rows.SyncRoot)
                 {
-                    string restrice = string.Format("[Name]='{0}'", PatternName);
-                    DataRow[] drs = dt.Select(restrice);
+                    string searchValue = string.Format("[Name]='{0}'", PatternName);
+                    DataRow[] drs = dt.Select(searchValue);
                     // On a hit the stored voltages are returned; on a miss a row with 3 on each
                     // channel is added, but the returned value stays at its default.
                     if (drs.Count() > 0)

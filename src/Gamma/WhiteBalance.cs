@@ -265,7 +265,7 @@ namespace PG_SERVER2.Gamma
             {
                 learned = dtVoltageXML.Get1stRGB(name);
             }
-            float[] v = { (float)learned.dbR, (float)learned.dbG, (float)learned.dbB };
+            float[] v = { learned.dbR, learned.dbG, learned.dbB };
             if (v.Any(x => x > 0)) return v;
             float r, g, b;
             if (float.TryParse(row["BeforeVoltage R"].ToString(), out r) &&

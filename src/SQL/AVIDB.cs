@@ -189,7 +189,6 @@ namespace PG_SERVER2.SQL
             var connection = factory.CreateConnection();
 
             // 设置连接字符串
-            string connStr = System.Configuration.ConfigurationManager.ConnectionStrings["AVIEntities"].ConnectionString;
             string strSQLConn = string.Format(
                 "data source={0},{3};initial catalog=AVI;persist security info=True;user id={1};password={2};MultipleActiveResultSets=True;App=EntityFramework",
                 IP, UserName, Password, Port);

@@ -4,8 +4,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace PG_SERVER2.SQL
 {
     /// <summary>
-    /// Overall result row; FParentID presumably links the TAOIEx detail rows, though the shown code
-    /// sets no relation.
+    /// Overall result row; FParentID presumably links the TAOIEx detail rows, though no relation is
+    /// configured for it.
     /// </summary>
     [Table("TAOI")]
     public class TAOI

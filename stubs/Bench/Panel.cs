@@ -1,5 +1,5 @@
 // Bench stand-in for a display panel under test: lit by its PG box, seen by the analysers.
-// Fixed three-primary model shared by every part of the bench (see the bench contract).
+// Fixed three-primary model shared by every part of the bench.
 using System;
 
 namespace Bench

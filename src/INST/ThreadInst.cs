@@ -18,7 +18,7 @@ internal class ThreadInst
 	public double ReadCostTime = 0.0;
 
     /// <summary>
-    /// Starts signalled, so StopCatpture returns at once when capture was never started.
+    /// Starts signalled, so StopCapture returns at once when capture was never started.
     /// </summary>
     public ManualResetEvent m_EventEndFlag = new ManualResetEvent(initialState: true);
 
@@ -56,7 +56,7 @@ internal class ThreadInst
 		thread.Start();
 	}
 
-	public void StopCatpture()
+	public void StopCapture()
 	{
 		m_EventWaitFlag.Set();
 		// Waits one second at most; a read still running can outlive this call.

@@ -73,8 +73,7 @@ internal class ThreadInst
 			double[] array = new double[3];
 			DateTime now = DateTime.Now;
 			bValid = Inst.ReadLxy(ref array);
-			DateTime now2 = DateTime.Now;
-			ReadCostTime = (now2 - now).TotalSeconds;
+			ReadCostTime = (DateTime.Now - now).TotalSeconds;
 			CommonLib.LOG.LogStorage.Logs.Add(CommonLib.LOG.LogLevel.INFO, "色分仪 " + Inst.Tag + "  " + Inst.port + "读取色度消耗时间" + ReadCostTime.ToString("F4"));
 			// Listeners run on the capture thread and get the array even when ReadLxy returned
 			// false.

@@ -187,8 +187,7 @@ namespace PG_SERVER2.INST
         {
             // The index follows the SBW enum order: 0 is off, 1 is factory, and 2 to 31 are user1
             // to user30.
-            SBW kk = (SBW)SBWIndex;
-            setSBW(kk);
+            setSBW((SBW)SBWIndex);
         }
 
         private void setSBW(SBW value)

@@ -287,13 +287,13 @@ namespace PG_SERVER2.INST
             string message = "";
             int ret_value = 0;
             int receivedCount = 0;
-            bool receiveFinished = true;
+            bool receiving = true;
             try
             {
                 // Mono never raises DataReceived, so the port is polled as well.
                 if (SpinWait.SpinUntil(() => EventReceive.WaitOne(0) || serPort.BytesToRead > 0, 5000))
                 {
-                    while (receiveFinished)
+                    while (receiving)
                     {
                         receivedCount = serPort.Read(defMessageReceive, ret_value, Math.Min(50, defMessageReceive.Length - ret_value));  //在这加了一个参数pos，相当于让数组每次从第 pos位开始向屋里填充值。这样就解决了只能读出最后一个值的问题
                         ret_value = ret_value + receivedCount;

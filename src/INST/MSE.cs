@@ -211,7 +211,7 @@ namespace PG_SERVER2.INST
         /// ":meas:xyz" triggers the measurement. The array must hold at least 3 elements and
         /// receives x, y and Y, in that order. Returns false when a write or the read fails.
         /// </summary>
-        public bool ReadLxy1(ref double [] bRefresh)
+        public bool ReadLxy1(ref double [] Lxy)
         {
             System.Text.StringBuilder cmd = new StringBuilder();
             Byte[] defMessageReceive = new Byte[4096];
@@ -273,9 +273,9 @@ namespace PG_SERVER2.INST
             string aStrx = mYxy.x.ToString("0.######");
             string aStry = mYxy.y.ToString("0.######");
 
-            bRefresh[0] = mYxy.x;
-            bRefresh[1] = mYxy.y;
-            bRefresh[2] = mYxy.YY;
+            Lxy[0] = mYxy.x;
+            Lxy[1] = mYxy.y;
+            Lxy[2] = mYxy.YY;
             return true;
         }
         #region This is the error messages related to libusbtmc-1.0.dll

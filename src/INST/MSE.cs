@@ -269,9 +269,6 @@ namespace PG_SERVER2.INST
             mXYZ.Y = Convert.ToDouble(xyzValue[1]);
             mXYZ.Z = Convert.ToDouble(xyzValue[2]);
             Admesy.colour.XYZtoYxy(ref mXYZ, ref mYxy);
-            string aStrYxy = mYxy.YY.ToString("0.######");
-            string aStrx = mYxy.x.ToString("0.######");
-            string aStry = mYxy.y.ToString("0.######");
 
             Lxy[0] = mYxy.x;
             Lxy[1] = mYxy.y;

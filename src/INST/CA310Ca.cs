@@ -157,7 +157,6 @@ namespace PG_SERVER2.INST
             {
                 //设置不能太快
             }
-            TimeSpan ts = now - preReadTime;
             
         }
 

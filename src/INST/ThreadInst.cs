@@ -18,7 +18,7 @@ internal class ThreadInst
 	public double ReadCostTime = 0.0;
 
     /// <summary>
-    /// Starts signalled, so StopCatpture returns at once when capture was never started.
+    /// Starts signalled, so StopCapture returns at once when capture was never started.
     /// </summary>
     public ManualResetEvent m_EventEndFlag = new ManualResetEvent(initialState: true);
 
@@ -56,7 +56,7 @@ internal class ThreadInst
 		thread.Start();
 	}
 
-	public void StopCatpture()
+	public void StopCapture()
 	{
 		m_EventWaitFlag.Set();
 		// Waits one second at most; a read still running can outlive this call.
@@ -73,8 +73,7 @@ internal class ThreadInst
 			double[] array = new double[3];
 			DateTime now = DateTime.Now;
 			bValid = Inst.ReadLxy(ref array);
-			DateTime now2 = DateTime.Now;
-			ReadCostTime = (now2 - now).TotalSeconds;
+			ReadCostTime = (DateTime.Now - now).TotalSeconds;
 			CommonLib.LOG.LogStorage.Logs.Add(CommonLib.LOG.LogLevel.INFO, "色分仪 " + Inst.Tag + "  " + Inst.port + "读取色度消耗时间" + ReadCostTime.ToString("F4"));
 			// Listeners run on the capture thread and get the array even when ReadLxy returned
 			// false.

@@ -1231,7 +1231,7 @@ namespace PG_SERVER2.EDITOR
             {
                 using (FormWave dlg = new FormWave())
                 {
-                    dlg.Tag = (object)this;
+                    dlg.Tag = this;
                     dlg.IsAdmin = IsAdmin;
                     dlg.strDirectory = ModalName;
                     dlg.host = host;
@@ -1603,7 +1603,7 @@ namespace PG_SERVER2.EDITOR
             {
                 dlg.IsAdmin = IsAdmin;
                 dlg.strDirectory = ModalName;
-                dlg.Tag = (object)this;
+                dlg.Tag = this;
                 // With no model chosen, it returns before the dialog is shown. The using still
                 // disposes the dialog.
                 if (ModalName == "") return;

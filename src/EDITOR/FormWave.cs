@@ -147,7 +147,7 @@ namespace PG_SERVER2.EDITOR
 		private void BtnSave_Click(object sender, EventArgs e)
 		{
 			//检查权限
-			IsAdmin = (int)FormMain.userDB.userLevel != NoUserLevel && (int)FormMain.userDB.userLevel != RestrictedUserLevel;
+			IsAdmin = FormMain.userDB.userLevel != NoUserLevel && FormMain.userDB.userLevel != RestrictedUserLevel;
 			if (!IsAdmin)
 			{
 				using (FormLogin login = new FormLogin())
@@ -628,7 +628,7 @@ namespace PG_SERVER2.EDITOR
         private void DataGridPatternDetail_RowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e)
 		{
 			DataGridView data = (sender as DataGridView);
-			if (((DataGridView)sender).RowCount <= 0)
+			if (data.RowCount <= 0)
 			{
 				return;
 			}

@@ -296,13 +296,13 @@ namespace PG_SERVER2.EDITOR
 			FormMain main = this.Tag as FormMain;
 			float period = Convert.ToSingle(textBoxCycle.Text);
 			List<DataPoint> points = new List<DataPoint>(10000);
-			int nElememt = 0;
+			int nElement = 0;
 			int timeScale = 0;
 			int width = 0;
 			// The row is passed to the host as text and parsed there into wave scripts. The three
 			// ref values come back from that parse.
-			string intMessage = host.DataRowToString(pattFile.PatternTable.Rows[index]);
-			List<WaveScript> waveList = host.GetWaveScriptList(ref nElememt, ref timeScale, ref width, intMessage);
+			string strMessage = host.DataRowToString(pattFile.PatternTable.Rows[index]);
+			List<WaveScript> waveList = host.GetWaveScriptList(ref nElement, ref timeScale, ref width, strMessage);
 			//验证检测通过才会显示波形
 			host.GetPointFromWaveList(waveList, timeScale, ref points, period, width);
 			// Points are built first, but a row is drawn only if its steps pass validation.
@@ -509,7 +509,7 @@ namespace PG_SERVER2.EDITOR
 				MessageBox.Show(ex.Message + "\n" + ex.StackTrace);
 			}
 		}
-		private void UpteCycle()
+		private void UpdateCycle()
         {
 			try
 			{
@@ -540,7 +540,7 @@ namespace PG_SERVER2.EDITOR
 		}
 		private void BtnUpdateCycle_Click(object sender, EventArgs e)
 		{
-			UpteCycle();
+			UpdateCycle();
             int index = DataGridPatternDetail.CurrentRow.Index;
             DataGridViewCellEventArgs args = new DataGridViewCellEventArgs(0, index);
             dataGrid_pattern_detail_CellClick(sender, args);
@@ -582,7 +582,7 @@ namespace PG_SERVER2.EDITOR
 		/// <returns></returns>
 		private bool ValidateAll()
 		{
-			int nElememt = 0;
+			int nElement = 0;
 			int timeScale = 0;
 			int width = 0;
 			FormMain main = this.Tag as FormMain;
@@ -604,8 +604,8 @@ namespace PG_SERVER2.EDITOR
 				{
 					continue;
 				}
-				string intMessage = host.DataRowToString(row);
-				List<WaveScript> waveList = host.GetWaveScriptList(ref nElememt, ref timeScale, ref width, intMessage);
+				string strMessage = host.DataRowToString(row);
+				List<WaveScript> waveList = host.GetWaveScriptList(ref nElement, ref timeScale, ref width, strMessage);
 				host.GetPointFromWaveList(waveList, timeScale, ref points, period, width);
 				// Each failing row shows its own box. The step times must add up to the period, or
 				// be 0 for DC.

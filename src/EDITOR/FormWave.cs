@@ -105,8 +105,6 @@ namespace PG_SERVER2.EDITOR
                 DataGridPatternDetail.Columns[0].Frozen = true;
                 DataGridPatternDetail.Columns[1].Frozen = true;
 
-                FormMain main = this.Tag as FormMain;
-
                 // The period shown comes from the host, not the table. Plotting, validation and
                 // saving all parse this text as a float.
                 textBoxCycle.Text = host.LoadPeriodInfo(".\\mtp\\" + strDirectory, PatternName).ToString();
@@ -177,7 +175,6 @@ namespace PG_SERVER2.EDITOR
 		}
 		public void saveFile()
 		{
-			FormMain main = this.Tag as FormMain;
 			// The file name is taken from PatternName, which BtnSave_Click copies from the name
 			// box.
 			pattFile.strFileName = PatternName;
@@ -259,7 +256,6 @@ namespace PG_SERVER2.EDITOR
 
         private void dataGrid_pattern_detail_CellClick(object sender, DataGridViewCellEventArgs e)
 		{
-			FormMain main = this.Tag as FormMain;
 			int index = DataGridPatternDetail.CurrentRow.Index;
 			try
 			{
@@ -293,7 +289,6 @@ namespace PG_SERVER2.EDITOR
 
 		private void ShowOneLine(int index)
 		{
-			FormMain main = this.Tag as FormMain;
 			float period = Convert.ToSingle(textBoxCycle.Text);
 			List<DataPoint> points = new List<DataPoint>(10000);
 			int nElement = 0;
@@ -585,7 +580,6 @@ namespace PG_SERVER2.EDITOR
 			int nElement = 0;
 			int timeScale = 0;
 			int width = 0;
-			FormMain main = this.Tag as FormMain;
 			bool isAllValid = true;
 			List<DataPoint> points = new List<DataPoint>();
 

@@ -413,10 +413,10 @@ namespace PG_SERVER2.EDITOR
 					// Column -1 is the row header, which maps to the first cell.
 					DataGridPatternDetail.CurrentCell = DataGridPatternDetail.Rows[e.RowIndex].Cells[(e.ColumnIndex < 0) ? 0 : e.ColumnIndex];
 				}
-				MnuClear.Enabled = IsAdmin == true ? true : false; ;
-				MnuCopy.Enabled = IsAdmin == true ? true : false; ;
+				MnuClear.Enabled = IsAdmin;
+				MnuCopy.Enabled = IsAdmin;
 				// Paste is available only after Copy. Clear empties the copy buffer.
-				MnuPaste.Enabled = CopyRow == null ? false : true;
+				MnuPaste.Enabled = CopyRow != null;
 				menuWave.Show(MousePosition.X, MousePosition.Y);
 			}
 		}

@@ -25,7 +25,7 @@ namespace PG_SERVER2.EDITOR
                // Version 1 means the table has more than OldDtFieldCnt (10) columns. The old
                // layout has 8 columns and the new one 21, so the result follows whichever Init
                // method ran last.
-               return (this.PatternTable.Columns.Count > OldDtFieldCnt) == true ? 1 : 0;
+               return this.PatternTable.Columns.Count > OldDtFieldCnt ? 1 : 0;
             }
         }
         public string strDirectory { get; set; }
@@ -188,7 +188,7 @@ namespace PG_SERVER2.EDITOR
                             case "Boolean":
                                 // Any text other than exactly "False" becomes true, including
                                 // empty text and "false".
-                                rowNew[j] = (row[j].ToString() == "False" ? false : true); break;
+                                rowNew[j] = row[j].ToString() != "False"; break;
                             case "Single":
                                 rowNew[j] = Convert.ToSingle(row[j]); break;
                             case "String":
@@ -242,7 +242,7 @@ namespace PG_SERVER2.EDITOR
                         case "Boolean":
                             // Unlike the DataTable overload, only a case-insensitive "true" gives
                             // true, and everything else, including empty text, gives false.
-                            row[j] = (items[j].ToLower() == "true" ? true : false); break;
+                            row[j] = items[j].ToLower() == "true"; break;
                             case "Single":
                             {
                                 try

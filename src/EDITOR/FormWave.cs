@@ -200,7 +200,7 @@ namespace PG_SERVER2.EDITOR
 			{
 				// ItemArray length is the column count. Only tables with more than 10 columns
 				// carry the loop and step columns.
-				if (Row.ItemArray.Count() > 10)
+				if (Row.ItemArray.Count() > PatternFile.OldDtFieldCnt)
 				{
 					numericCycleStart.Value = Convert.ToUInt32(Row["LoopStartNode"]);
 					numericCycleEnd.Value = Convert.ToUInt32(Row["LoopEndNode"]);
@@ -236,7 +236,7 @@ namespace PG_SERVER2.EDITOR
             DataRow Row = pattFile.PatternTable.Rows[rowIndex];
             try
             {
-                if (Row.ItemArray.Count() > 10)
+                if (Row.ItemArray.Count() > PatternFile.OldDtFieldCnt)
                 {
                     // UpDownStep runs from 1 to 8, so these names are V1..V8 and T1..T8.
                     string strVoltage = "V" + StepInt.ToString();
@@ -510,7 +510,7 @@ namespace PG_SERVER2.EDITOR
 			{
 
 				// This uses the same more-than-10-columns guard as UpdateInfoBar.
-				if (DataGridPatternDetail.Columns.Count > 10)
+				if (DataGridPatternDetail.Columns.Count > PatternFile.OldDtFieldCnt)
                 {
                     if (DataGridPatternDetail.CurrentRow == null)
                         return;

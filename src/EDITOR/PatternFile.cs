@@ -72,12 +72,12 @@ namespace PG_SERVER2.EDITOR
                 exampleName = exampleFileFullName;
                 if (File.Exists(exampleName))
                 {
-                    string[] exmaples = File.ReadAllLines(exampleName);
+                    string[] examples = File.ReadAllLines(exampleName);
                     // Only a ".example" extension (compared case-insensitively) is read as plain
                     // comma-separated lines. Every other extension is read as a DataSet XML file,
                     // and only its first table is used.
                     if (Path.GetExtension(exampleName).ToLower() == ".example") //第一次不存在自动生成example文件用的
-                        LoadPatternDT(exmaples);
+                        LoadPatternDT(examples);
                     else
                     {
                         DataSet pindef = new DataSet();

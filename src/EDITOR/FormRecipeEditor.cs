@@ -29,7 +29,7 @@ namespace PG_SERVER2.EDITOR
         public DataSet dsRecipePatternList = new DataSet();
 
         /// <summary>
-        /// The recipe's name without extension ("Default" before one is loaded); MakeAbsoltePath
+        /// The recipe's name without extension ("Default" before one is loaded); MakeAbsolutePath
         /// appends ".xmlRecipe".
         /// </summary>
         string strDatasetRecipePatternsList = "Default";
@@ -38,7 +38,7 @@ namespace PG_SERVER2.EDITOR
 
         private string ModalName = string.Empty;
 
-        private MyFileSystemWatchcher FileWather = null;
+        private MyFileSystemWatchcher FileWatcher = null;
 
 
         public FormRecipeEditor()
@@ -65,7 +65,7 @@ namespace PG_SERVER2.EDITOR
             {
                 dtAllPattern.Clear();
                 // The path is built by plain concatenation, so strMtpPath must end with a
-                // separator. MakeAbsoltePath uses Path.Combine instead.
+                // separator. MakeAbsolutePath uses Path.Combine instead.
                 if (Directory.Exists(PGHost.strMtpPath + ModalName))
                 {
                     List<FileInfo> infos = CommonFile.GetAllFilesInDirectory(PGHost.strMtpPath + ModalName, "*.pattern");
@@ -92,7 +92,7 @@ namespace PG_SERVER2.EDITOR
             GetAllPatternsName();
         }
 
-        private string MakeAbsoltePath(string strDsRecipePatternsListName)
+        private string MakeAbsolutePath(string strDsRecipePatternsListName)
         {
             string modalPath = Path.Combine(PGHost.strMtpPath, ModalName);
             if (!Directory.Exists(modalPath))
@@ -604,7 +604,7 @@ namespace PG_SERVER2.EDITOR
             dataGridViewMura.DataTableSortIndex("No.");
         }
 
-        private void ClearPaterrnList()
+        private void ClearPatternList()
         {
             try
             {
@@ -686,9 +686,9 @@ namespace PG_SERVER2.EDITOR
         private void WriteDsFileName(string dsFileName)
         {
             string strTarget;
-            strTarget = MakeAbsoltePath(dsFileName);
+            strTarget = MakeAbsolutePath(dsFileName);
             // After AcceptChanges no row carries pending changes, so the modify check in
-            // WriteChagedXML sees the dataset as saved.
+            // WriteChangedXML sees the dataset as saved.
             dsRecipePatternList.AcceptChanges();
             dsRecipePatternList.WriteXml(strTarget);
         }
@@ -787,7 +787,7 @@ namespace PG_SERVER2.EDITOR
                 {
                     try
                     {
-                        int iRowIdex = DataGridRecipe.CurrentCell.RowIndex;
+                        int iRowIndex = DataGridRecipe.CurrentCell.RowIndex;
                         File.Delete(PGHost.strMtpPath + ModalName + "\\" + DataGridRecipe.CurrentCell.Value.ToString() + ".xmlRecipe");
                         List<FileInfo> recipes = CommonFile.GetAllFilesInDirectory(PGHost.strMtpPath + ModalName, "*.xmlrecipe");
                         List<FileInfo> patterns = CommonFile.GetAllFilesInDirectory(PGHost.strMtpPath + ModalName, "*.Pattern");
@@ -797,11 +797,11 @@ namespace PG_SERVER2.EDITOR
                         {
                             // The folder's watcher is released before the folder itself is
                             // removed.
-                            FileWather.Dispose();
+                            FileWatcher.Dispose();
                             CommonFile.ForceDeleteDirctory(PGHost.strMtpPath + ModalName);
                         }
                         // The grid row is removed directly rather than re-reading the folder.
-                        DataGridRecipe.Rows.RemoveAt(iRowIdex);
+                        DataGridRecipe.Rows.RemoveAt(iRowIndex);
                         LoadAllPatternInfo();
                     }
                     catch (Exception ex)
@@ -1011,7 +1011,7 @@ namespace PG_SERVER2.EDITOR
             }
         }
 
-        private bool WriteChagedXML()
+        private bool WriteChangedXML()
         {
             bool rt = false;
             if (DataTableOperation.DatasetIsModify(dsRecipePatternList))
@@ -1028,13 +1028,13 @@ namespace PG_SERVER2.EDITOR
 
         private void FormRecipe_FormClosing(object sender, FormClosingEventArgs e)
         {
-            WriteChagedXML();
+            WriteChangedXML();
         }
 
         private void DataGridRecipe_MouseClick(object sender, MouseEventArgs e)
         {
             // Before switching recipes, the user may save changes to the one being left.
-            WriteChagedXML();
+            WriteChangedXML();
             if (DataGridRecipe.CurrentCell == null) return;
             strDatasetRecipePatternsList = DataGridRecipe.CurrentCell.Value.ToString();
             DataTableOperation.ClearDataset(dsRecipePatternList);
@@ -1359,25 +1359,25 @@ namespace PG_SERVER2.EDITOR
 
             // The previous model's watcher is dropped first. The handlers build paths from the
             // current ModalName, so a stale watcher would edit recipes in the wrong folder.
-            if (FileWather != null)
+            if (FileWatcher != null)
             {
-                FileWather.Dispose();
-                FileWather = null;
+                FileWatcher.Dispose();
+                FileWatcher = null;
             }
-            FileWather = new MyFileSystemWatchcher(MTPPath, "*.Pattern", notifyFilters);
-            FileWather.Changed += OnChanged;
-            FileWather.Created += OnCreated;
-            FileWather.Renamed += OnRenamed;
-            FileWather.Deleted += OnDeleted;
+            FileWatcher = new MyFileSystemWatchcher(MTPPath, "*.Pattern", notifyFilters);
+            FileWatcher.Changed += OnChanged;
+            FileWatcher.Created += OnCreated;
+            FileWatcher.Renamed += OnRenamed;
+            FileWatcher.Deleted += OnDeleted;
         }
 
         private bool StopWatchDirectory()
         {
             bool rt = false;
-            if (FileWather != null)
+            if (FileWatcher != null)
             {
-                rt = FileWather.EnableRaisingEvents;
-                FileWather.Stop();
+                rt = FileWatcher.EnableRaisingEvents;
+                FileWatcher.Stop();
             }
             return rt;
         }
@@ -1385,9 +1385,9 @@ namespace PG_SERVER2.EDITOR
         private void EnWatchEvent(bool bEn)
         {
             if (bEn)
-                FileWather.Start();
+                FileWatcher.Start();
             else
-                FileWather.Stop();
+                FileWatcher.Stop();
         }
 
         /// <summary>

@@ -142,7 +142,7 @@ namespace PG_SERVER2.Tests
                 editor.dsRecipePatternList.Tables["Gamma"].Select("Name = 'W'")[0]["Target-Lv"] = 300f;
                 Click(editor, "BtnSavePatterns_Click");
                 // the editor keeps watching the model folder after it closes
-                Field<IDisposable>(editor, "FileWather").Dispose();
+                Field<IDisposable>(editor, "FileWatcher").Dispose();
             }
 
             DataSet plain = new DataSet();
@@ -280,7 +280,7 @@ namespace PG_SERVER2.Tests
             finally
             {
                 // the editor keeps watching the model folder after it closes
-                Field<IDisposable>(editor, "FileWather").Dispose();
+                Field<IDisposable>(editor, "FileWatcher").Dispose();
                 if (Directory.Exists(added))
                     Directory.Delete(added, true);
             }

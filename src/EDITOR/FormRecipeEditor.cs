@@ -648,7 +648,7 @@ namespace PG_SERVER2.EDITOR
 
         private void AddModal()
         {
-            string strAssemblyName = ModalName;
+            string strModalName = ModalName;
             string strPath = PGHost.strMtpPath + CmbModel.Text;
             try
             {
@@ -664,7 +664,7 @@ namespace PG_SERVER2.EDITOR
                 LoadModelInfo();
                 LoadRecipeInfo();
                 // ModalName is set back to its value on entry, after the reloads above.
-                ModalName = strAssemblyName;
+                ModalName = strModalName;
             }
             catch (Exception ex)
             {
@@ -728,8 +728,8 @@ namespace PG_SERVER2.EDITOR
                 // Sorting is done on a copy, then the rows are cleared and merged back. The same
                 // table instance stays bound to its grid. Every table in the set needs a "No."
                 // column, which all seven have.
-                DataTable disk = DataTableConfig.SortDB(table.Copy(), table.Columns["No."].ColumnName, false);
-                table.Rows.Clear(); table.Merge(disk);
+                DataTable dtSorted = DataTableConfig.SortDB(table.Copy(), table.Columns["No."].ColumnName, false);
+                table.Rows.Clear(); table.Merge(dtSorted);
             }
         }
 
@@ -1322,13 +1322,13 @@ namespace PG_SERVER2.EDITOR
                 {
                     try
                     {
-                        string recipename = null;
+                        string patternName = null;
                         if (DataGridPatternList.SelectedRows.Count > 0)
                         {
-                            recipename = DataGridPatternList.CurrentRow.Cells["Name"].Value.ToString();
-                            if (recipename != null)
+                            patternName = DataGridPatternList.CurrentRow.Cells["Name"].Value.ToString();
+                            if (patternName != null)
                             {
-                                string strPatternName = PGHost.strMtpPath + ModalName + "\\" + recipename + ".pattern";
+                                string strPatternName = PGHost.strMtpPath + ModalName + "\\" + patternName + ".pattern";
                                 if (!File.Exists(strPatternName))
                                 {
                                     // With no file behind the row, only the grid row is dropped.

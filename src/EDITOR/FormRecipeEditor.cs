@@ -1081,8 +1081,7 @@ namespace PG_SERVER2.EDITOR
         {
             ToolStripMenuItem menuItem = sender as ToolStripMenuItem;
             ContextMenuStrip contextMenuStrip = menuItem.Owner as ContextMenuStrip;
-            Control SourceC = contextMenuStrip.SourceControl;
-            DataGridView dataGrid = SourceC as DataGridView;
+            DataGridView dataGrid = contextMenuStrip.SourceControl as DataGridView;
             DataTable dt = (DataTable)dataGrid.DataSource;
             foreach (DataGridViewRow viewRow in dataGrid.SelectedRows)
             {

@@ -105,8 +105,6 @@ namespace PG_SERVER2.EDITOR
                 DataGridPatternDetail.Columns[0].Frozen = true;
                 DataGridPatternDetail.Columns[1].Frozen = true;
 
-                FormMain main = this.Tag as FormMain;
-
                 // The period shown comes from the host, not the table. Plotting, validation and
                 // saving all parse this text as a float.
                 textBoxCycle.Text = host.LoadPeriodInfo(".\\mtp\\" + strDirectory, PatternName).ToString();
@@ -147,7 +145,7 @@ namespace PG_SERVER2.EDITOR
 		private void BtnSave_Click(object sender, EventArgs e)
 		{
 			//检查权限
-			IsAdmin = (int)FormMain.userDB.userLevel != NoUserLevel && (int)FormMain.userDB.userLevel != RestrictedUserLevel;
+			IsAdmin = FormMain.userDB.userLevel != NoUserLevel && FormMain.userDB.userLevel != RestrictedUserLevel;
 			if (!IsAdmin)
 			{
 				using (FormLogin login = new FormLogin())
@@ -177,7 +175,6 @@ namespace PG_SERVER2.EDITOR
 		}
 		public void saveFile()
 		{
-			FormMain main = this.Tag as FormMain;
 			// The file name is taken from PatternName, which BtnSave_Click copies from the name
 			// box.
 			pattFile.strFileName = PatternName;
@@ -203,7 +200,7 @@ namespace PG_SERVER2.EDITOR
 			{
 				// ItemArray length is the column count. Only tables with more than 10 columns
 				// carry the loop and step columns.
-				if (Row.ItemArray.Count() > 10)
+				if (Row.ItemArray.Count() > PatternFile.OldDtFieldCnt)
 				{
 					numericCycleStart.Value = Convert.ToUInt32(Row["LoopStartNode"]);
 					numericCycleEnd.Value = Convert.ToUInt32(Row["LoopEndNode"]);
@@ -239,7 +236,7 @@ namespace PG_SERVER2.EDITOR
             DataRow Row = pattFile.PatternTable.Rows[rowIndex];
             try
             {
-                if (Row.ItemArray.Count() > 10)
+                if (Row.ItemArray.Count() > PatternFile.OldDtFieldCnt)
                 {
                     // UpDownStep runs from 1 to 8, so these names are V1..V8 and T1..T8.
                     string strVoltage = "V" + StepInt.ToString();
@@ -259,7 +256,6 @@ namespace PG_SERVER2.EDITOR
 
         private void dataGrid_pattern_detail_CellClick(object sender, DataGridViewCellEventArgs e)
 		{
-			FormMain main = this.Tag as FormMain;
 			int index = DataGridPatternDetail.CurrentRow.Index;
 			try
 			{
@@ -293,16 +289,15 @@ namespace PG_SERVER2.EDITOR
 
 		private void ShowOneLine(int index)
 		{
-			FormMain main = this.Tag as FormMain;
 			float period = Convert.ToSingle(textBoxCycle.Text);
 			List<DataPoint> points = new List<DataPoint>(10000);
-			int nElememt = 0;
+			int nElement = 0;
 			int timeScale = 0;
 			int width = 0;
 			// The row is passed to the host as text and parsed there into wave scripts. The three
 			// ref values come back from that parse.
-			string intMessage = host.DataRowToString(pattFile.PatternTable.Rows[index]);
-			List<WaveScript> waveList = host.GetWaveScriptList(ref nElememt, ref timeScale, ref width, intMessage);
+			string strMessage = host.DataRowToString(pattFile.PatternTable.Rows[index]);
+			List<WaveScript> waveList = host.GetWaveScriptList(ref nElement, ref timeScale, ref width, strMessage);
 			//验证检测通过才会显示波形
 			host.GetPointFromWaveList(waveList, timeScale, ref points, period, width);
 			// Points are built first, but a row is drawn only if its steps pass validation.
@@ -418,10 +413,10 @@ namespace PG_SERVER2.EDITOR
 					// Column -1 is the row header, which maps to the first cell.
 					DataGridPatternDetail.CurrentCell = DataGridPatternDetail.Rows[e.RowIndex].Cells[(e.ColumnIndex < 0) ? 0 : e.ColumnIndex];
 				}
-				MnuClear.Enabled = IsAdmin == true ? true : false; ;
-				MnuCopy.Enabled = IsAdmin == true ? true : false; ;
+				MnuClear.Enabled = IsAdmin;
+				MnuCopy.Enabled = IsAdmin;
 				// Paste is available only after Copy. Clear empties the copy buffer.
-				MnuPaste.Enabled = CopyRow == null ? false : true;
+				MnuPaste.Enabled = CopyRow != null;
 				menuWave.Show(MousePosition.X, MousePosition.Y);
 			}
 		}
@@ -509,13 +504,13 @@ namespace PG_SERVER2.EDITOR
 				MessageBox.Show(ex.Message + "\n" + ex.StackTrace);
 			}
 		}
-		private void UpteCycle()
+		private void UpdateCycle()
         {
 			try
 			{
 
 				// This uses the same more-than-10-columns guard as UpdateInfoBar.
-				if (DataGridPatternDetail.Columns.Count > 10)
+				if (DataGridPatternDetail.Columns.Count > PatternFile.OldDtFieldCnt)
                 {
                     if (DataGridPatternDetail.CurrentRow == null)
                         return;
@@ -540,7 +535,7 @@ namespace PG_SERVER2.EDITOR
 		}
 		private void BtnUpdateCycle_Click(object sender, EventArgs e)
 		{
-			UpteCycle();
+			UpdateCycle();
             int index = DataGridPatternDetail.CurrentRow.Index;
             DataGridViewCellEventArgs args = new DataGridViewCellEventArgs(0, index);
             dataGrid_pattern_detail_CellClick(sender, args);
@@ -582,10 +577,9 @@ namespace PG_SERVER2.EDITOR
 		/// <returns></returns>
 		private bool ValidateAll()
 		{
-			int nElememt = 0;
+			int nElement = 0;
 			int timeScale = 0;
 			int width = 0;
-			FormMain main = this.Tag as FormMain;
 			bool isAllValid = true;
 			List<DataPoint> points = new List<DataPoint>();
 
@@ -604,8 +598,8 @@ namespace PG_SERVER2.EDITOR
 				{
 					continue;
 				}
-				string intMessage = host.DataRowToString(row);
-				List<WaveScript> waveList = host.GetWaveScriptList(ref nElememt, ref timeScale, ref width, intMessage);
+				string strMessage = host.DataRowToString(row);
+				List<WaveScript> waveList = host.GetWaveScriptList(ref nElement, ref timeScale, ref width, strMessage);
 				host.GetPointFromWaveList(waveList, timeScale, ref points, period, width);
 				// Each failing row shows its own box. The step times must add up to the period, or
 				// be 0 for DC.
@@ -628,7 +622,7 @@ namespace PG_SERVER2.EDITOR
         private void DataGridPatternDetail_RowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e)
 		{
 			DataGridView data = (sender as DataGridView);
-			if (((DataGridView)sender).RowCount <= 0)
+			if (data.RowCount <= 0)
 			{
 				return;
 			}

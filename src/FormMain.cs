@@ -21,7 +21,7 @@ namespace PG_SERVER2
     public class FormMain : Form
     {
         public static ConfigValue configvalue = new ConfigValue();
-        public static ConnectManager ConnManger;
+        public static ConnectManager ConnManager;
         public static IDictionary<string, WorkStage> DicWorkStage = new Dictionary<string, WorkStage>();
         public static List<CAnalyseDevice> ListInst = new List<CAnalyseDevice>();
         public static UserInfoDB userDB = new UserInfoDB();
@@ -94,26 +94,26 @@ namespace PG_SERVER2
 
             CreateInst();
 
-            ConnManger = new ConnectManager(this);
-            ConnManger.AddMsgEvent += AddMsg;
-            ConnManger.EventServerStageChange += (s, e) => UI(() => Text = "PG_SERVER2  Server: " + e.connectState);
-            ConnManger.EventPGStageChange += (s, e) => UI(() => ShowPG(s as PGHost));
-            ConnManger.ServerConnectEvent();
-            ConnManger.dtPGLoadXML();
-            ConnManger.ServerStart();
-            ConnManger.ConnRabbitMQ();
-            dgvPG.DataSource = ConnManger.dtPG;
+            ConnManager = new ConnectManager(this);
+            ConnManager.AddMsgEvent += AddMsg;
+            ConnManager.EventServerStageChange += (s, e) => UI(() => Text = "PG_SERVER2  Server: " + e.connectState);
+            ConnManager.EventPGStageChange += (s, e) => UI(() => ShowPG(s as PGHost));
+            ConnManager.ServerConnectEvent();
+            ConnManager.dtPGLoadXML();
+            ConnManager.ServerStart();
+            ConnManager.ConnRabbitMQ();
+            dgvPG.DataSource = ConnManager.dtPG;
             // PGs are opened once the MAC scan has seen every address
             new Thread(() =>
             {
-                while (ConnManger.dicIPMAC.Count < ConnManger.dtPG.Rows.Count)
+                while (ConnManager.dicIPMAC.Count < ConnManager.dtPG.Rows.Count)
                     Thread.Sleep(100);
-                ConnManger.OpenPG();
+                ConnManager.OpenPG();
             }) { IsBackground = true, Name = "OpenPG" }.Start();
 
             WorkStage ws = new WorkStage(Host.eClientID.eClient_Gamma);
             DicWorkStage["Gamma"] = ws;
-            ws.DicConnect2PGLink = ConnManger.DicPGHost;
+            ws.DicConnect2PGLink = ConnManager.DicPGHost;
             ws.BindDataGridView += (s, dt) => UI(() => dgvGamma.DataSource = dt);
             ws.EventStageInfoChange += (s) => UI(() => lblStage.Text = string.Format("{0}  {1}: {2}  {3}: {4}", ws.cellLoadRPT.strRecipeID,
                 ws.EQResult.result[0].workStageID, ws.EQResult.result[0].cellID, ws.EQResult.result[1].workStageID, ws.EQResult.result[1].cellID));
@@ -208,7 +208,7 @@ namespace PG_SERVER2
         {
             if (pg == null)
                 return;
-            foreach (DataRow dr in ConnManger.dtPG.Select(string.Format("Stage_ID='{0}'", pg.TagName)))
+            foreach (DataRow dr in ConnManager.dtPG.Select(string.Format("Stage_ID='{0}'", pg.TagName)))
             {
                 dr["PGConnect"] = pg.bConnect ? "ON" : "OFF";
                 dr["OutState"] = pg.GetOutputState() ? "ON" : "OFF";
@@ -225,11 +225,11 @@ namespace PG_SERVER2
         /// </summary>
         private void ScanPG()
         {
-            string[] ips = ConnManger.ScanPG();
-            ConnManger.ClosePG();
-            ConnManger.dtAddIPs(ips);
-            ConnManger.dtSaveXML();
-            ConnManger.OpenPG();
+            string[] ips = ConnManager.ScanPG();
+            ConnManager.ClosePG();
+            ConnManager.dtAddIPs(ips);
+            ConnManager.dtSaveXML();
+            ConnManager.OpenPG();
         }
 
         /// <summary>
@@ -291,11 +291,11 @@ namespace PG_SERVER2
         {
             LogStorage.Logs.Add(LogLevel.INFO, "PG_SERVER2 stop");
             LogStorage.Logs.LogAdded -= Logs_LogAdded;
-            if (ConnManger != null)
+            if (ConnManager != null)
             {
-                ConnManger.ServerStop();
-                ConnManger.CloseMQ();
-                ConnManger.ClosePG();
+                ConnManager.ServerStop();
+                ConnManager.CloseMQ();
+                ConnManager.ClosePG();
             }
             foreach (WorkStage ws in DicWorkStage.Values)
                 ws.Disconnect(ws.EQ);

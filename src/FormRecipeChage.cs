@@ -96,9 +96,9 @@ namespace PG_SERVER2
         private void InitProgress()
         {
             TextProgressBar progressBar = null;
-            var pghostarray = FormMain.ConnManger.DicPGHost.ToArray(); ;
+            var pghostarray = FormMain.ConnManager.DicPGHost.ToArray(); ;
 
-            for (int i = 0; i < FormMain.ConnManger.DicPGHost.Count; i++)
+            for (int i = 0; i < FormMain.ConnManager.DicPGHost.Count; i++)
             {
                 progressBar = new TextProgressBar();
                 progressBar.Size = progressBarSample.Size;
@@ -204,7 +204,7 @@ namespace PG_SERVER2
                 {
                     string modelPath = Path.Combine(PGHost.strMtpPath, modelName, recipeName);
                     string recipeMainFile = modelPath + ".XMLRecipe";
-                    var pghostarray = FormMain.ConnManger.DicPGHost.ToArray();
+                    var pghostarray = FormMain.ConnManager.DicPGHost.ToArray();
 
                     // A non-empty AutoRecipeName selects the automatic path. Names are compared
                     // trimmed and upper-cased across all models.
@@ -268,7 +268,7 @@ namespace PG_SERVER2
 
                     #endregion
 
-                    FormMain.ConnManger.SlientDownload(recipeMainFile);
+                    FormMain.ConnManager.SlientDownload(recipeMainFile);
                     dataGridViewRecipe.Visible = true;
 
                     ShowAllProgress(100, false);
@@ -321,7 +321,7 @@ namespace PG_SERVER2
                 // the local file.
                 SaveRMS(RecipeParameterReport, RecipeName);
                 //发送到EAP
-               var cm= FormMain.ConnManger;
+               var cm= FormMain.ConnManager;
                 cm.SendRecipeParameterReport(RecipeParameterReport.recipeParameterReport);
             }
             catch (Exception er)
@@ -451,8 +451,8 @@ namespace PG_SERVER2
 
         private void FormRecipeChage_FormClosing(object sender, FormClosingEventArgs e)
         {
-            var pghostarray = FormMain.ConnManger.DicPGHost.ToArray(); ;
-            for (int i = 0; i < FormMain.ConnManger.DicPGHost.Count; i++)
+            var pghostarray = FormMain.ConnManager.DicPGHost.ToArray(); ;
+            for (int i = 0; i < FormMain.ConnManager.DicPGHost.Count; i++)
             {
                 pghostarray[i].Value.ProgressChange -= OnProgressChange;
             }

@@ -86,7 +86,7 @@ namespace PG_SERVER2.EQHost
 
             if (FormMain.configvalue.EnWarning2EQ)
             {
-                ConnectManager cm = FormMain.ConnManger;
+                ConnectManager cm = FormMain.ConnManager;
                 cm.SendAlarm(AlarmCode, AlarmMessage);
             }
         }
@@ -294,7 +294,7 @@ namespace PG_SERVER2.EQHost
         }
         void SendCJND2EQ(PACKET_JNCD packJNCD)
         {
-            ConnectManager cm = FormMain.ConnManger;
+            ConnectManager cm = FormMain.ConnManager;
             cm.SendJNCDResult(packJNCD);
         }
 
@@ -495,7 +495,7 @@ namespace PG_SERVER2.EQHost
         public void SendResult()
         {
             INSPECTRESULT_IPC2EQ_RPT eqResult = ClassHostRPT2EQRPT(this.EQResult);
-            ConnectManager cm = FormMain.ConnManger;
+            ConnectManager cm = FormMain.ConnManager;
             // Only HostResult is sent.
             cm.Insp_Result(this.HostResult);
         }

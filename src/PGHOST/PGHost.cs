@@ -1721,7 +1721,7 @@ namespace PG_SERVER2.PGHOST
             dv.MakeDV(dataSet, strTestResult, strTimeStarted, strPanelID);
 
             dv.PanelID = strPanelID;
-            ConnectManager connectManager = FormMain.ConnManger;
+            ConnectManager connectManager = FormMain.ConnManager;
             connectManager.SendDVDataReport(dv);
         }
 

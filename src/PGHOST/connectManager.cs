@@ -717,7 +717,7 @@ namespace PG_SERVER2.PGHOST
 
         public void SlientDownload(string strXMLRecipeFileName)
         {
-            Action<string> action = (obj) =>FormMain.ConnManger.Download(obj);
+            Action<string> action = (obj) =>FormMain.ConnManager.Download(obj);
             IAsyncResult result = action.BeginInvoke(strXMLRecipeFileName,
                                         ar =>
                                          action.EndInvoke(ar),

@@ -42,8 +42,8 @@ namespace PG_SERVER2.Tests
                 Form.Show();
             });
             WaitUntil(() => PG_SERVER2.RabbitMQ.Common.IsUInit, 60000);
-            WaitUntil(() => FormMain.ConnManger.DicPGHost.Count == 2 && FormMain.ConnManger.DicPGHost.Values.All(p => p.bConnect), 20000);
-            UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(RecipeFile));
+            WaitUntil(() => FormMain.ConnManager.DicPGHost.Count == 2 && FormMain.ConnManager.DicPGHost.Values.All(p => p.bConnect), 20000);
+            UiThread.Invoke(() => FormMain.ConnManager.SlientDownload(RecipeFile));
         }
 
         public static void WaitUntil(Func<bool> condition, int timeoutMs)
@@ -59,7 +59,7 @@ namespace PG_SERVER2.Tests
 
         public PGHost PG(string stageID)
         {
-            return FormMain.ConnManger.DicPGHost[stageID];
+            return FormMain.ConnManager.DicPGHost[stageID];
         }
 
         public void Dispose()

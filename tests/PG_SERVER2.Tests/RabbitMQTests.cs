@@ -78,7 +78,7 @@ namespace PG_SERVER2.Tests
         [Fact]
         public void InitialReopensThePG()
         {
-            FormMain.ConnManger.ClosePG("1-1");
+            FormMain.ConnManager.ClosePG("1-1");
             Assert.False(program.PG("1-1").bConnect);
             Ask("Initial", "1-1");
             Assert.True(program.PG("1-1").bConnect);

@@ -70,7 +70,7 @@ namespace PG_SERVER2.Tests
 
         static string[] Table()
         {
-            return FormMain.ConnManger.dtPG.Rows.Cast<DataRow>().Select(r => r["IP_Address"].ToString()).ToArray();
+            return FormMain.ConnManager.dtPG.Rows.Cast<DataRow>().Select(r => r["IP_Address"].ToString()).ToArray();
         }
 
         [Fact]

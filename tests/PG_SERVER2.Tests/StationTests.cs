@@ -129,7 +129,7 @@ namespace PG_SERVER2.Tests
             // a PG whose address no box answers is offline
             var pg = program.PG("1-2");
             string ip = pg.FLanIP;
-            FormMain.ConnManger.ClosePG("1-2");
+            FormMain.ConnManager.ClosePG("1-2");
             pg.FLanIP = "127.0.0.99";
             Assert.Equal("Pg Not Connect", (string)Ask("1-2", "Signal", "ON")["ErrorCode"]);
             Assert.False(pg.bConnect);

@@ -8,7 +8,7 @@ namespace PG_SERVER2
         public static class MsgInfoType
         {
             public const int ERR = 0;
-            public const int SUCESS = 2;
+            public const int SUCCESS = 2;
         }
     }
 }

@@ -421,7 +421,7 @@ namespace PG_SERVER2
                         Lxy[2] = double.Parse(arrRetStr[5]);
                         ret = true;
                         msg = string.Format("CA410 " + Tag + "读取色度坐标 L:{0} Lx:{1} Ly:{2}", Lxy[2], Lxy[0], Lxy[1]);
-                        AddMsg(msg, BaseForm.MsgInfoType.SUCESS);
+                        AddMsg(msg, BaseForm.MsgInfoType.SUCCESS);
                     }
                     else
                     {

@@ -211,7 +211,7 @@ namespace PG_SERVER2
                     if (AutoRecipeName != string.Empty) //自动切换Recipe
 
                     {
-                        bool bno = false;
+                        bool bFound = false;
                         var recipeFileNames = GetAllRecipeName();
                         foreach (var item in recipeFileNames)
                         {
@@ -222,13 +222,13 @@ namespace PG_SERVER2
                                 // file, which becomes recipeMainFile below.
                                 AutoRecipeName = item;
                                 CmbModel.Text = Path.GetFileName(Path.GetDirectoryName(item));
-                                bno = true;
+                                bFound = true;
                                 break;
                             }
                         }
                         // No recipe matched. An alarm goes to the gamma station's work stage, and
                         // the dialog closes without downloading.
-                        if (!bno)
+                        if (!bFound)
                         {
                             var eClientID = global::EQHost.Host.eClientID.eClient_Gamma;
                             string stationKey = ConnectManager.stationType[(int)eClientID];
@@ -494,9 +494,9 @@ namespace PG_SERVER2
 
                     LogStorage.Logs.Add(LogLevel.Trace, filename + "保存成功！");
                 }
-                catch (Exception erorr)
+                catch (Exception error)
                 {
-                    LogStorage.Logs.Add(LogLevel.Error, erorr.Message + "\n" + erorr.StackTrace);
+                    LogStorage.Logs.Add(LogLevel.Error, error.Message + "\n" + error.StackTrace);
                     throw;
                 }
             }));

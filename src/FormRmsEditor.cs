@@ -9,7 +9,7 @@ namespace PG_SERVER2
 {
     public class FormRMSEditor : Form
     {
-        Dictionary<Control, string> DicRMSFileds;
+        Dictionary<Control, string> DicRMSFields;
         DataSetRecipe dsRecipePatternList;
         private Label label1;
         private Label label2;

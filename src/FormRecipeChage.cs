@@ -96,7 +96,7 @@ namespace PG_SERVER2
         private void InitProgress()
         {
             TextProgressBar progressBar = null;
-            var pghostarray = FormMain.ConnManager.DicPGHost.ToArray(); ;
+            var pghostarray = FormMain.ConnManager.DicPGHost.ToArray();
 
             for (int i = 0; i < FormMain.ConnManager.DicPGHost.Count; i++)
             {
@@ -202,9 +202,7 @@ namespace PG_SERVER2
 
                 if (AutoRecipeName != string.Empty || modelName != string.Empty && recipeName != string.Empty)
                 {
-                    string modelPath = Path.Combine(PGHost.strMtpPath, modelName, recipeName);
-                    string recipeMainFile = modelPath + ".XMLRecipe";
-                    var pghostarray = FormMain.ConnManager.DicPGHost.ToArray();
+                    string recipeMainFile = Path.Combine(PGHost.strMtpPath, modelName, recipeName) + ".XMLRecipe";
 
                     // A non-empty AutoRecipeName selects the automatic path. Names are compared
                     // trimmed and upper-cased across all models.
@@ -321,8 +319,7 @@ namespace PG_SERVER2
                 // the local file.
                 SaveRMS(RecipeParameterReport, RecipeName);
                 //发送到EAP
-               var cm= FormMain.ConnManager;
-                cm.SendRecipeParameterReport(RecipeParameterReport.recipeParameterReport);
+                FormMain.ConnManager.SendRecipeParameterReport(RecipeParameterReport.recipeParameterReport);
             }
             catch (Exception er)
             {
@@ -451,7 +448,7 @@ namespace PG_SERVER2
 
         private void FormRecipeChage_FormClosing(object sender, FormClosingEventArgs e)
         {
-            var pghostarray = FormMain.ConnManager.DicPGHost.ToArray(); ;
+            var pghostarray = FormMain.ConnManager.DicPGHost.ToArray();
             for (int i = 0; i < FormMain.ConnManager.DicPGHost.Count; i++)
             {
                 pghostarray[i].Value.ProgressChange -= OnProgressChange;

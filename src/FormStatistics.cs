@@ -62,8 +62,6 @@ namespace PG_SERVER2
                 string nowday = DateTime.Now.ToLongDateString();
                 string qurday = dtPickQuery.Value.ToLongDateString();
 
-                string strlogfilename = PGHost.GammaLogFileName;
-
                 CommonLib.IO.DBCSVFile.GetLogDate(dtPickQuery.Value, "00:00:00",
                     out string year, out string month, out string dayName);
 
@@ -73,7 +71,6 @@ namespace PG_SERVER2
                 string filename = ".\\产能LOG\\";
                 filename = filename + year + "\\" + month;
                 filename = filename + "\\" + dayName + "_GAMMA生产统计.xls";
-                string table_name = qurday + "_Gamma调节详细结果";
                 if (nowday == qurday)  //Log里面的信息
 
                 {

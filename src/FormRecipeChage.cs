@@ -96,9 +96,9 @@ namespace PG_SERVER2
         private void InitProgress()
         {
             TextProgressBar progressBar = null;
-            var pghostarray = FormMain.ConnManger.DicPGHost.ToArray(); ;
+            var pghostarray = FormMain.ConnManager.DicPGHost.ToArray();
 
-            for (int i = 0; i < FormMain.ConnManger.DicPGHost.Count; i++)
+            for (int i = 0; i < FormMain.ConnManager.DicPGHost.Count; i++)
             {
                 progressBar = new TextProgressBar();
                 progressBar.Size = progressBarSample.Size;
@@ -202,16 +202,14 @@ namespace PG_SERVER2
 
                 if (AutoRecipeName != string.Empty || modelName != string.Empty && recipeName != string.Empty)
                 {
-                    string modelPath = Path.Combine(PGHost.strMtpPath, modelName, recipeName);
-                    string recipeMainFile = modelPath + ".XMLRecipe";
-                    var pghostarray = FormMain.ConnManger.DicPGHost.ToArray();
+                    string recipeMainFile = Path.Combine(PGHost.strMtpPath, modelName, recipeName) + ".XMLRecipe";
 
                     // A non-empty AutoRecipeName selects the automatic path. Names are compared
                     // trimmed and upper-cased across all models.
                     if (AutoRecipeName != string.Empty) //自动切换Recipe
 
                     {
-                        bool bno = false;
+                        bool bFound = false;
                         var recipeFileNames = GetAllRecipeName();
                         foreach (var item in recipeFileNames)
                         {
@@ -222,13 +220,13 @@ namespace PG_SERVER2
                                 // file, which becomes recipeMainFile below.
                                 AutoRecipeName = item;
                                 CmbModel.Text = Path.GetFileName(Path.GetDirectoryName(item));
-                                bno = true;
+                                bFound = true;
                                 break;
                             }
                         }
                         // No recipe matched. An alarm goes to the gamma station's work stage, and
                         // the dialog closes without downloading.
-                        if (!bno)
+                        if (!bFound)
                         {
                             var eClientID = global::EQHost.Host.eClientID.eClient_Gamma;
                             string stationKey = ConnectManager.stationType[(int)eClientID];
@@ -268,7 +266,7 @@ namespace PG_SERVER2
 
                     #endregion
 
-                    FormMain.ConnManger.SlientDownload(recipeMainFile);
+                    FormMain.ConnManager.SlientDownload(recipeMainFile);
                     dataGridViewRecipe.Visible = true;
 
                     ShowAllProgress(100, false);
@@ -321,8 +319,7 @@ namespace PG_SERVER2
                 // the local file.
                 SaveRMS(RecipeParameterReport, RecipeName);
                 //发送到EAP
-               var cm= FormMain.ConnManger;
-                cm.SendRecipeParameterReport(RecipeParameterReport.recipeParameterReport);
+                FormMain.ConnManager.SendRecipeParameterReport(RecipeParameterReport.recipeParameterReport);
             }
             catch (Exception er)
             {
@@ -451,8 +448,8 @@ namespace PG_SERVER2
 
         private void FormRecipeChage_FormClosing(object sender, FormClosingEventArgs e)
         {
-            var pghostarray = FormMain.ConnManger.DicPGHost.ToArray(); ;
-            for (int i = 0; i < FormMain.ConnManger.DicPGHost.Count; i++)
+            var pghostarray = FormMain.ConnManager.DicPGHost.ToArray();
+            for (int i = 0; i < FormMain.ConnManager.DicPGHost.Count; i++)
             {
                 pghostarray[i].Value.ProgressChange -= OnProgressChange;
             }
@@ -494,9 +491,9 @@ namespace PG_SERVER2
 
                     LogStorage.Logs.Add(LogLevel.Trace, filename + "保存成功！");
                 }
-                catch (Exception erorr)
+                catch (Exception error)
                 {
-                    LogStorage.Logs.Add(LogLevel.Error, erorr.Message + "\n" + erorr.StackTrace);
+                    LogStorage.Logs.Add(LogLevel.Error, error.Message + "\n" + error.StackTrace);
                     throw;
                 }
             }));

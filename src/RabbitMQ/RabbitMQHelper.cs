@@ -58,8 +58,7 @@ namespace PG_SERVER2.RabbitMQ
         {
             // When the topic is given as "CIMPC", the message is published with that topic as its
             // routing key.
-            Task t = bus.PubSub.PublishAsync(msg, x => x.WithTopic(topic));
-            return t;
+            return bus.PubSub.PublishAsync(msg, x => x.WithTopic(topic));
         }
 
         /// <param name="subscriptionId"></param>
@@ -79,8 +78,7 @@ namespace PG_SERVER2.RabbitMQ
         /// <param name="queue"></param>
         public Task<string> RequestAsync(string msg, string queue)
         {
-            Task<string> task = bus.Rpc.RequestAsync<string, string>(msg, x => x.WithQueueName(queue));
-            return task;
+            return bus.Rpc.RequestAsync<string, string>(msg, x => x.WithQueueName(queue));
         }
 
         /// <summary>

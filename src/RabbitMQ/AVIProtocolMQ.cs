@@ -194,7 +194,7 @@ namespace PG_SERVER2.RabbitMQ
         /// <returns></returns>
         private Task<string> ReceiveData(string data)
         {
-            return System.Threading.Tasks.Task<string>.Factory.StartNew(() =>
+            return Task<string>.Factory.StartNew(() =>
             {
                 string returnData = "";
                 // An empty or whitespace message, or one that arrives before Common.IsUInit is

@@ -1,4 +1,4 @@
-// Namespaces that first-commit files import but take nothing from.
+// Namespaces that files of the program import but take nothing from.
 
 namespace CommonLib.Utils
 {

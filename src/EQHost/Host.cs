@@ -77,7 +77,7 @@ namespace EQHost
         }
 
 
-        public delegate void ShowMsg(string msg, int msgLevel = 1);
+        public delegate void ShowMsg(string msg, int msgLevel = WARNING);
         public event ShowMsg OnAddMsgEvent;
 
         //判断是否连接
@@ -198,14 +198,12 @@ namespace EQHost
         /// </summary>
         public virtual void SysIPCMsgProc(ushort nBufType, byte[] buf)
         {
-            byte[] len = BitConverter.GetBytes(nBufType);
-            string a = Encoding.Default.GetString(len);
+            string a = Encoding.Default.GetString(BitConverter.GetBytes(nBufType));
         }
 
         private HandleResult ProcessReceive(TcpClient sender, byte[] bytes)
         {
-            int iLen = bytes.Length;
-            if (iLen > 0)
+            if (bytes.Length > 0)
             {
                 // Bytes left over from the previous receive are joined in front of the new chunk.
                 if (null == surplusBuffer)

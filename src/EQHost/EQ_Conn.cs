@@ -578,7 +578,7 @@ namespace EQHost
                     string hexValue = BitConverter.ToString(byteArray);
                     hexValue = hexValue.Replace('-', ' ');
                     AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] + "接收" + StringServerName[Convert.ToInt32(m_eServerType)] + "  " +
-                        strType + " [" + hexValue + " ]", 4);
+                        strType + " [" + hexValue + " ]", Host.NETWORK);
                 }
 
                 // A thread's Name can be set only once in .NET, so it is set only while still
@@ -602,7 +602,7 @@ namespace EQHost
                         string recipename1 = Encoding.Default.GetString(Recipe_RPT.datVal).TrimEnd('\0');
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
                             "接收到" + StringServerName[Convert.ToInt32(m_eServerType)] +
-                            " RecipeChanged消息,RecipeName=" + recipename1, 4);
+                            " RecipeChanged消息,RecipeName=" + recipename1, Host.NETWORK);
 
                         // If no handler is subscribed, the change is accepted. Otherwise the
                         // handler returns false to refuse it.
@@ -640,7 +640,7 @@ namespace EQHost
                                                        + "  InspModeA=" + Convert.ToString(CellLoad_RPT.inspModA).TrimEnd('\0')
                                                        + "  InspModeB=" + Convert.ToString(CellLoad_RPT.inspModB).TrimEnd('\0');
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            "  Recive Cellloading Info,RecipeName=" + strApplicant, 4);
+                            "  Recive Cellloading Info,RecipeName=" + strApplicant, Host.NETWORK);
 
                         // Subscribers are called in a fixed order: the text info, the object, the
                         // start-measure event, then the handler that builds the acknowledgement.
@@ -678,7 +678,7 @@ namespace EQHost
                                                        + "  InspModeA=" + Convert.ToString(CellLoad_RPT.inspModA).TrimEnd('\0')
                                                        + "  InspModeB=" + Convert.ToString(CellLoad_RPT.inspModB).TrimEnd('\0');
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            " workstation Recive Cellloading Info,RecipeName=" + strApplicant2, 4);
+                            " workstation Recive Cellloading Info,RecipeName=" + strApplicant2, Host.NETWORK);
 
                         CELLLoadChangeInfo?.Invoke(this, nBufType, strApplicant2);
                         OnReciveObject?.Invoke(this, nBufType, CellLoad_RPT);
@@ -703,7 +703,7 @@ namespace EQHost
 
                             AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
                                 " workstation Recive HeartBeat Info"
-                                , 4);
+                                , Host.NETWORK);
                         }
                         // A heartbeat is answered with an empty-body heartbeat.
                         SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_CMD_HEART_BEAT, null);
@@ -735,7 +735,7 @@ namespace EQHost
                         // logged string.
                         str1 += Encoding.Default.GetString(Alarm_RPT.alarmVal);
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            " workstation Recive Alarm  Info " + str1, 4);
+                            " workstation Recive Alarm  Info " + str1, Host.NETWORK);
                         CELLLoadChangeInfo?.Invoke(this, nBufType, str1);
 
                         // The acknowledgement carries no body.
@@ -765,7 +765,7 @@ namespace EQHost
                         string str2 = "   " + Alarmclear_RPT.AlarmCode.ToString();
                         CELLLoadChangeInfo?.Invoke(this, nBufType, str2);
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            " workstation Recive Alarm  Clear " + str2, 4);
+                            " workstation Recive Alarm  Clear " + str2, Host.NETWORK);
                         break;
                     #endregion
                     #region TR
@@ -817,7 +817,7 @@ namespace EQHost
                         string str3 = JudgeR.Pos.ToString() + "收到角度到位" + JudgeR.Angel.ToString();
                         CELLLoadChangeInfo?.Invoke(this, nBufType, str3);
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                           " workstation Recive 色度分析仪到位信息 " + str3, 4);
+                           " workstation Recive 色度分析仪到位信息 " + str3, Host.NETWORK);
                         SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_CMD_DA, InstId);
                         break;
                     #endregion
@@ -836,7 +836,7 @@ namespace EQHost
                 // Every handler error ends here. The message is logged and nothing is sent back,
                 // so the peer sees no acknowledgement.
                 System.Diagnostics.Debug.WriteLine(ex.Message + "\n" + ex.StackTrace, 0);
-                AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] + ex.Message + "\n" + ex.StackTrace, 0);
+                AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] + ex.Message + "\n" + ex.StackTrace, Host.ERROR);
             }
         }
         #endregion
@@ -984,7 +984,7 @@ namespace EQHost
 
                 AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
                 " Send    " + strtype + " [" + hexValue + "]" //编成16进制
-                , 4);
+                , Host.NETWORK);
             }
 
             // The return value is only reported to the log here. Callers decide whether a failed
@@ -993,7 +993,7 @@ namespace EQHost
 
             if (!rc)
             {
-                AddMsg("Send  " + strtype + " Fail", 0);
+                AddMsg("Send  " + strtype + " Fail", Host.ERROR);
             }
 
             return rc;
@@ -1141,9 +1141,9 @@ namespace EQHost
             {
                 RcvAngelEvents[i].Reset();
                 Angel = InstAngleOK_RPT_Array[i].Angel;
-                AddMsg(Pos.ToString() + "收到到位信息,角度为" + Angel.ToString(), 4);
+                AddMsg(Pos.ToString() + "收到到位信息,角度为" + Angel.ToString(), Host.NETWORK);
             }
-            else AddMsg(Pos.ToString() + "没有收到到位信息 ", 4);
+            else AddMsg(Pos.ToString() + "没有收到到位信息 ", Host.NETWORK);
             return rt;
         }
 

@@ -564,8 +564,7 @@ namespace EQHost
                 int msgBodyLen = BitConverter.ToInt32(buf, AVI_PACKET_DATA_LEN_POS);
                 byte n = buf[AVI_PACKET_CLIENT_ID_POS];
                 byte[] r = null;
-                byte[] bytearray = BitConverter.GetBytes(nBufType);
-                string strType = Encoding.Default.GetString(bytearray);
+                string strType = Encoding.Default.GetString(BitConverter.GetBytes(nBufType));
                 OnReciveInfo?.Invoke(this, nBufType, buf);
 
                 // Same heartbeat log filter as the send path. preCmd holds the last logged sent
@@ -573,9 +572,7 @@ namespace EQHost
                 if (nBufType != AVI_PACKET_CMD_HEART_BEAT
                     || (nBufType != preCmd && nBufType == AVI_PACKET_CMD_HEART_BEAT))
                 {
-                    string strtype = Encoding.Default.GetString(BitConverter.GetBytes(nBufType));
-                    var byteArray = buf.ToArray();
-                    string hexValue = BitConverter.ToString(byteArray);
+                    string hexValue = BitConverter.ToString(buf);
                     hexValue = hexValue.Replace('-', ' ');
                     AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] + "接收" + StringServerName[Convert.ToInt32(m_eServerType)] + "  " +
                         strType + " [" + hexValue + " ]", Host.NETWORK);
@@ -977,8 +974,7 @@ namespace EQHost
             if (msgType != AVI_PACKET_CMD_HEART_BEAT
                 || (msgType != preCmd && msgType == AVI_PACKET_CMD_HEART_BEAT))
             {
-                var byteArray = sendBytes.ToArray();
-                string hexValue = BitConverter.ToString(byteArray);
+                string hexValue = BitConverter.ToString(sendBytesArray);
                 hexValue = hexValue.Replace('-', ' ');
                 preCmd = msgType;
 
@@ -1085,19 +1081,15 @@ namespace EQHost
         {
             List<byte> Angelmessage = new List<byte>();
             // Body is 5 bytes: Pos as 4 bytes in machine order, then the angle.
-            byte[] Type = BitConverter.GetBytes(Pos);
-            Angelmessage.AddRange(Type);
+            Angelmessage.AddRange(BitConverter.GetBytes(Pos));
             Angelmessage.Add(Angel);
             if (Pos <= 2 && Pos > 0)
             {
                 int i = Pos - 1;
-                InstAngleOK_RPT_Array[i].Angel = 0;
                 InstAngleOK_RPT_Array[i].Angel = 0;//reset
                 RcvAngelEvents[i].Reset();
             }
-            bool rt = false;
-            rt = SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_CMD_CA, Angelmessage.ToArray());
-            return rt;
+            return SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_CMD_CA, Angelmessage.ToArray());
         }
 
         /// <summary>

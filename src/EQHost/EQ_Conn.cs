@@ -487,14 +487,14 @@ namespace EQHost
             // Encoding.Default is the system ANSI code page, so the byte count can exceed the
             // character count for non-ASCII text.
             byte[] Temp = Encoding.Default.GetBytes(CAlarmInfo.AlarmValue);
-            int Maxlengh = Temp.Length;
+            int MaxLength = Temp.Length;
             // At most 99 bytes are copied, so the 100-byte field always keeps at least one
             // trailing zero byte. An empty message sends all zeros.
             if(Temp.Length >= Alarm.alarmVal.Length)
             {
-                Maxlengh = Alarm.alarmVal.Length - 1;
+                MaxLength = Alarm.alarmVal.Length - 1;
             }
-            Buffer.BlockCopy(Temp, 0, Alarm.alarmVal, 0, Maxlengh);
+            Buffer.BlockCopy(Temp, 0, Alarm.alarmVal, 0, MaxLength);
             // The alarm body is 104 bytes: 4-byte code plus 100 text bytes.
             byte[] msgBody = Converter.StructToBytes(Alarm);
             SysIPCPostAVIMsg(AVI_PACKET_CMD_ALARM, msgBody);
@@ -603,23 +603,23 @@ namespace EQHost
 
                         // If no handler is subscribed, the change is accepted. Otherwise the
                         // handler returns false to refuse it.
-                        bool isSpecialAnge = true;
-                        byte[] SpecialMeassge = new byte[21];//Max 20 Char
+                        bool isChangeAccepted = true;
+                        byte[] ReplyMessage = new byte[21];//Max 20 Char
 
                         if (RecipeChangeInfo != null)
                         {
-                            isSpecialAnge = RecipeChangeInfo(this, nBufType, recipename1);
-                            if (!isSpecialAnge)
+                            isChangeAccepted = RecipeChangeInfo(this, nBufType, recipename1);
+                            if (!isChangeAccepted)
                             {
 
                                 string Mes = "手动模式运行,禁止切换";
-                                Array.Copy(Encoding.Default.GetBytes(Mes), 0, SpecialMeassge, 1, Math.Min(Encoding.Default.GetByteCount(Mes), SpecialMeassge.Length - 1));
+                                Array.Copy(Encoding.Default.GetBytes(Mes), 0, ReplyMessage, 1, Math.Min(Encoding.Default.GetByteCount(Mes), ReplyMessage.Length - 1));
                             }
                         }
                         // Reply body is 21 bytes. Byte 0 is 0 to accept or 1 to refuse, and bytes
                         // 1..20 hold the refusal text, zero-padded.
-                        SpecialMeassge[0] = (byte)(isSpecialAnge ? 0 : 1);
-                        SysIPCPostAVIMsg(AVI_PACKET_CMD_RECIPE_CHANGE, SpecialMeassge);
+                        ReplyMessage[0] = (byte)(isChangeAccepted ? 0 : 1);
+                        SysIPCPostAVIMsg(AVI_PACKET_CMD_RECIPE_CHANGE, ReplyMessage);
                         break;
                     #endregion
                     #region LA
@@ -627,7 +627,7 @@ namespace EQHost
                         //工作站收到消息 开始测量--IPC侧都要进行评价要求
                         CellLoad_RPT = Converter.BytesToStruct<CELLLOADING_RPT>(buf, Marshal.SizeOf(typeof(CELLLOADING_RPT)), AVI_PACKET_HEADER_LEN);
 
-                        string strApplicant =
+                        string strCellLoadInfo =
                                                        "Echo ProdID=" + Encoding.Default.GetString(CellLoad_RPT.prodID).TrimEnd('\0')
                                                        + " RecipeID=" + Encoding.Default.GetString(CellLoad_RPT.recipeID).TrimEnd('\0')
                                                        + "  StageIDA=" + Encoding.Default.GetString(CellLoad_RPT.workStageIDA).TrimEnd('\0')
@@ -637,12 +637,12 @@ namespace EQHost
                                                        + "  InspModeA=" + Convert.ToString(CellLoad_RPT.inspModA).TrimEnd('\0')
                                                        + "  InspModeB=" + Convert.ToString(CellLoad_RPT.inspModB).TrimEnd('\0');
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            "  Recive Cellloading Info,RecipeName=" + strApplicant, Host.NETWORK);
+                            "  Recive Cellloading Info,RecipeName=" + strCellLoadInfo, Host.NETWORK);
 
                         // Subscribers are called in a fixed order: the text info, the object, the
                         // start-measure event, then the handler that builds the acknowledgement.
                         // Any of them throwing stops the rest and suppresses the reply.
-                        CELLLoadChangeInfo?.Invoke(this, nBufType, strApplicant);
+                        CELLLoadChangeInfo?.Invoke(this, nBufType, strCellLoadInfo);
                         OnReciveObject?.Invoke(this, nBufType, CellLoad_RPT);
 
                         EventStartMeasure?.Invoke(this, CellLoad_RPT);
@@ -665,7 +665,7 @@ namespace EQHost
                         // subscribers. The decoded report is copied into it.
                         CELLLOADING_RPT_RETRY cELLLOADING_RPT_RETRY = new CELLLOADING_RPT_RETRY(1);
                         cELLLOADING_RPT_RETRY.cellLoad_rpt = CellLoad_RPT;
-                        string strApplicant2 =
+                        string strCellLoadInfo2 =
                                                        "重新压接 Echo ProdID=" + Encoding.Default.GetString(CellLoad_RPT.prodID).TrimEnd('\0')
                                                        + " RecipeID=" + Encoding.Default.GetString(CellLoad_RPT.recipeID).TrimEnd('\0')
                                                        + "  StageIDA=" + Encoding.Default.GetString(CellLoad_RPT.workStageIDA).TrimEnd('\0')
@@ -675,9 +675,9 @@ namespace EQHost
                                                        + "  InspModeA=" + Convert.ToString(CellLoad_RPT.inspModA).TrimEnd('\0')
                                                        + "  InspModeB=" + Convert.ToString(CellLoad_RPT.inspModB).TrimEnd('\0');
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            " workstation Recive Cellloading Info,RecipeName=" + strApplicant2, Host.NETWORK);
+                            " workstation Recive Cellloading Info,RecipeName=" + strCellLoadInfo2, Host.NETWORK);
 
-                        CELLLoadChangeInfo?.Invoke(this, nBufType, strApplicant2);
+                        CELLLoadChangeInfo?.Invoke(this, nBufType, strCellLoadInfo2);
                         OnReciveObject?.Invoke(this, nBufType, CellLoad_RPT);
 
                         EventStartRetryMeasure?.Invoke(this, cELLLOADING_RPT_RETRY);
@@ -803,15 +803,15 @@ namespace EQHost
                     #region DA
                     case AVI_PACKET_CMD_DA:
                         // The body is 5 bytes: a 4-byte Pos followed by the angle byte.
-                        InstAngleOK_RPT JudgeR = Converter.BytesToStruct<InstAngleOK_RPT>
+                        InstAngleOK_RPT AngleRpt = Converter.BytesToStruct<InstAngleOK_RPT>
                           (buf, Marshal.SizeOf(typeof(InstAngleOK_RPT)), AVI_PACKET_HEADER_LEN);
                         OnInstAngelOK?.Invoke(this, nBufType, buf);//角度到位
                         // Pos other than 1 or 2 throws. The catch then logs the error, and no echo
                         // is sent.
-                        SetCurrentAngelOK(JudgeR);
+                        SetCurrentAngelOK(AngleRpt);
                         // The echo body is just the 4-byte Pos from the request.
-                        byte[] InstId = BitConverter.GetBytes(JudgeR.Pos);
-                        string str3 = JudgeR.Pos.ToString() + "收到角度到位" + JudgeR.Angel.ToString();
+                        byte[] InstId = BitConverter.GetBytes(AngleRpt.Pos);
+                        string str3 = AngleRpt.Pos.ToString() + "收到角度到位" + AngleRpt.Angel.ToString();
                         CELLLoadChangeInfo?.Invoke(this, nBufType, str3);
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
                            " workstation Recive 色度分析仪到位信息 " + str3, Host.NETWORK);
@@ -845,18 +845,18 @@ namespace EQHost
         /// <returns></returns>
         public static CellLoadRPT structCellLoadRPT2CellLoadRPT(CELLLOADING_RPT classRpt)
         {
-            CellLoadRPT resulr = new CellLoadRPT();
+            CellLoadRPT result = new CellLoadRPT();
             // Trim('\0') removes the zero padding from both ends of the fixed-size fields.
-            resulr.result[0].strcellID = Encoding.Default.GetString(classRpt.cellIDA).Trim('\0');
-            resulr.result[1].strcellID = Encoding.Default.GetString(classRpt.cellIDB).Trim('\0');
-            resulr.result[0].inspMOD = classRpt.inspModA;
-            resulr.result[1].inspMOD = classRpt.inspModB;
-            resulr.result[0].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDA).Trim('\0');
-            resulr.result[1].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDB).Trim('\0');
-            resulr.strProductID = Encoding.Default.GetString(classRpt.prodID).Trim('\0');
-            resulr.strRecipeID = Encoding.Default.GetString(classRpt.recipeID).Trim('\0');
+            result.result[0].strcellID = Encoding.Default.GetString(classRpt.cellIDA).Trim('\0');
+            result.result[1].strcellID = Encoding.Default.GetString(classRpt.cellIDB).Trim('\0');
+            result.result[0].inspMOD = classRpt.inspModA;
+            result.result[1].inspMOD = classRpt.inspModB;
+            result.result[0].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDA).Trim('\0');
+            result.result[1].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDB).Trim('\0');
+            result.strProductID = Encoding.Default.GetString(classRpt.prodID).Trim('\0');
+            result.strRecipeID = Encoding.Default.GetString(classRpt.recipeID).Trim('\0');
 
-            return resulr;
+            return result;
 
         }
 

@@ -27,7 +27,7 @@ namespace EQHost
         public const ushort AVI_PACKET_CMD_INSP_RESULT = 0x5249;
         public const ushort AVI_PACKET_CMD_ALARM = 0x5253;
         public const ushort AVI_PACKET_CMD_ALARM_CLEAR = 0x4353;
-        public const ushort AVI_PACKET_TURNABLE_ROTATOR = 0x5254;
+        public const ushort AVI_PACKET_TURNTABLE_ROTATOR = 0x5254;
         public const ushort AVI_PACKET_CMD_CELL_GRADE_REQ = 0x5247;
         /// <summary>
         /// Same value as AVI_PACKET_CMD_INSP_RESULT. Only one of them can appear as a switch case,
@@ -526,10 +526,10 @@ namespace EQHost
         /// <summary>
         /// 发送转盘旋转到EQ
         /// </summary> 
-        public void SendCanTuren2EQ()
+        public void SendCanTurn2EQ()
         {
             // The rotate command has no body, so it is sent as a 9-byte frame.
-            SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_TURNABLE_ROTATOR, null);
+            SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_TURNTABLE_ROTATOR, null);
         }
 
         #endregion
@@ -565,7 +565,7 @@ namespace EQHost
                 byte n = buf[AVI_PACKET_CLIENT_ID_POS];
                 byte[] r = null;
                 string strType = Encoding.Default.GetString(BitConverter.GetBytes(nBufType));
-                OnReciveInfo?.Invoke(this, nBufType, buf);
+                OnReceiveInfo?.Invoke(this, nBufType, buf);
 
                 // Same heartbeat log filter as the send path. preCmd holds the last logged sent
                 // command, not the last received one.
@@ -643,7 +643,7 @@ namespace EQHost
                         // start-measure event, then the handler that builds the acknowledgement.
                         // Any of them throwing stops the rest and suppresses the reply.
                         CELLLoadChangeInfo?.Invoke(this, nBufType, strCellLoadInfo);
-                        OnReciveObject?.Invoke(this, nBufType, CellLoad_RPT);
+                        OnReceiveObject?.Invoke(this, nBufType, CellLoad_RPT);
 
                         EventStartMeasure?.Invoke(this, CellLoad_RPT);
 
@@ -678,7 +678,7 @@ namespace EQHost
                             " workstation Recive Cellloading Info,RecipeName=" + strCellLoadInfo2, Host.NETWORK);
 
                         CELLLoadChangeInfo?.Invoke(this, nBufType, strCellLoadInfo2);
-                        OnReciveObject?.Invoke(this, nBufType, CellLoad_RPT);
+                        OnReceiveObject?.Invoke(this, nBufType, CellLoad_RPT);
 
                         EventStartRetryMeasure?.Invoke(this, cELLLOADING_RPT_RETRY);
 
@@ -767,7 +767,7 @@ namespace EQHost
                     #endregion
                     #region TR
 
-                    case AVI_PACKET_TURNABLE_ROTATOR:
+                    case AVI_PACKET_TURNTABLE_ROTATOR:
                         //不旋转的工作站不用理会该消息 即非2工位不用理会该消息
                         break;
 
@@ -887,7 +887,7 @@ namespace EQHost
         /// </summary>
         /// <param name="hostResult"></param>
         /// <param name="cellLoadRpt"></param>
-        public static void HostResultGetInfomationFromCellLoad(ref HostResult hostResult, CellLoadRPT cellLoadRpt)
+        public static void HostResultGetInformationFromCellLoad(ref HostResult hostResult, CellLoadRPT cellLoadRpt)
         {
             hostResult.dataOK = (byte)(0x00);
             // The loop follows the target's slot count (2), so cellLoadRpt must have at least as
@@ -908,7 +908,7 @@ namespace EQHost
         /// </summary>
         /// <param name="EQResult"></param>
         /// <param name="cellLoadRpt"></param>
-        public static void EQResultGetInfomationFromCellLoad(ref EQResult EQResult, CellLoadRPT cellLoadRpt)
+        public static void EQResultGetInformationFromCellLoad(ref EQResult EQResult, CellLoadRPT cellLoadRpt)
         {
             EQResult.DataOK = (byte)(0x00);
             for (int i = 0; i < EQResult.result.Count(); i++)
@@ -1059,8 +1059,8 @@ namespace EQHost
         #region 外检
         //只声明了事件及为委托，但并没有1个委托变量，所以外界不能调用此方法 因此延伸出订阅要求
         //需要调用者进行订阅:GuiResult += gui_result_info;
-        public event eventCommObject OnReciveObject;//委托的方法与委托的具体执行内容不同
-        public event eventTrans OnReciveInfo;
+        public event eventCommObject OnReceiveObject;//委托的方法与委托的具体执行内容不同
+        public event eventTrans OnReceiveInfo;
         #endregion
 
         #region  上下料转盘指定角度控制 

@@ -97,8 +97,8 @@ namespace PG_SERVER2.EQHost
             bNewRecorder = true;
             this.cellLoadRPT = structCellLoadRPT2CellLoadRPT(e);
 
-            HostResultGetInfomationFromCellLoad(ref this.HostResult, this.cellLoadRPT);
-            EQResultGetInfomationFromCellLoad(ref this.EQResult, this.cellLoadRPT);
+            HostResultGetInformationFromCellLoad(ref this.HostResult, this.cellLoadRPT);
+            EQResultGetInformationFromCellLoad(ref this.EQResult, this.cellLoadRPT);
 
             Thread td = new Thread(() => ThreadTestAndSend(this));
             td.Name = "测试线程";
@@ -133,8 +133,8 @@ namespace PG_SERVER2.EQHost
             bNewRecorder = false;
             this.cellLoadRPT = structCellLoadRPT2CellLoadRPT(e.cellLoad_rpt);
 
-            HostResultGetInfomationFromCellLoad(ref this.HostResult, this.cellLoadRPT);
-            EQResultGetInfomationFromCellLoad(ref this.EQResult, this.cellLoadRPT);
+            HostResultGetInformationFromCellLoad(ref this.HostResult, this.cellLoadRPT);
+            EQResultGetInformationFromCellLoad(ref this.EQResult, this.cellLoadRPT);
 
             Thread td = new Thread(() => ThreadTestAndSend(this));
             td.Name = "测试线程";

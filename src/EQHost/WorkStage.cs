@@ -47,7 +47,7 @@ namespace PG_SERVER2.EQHost
         public EQ_Conn HOST = new EQ_Conn();
         public PGHOST.PGHost[] PG_HOST = new PGHOST.PGHost[2];
 
-        bool M_bManualTest = false;
+        bool m_bManualTest = false;
 
         bool bNewRecorder = true;
 
@@ -117,11 +117,11 @@ namespace PG_SERVER2.EQHost
                 bool bFlag1 = PG_HOST[0] != null && PG_HOST[0].bManualTest;
                 bool bFlag2 = PG_HOST[1] != null && PG_HOST[1].bManualTest;
 
-                return M_bManualTest || bFlag2 || bFlag1;
+                return m_bManualTest || bFlag2 || bFlag1;
             }
             set
             {
-                this.M_bManualTest = value;
+                this.m_bManualTest = value;
                 if (PG_HOST[0] != null) PG_HOST[0].bManualTest = value;
                 if (PG_HOST[1] != null) PG_HOST[1].bManualTest = value;
             }
@@ -147,7 +147,7 @@ namespace PG_SERVER2.EQHost
         /// station with a missing PG or inspMod 0 never calls StartTest, so its flag must be set by
         /// other means or WaitAll never returns.
         /// </summary>
-        private void WhiteBlanceTest()
+        private void WhiteBalanceTest()
         {
             List<ManualResetEvent> lstEvt = new List<ManualResetEvent>(2);
             lstEvt.Add(ListWhiteBalance[0].m_EventEndFlag);
@@ -337,7 +337,7 @@ namespace PG_SERVER2.EQHost
             return bResult;
         }
 
-        void ClearBlanacedFlag(DataTable dtGamma)
+        void ClearBalancedFlag(DataTable dtGamma)
         {
 
             try
@@ -408,7 +408,7 @@ namespace PG_SERVER2.EQHost
                             DataTable dtTmp = this.PG_HOST[i].DataSetPGPatternList.Tables["Gamma"];
                             // Resets SUCCESSED on every Gamma row so the align run leaves no
                             // white-balance pass flags behind.
-                            ClearBlanacedFlag(dtTmp);
+                            ClearBalancedFlag(dtTmp);
                         }
                     }
                 }
@@ -477,7 +477,7 @@ namespace PG_SERVER2.EQHost
                 EventStageInfoChange(workStage);
             if (m_eClientID == eClientID.eClient_Gamma)
             {
-                WhiteBlanceTest();
+                WhiteBalanceTest();
             }
             else
             {

@@ -232,7 +232,7 @@ namespace PG_SERVER2
                         {
                             var eClientID = global::EQHost.Host.eClientID.eClient_Gamma;
                             string stationKey = ConnectManager.stationType[(int)eClientID];
-                            FormMain.DicWorkStage[stationKey].SendAlarm(Convert.ToByte(PG_SERVER2.EQHost.WorkStage.EQErrorCode.ErrorRecipeNoteFound),
+                            FormMain.DicWorkStage[stationKey].SendAlarm(Convert.ToByte(PG_SERVER2.EQHost.WorkStage.EQErrorCode.ErrorRecipeNotFound),
                                 "没有找到Recipe" + AutoRecipeName);
 
                             LogStorage.Logs.Add(LogLevel.Error, AutoRecipeName + "没有找到,下载失败!");

@@ -403,7 +403,7 @@ namespace PG_SERVER2.EQHost
                                 string strError = "PG 下载Pattern不正确,请重新下载";
                                 // A failed Power_on still continues to the measurement below; the
                                 // equipment is only alarmed.
-                                SendAlarm(Convert.ToByte(EQErrorCode.ErrorRecipeNoteFound), strError);
+                                SendAlarm(Convert.ToByte(EQErrorCode.ErrorRecipeNotFound), strError);
                             }
                             DataTable dtTmp = this.PG_HOST[i].DataSetPGPatternList.Tables["Gamma"];
                             // Resets SUCCESSED on every Gamma row so the align run leaves no
@@ -515,12 +515,12 @@ namespace PG_SERVER2.EQHost
         public enum EQErrorCode
         {
             ErrorCommon = 2,
-            ErrorRecipeNoteFound = 3,
+            ErrorRecipeNotFound = 3,
             /// <summary>
-            /// Shares value 3 with ErrorRecipeNoteFound, so the two cannot be told apart once
+            /// Shares value 3 with ErrorRecipeNotFound, so the two cannot be told apart once
             /// converted to a byte.
             /// </summary>
-            ErrorRecipeNoteMatch = 3,
+            ErrorRecipeNotMatch = 3,
             ErrorPGInstError = 5,
             ErrorHostConnectError = 6,
             ErrorSameStage = 7,

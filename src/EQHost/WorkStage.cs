@@ -299,8 +299,8 @@ namespace PG_SERVER2.EQHost
         }
 
         /// <summary>
-        /// Despite the name, this only sends the DV data report for each assigned PG. It always
-        /// returns true.
+        /// Sends the DV data report for each assigned PG; making the report also saves its ini
+        /// file. It always returns true.
         /// </summary>
         public bool SaveIni(PGHOST.PGHost[] pgHost)
         {

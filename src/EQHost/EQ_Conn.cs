@@ -562,7 +562,6 @@ namespace EQHost
                 // buffer shorter than 8 bytes throws here and ends up in the catch below, so no
                 // reply is sent.
                 int msgBodyLen = BitConverter.ToInt32(buf, AVI_PACKET_DATA_LEN_POS);
-                byte n = buf[AVI_PACKET_CLIENT_ID_POS];
                 byte[] r = null;
                 string strType = Encoding.Default.GetString(BitConverter.GetBytes(nBufType));
                 OnReceiveInfo?.Invoke(this, nBufType, buf);

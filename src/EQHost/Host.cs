@@ -198,7 +198,6 @@ namespace EQHost
         /// </summary>
         public virtual void SysIPCMsgProc(ushort nBufType, byte[] buf)
         {
-            string a = Encoding.Default.GetString(BitConverter.GetBytes(nBufType));
         }
 
         private HandleResult ProcessReceive(TcpClient sender, byte[] bytes)

@@ -362,8 +362,6 @@ namespace PG_SERVER2.EQHost
             try
             {
                 string[] lstDefect = new string[] { };
-                string[] TestInfo = new string[] { };
-                string strPos = string.Empty;
                 float nDelayTime = 2000;
                 float Max_I = 1000;
                 float Min_I = 100;

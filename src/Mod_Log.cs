@@ -518,7 +518,6 @@ namespace PG_SERVER2
             {
                 this.DVName = string.Empty;
                 this.DVValue = string.Empty;
-                int recipeOneSize = Marshal.SizeOf(this);
             }
         }
         public string PanelID { get; set; }
@@ -587,7 +586,6 @@ namespace PG_SERVER2
               };
             ConfigValue cv = FormMain.configvalue;
             string ScpPath = cv.IniLocalPath;
-            string CimPath = cv.IniURLPath;
 
             // The same test result string is written to all three judge fields.
             StageIDIni.DVData.CELL_JUDGE = strTestResult;
@@ -677,7 +675,6 @@ namespace PG_SERVER2
             foreach (FieldInfo info in infoA)
             {
                 object innerObj1 = info.GetValue(innerObj);
-                string innerObjName1 = info.Name;
                 PropertyInfo[] infoInner1 = innerObj1.GetType().GetProperties();
                 foreach (PropertyInfo infoProp in infoInner1)
                 {

@@ -662,8 +662,8 @@ namespace EQHost
                         CellLoad_RPT = Converter.BytesToStruct<CELLLOADING_RPT>(buf, Marshal.SizeOf(typeof(CELLLOADING_RPT)), AVI_PACKET_HEADER_LEN);
                         // Retry flag 1 marks this load as a repeat for EventStartRetryMeasure
                         // subscribers. The decoded report is copied into it.
-                        CELLLOADING_RPT_RETRY cELLLOADING_RPT_RETRY = new CELLLOADING_RPT_RETRY(1);
-                        cELLLOADING_RPT_RETRY.cellLoad_rpt = CellLoad_RPT;
+                        CELLLOADING_RPT_RETRY cellLoadRetry = new CELLLOADING_RPT_RETRY(1);
+                        cellLoadRetry.cellLoad_rpt = CellLoad_RPT;
                         string strCellLoadInfo2 =
                                                        "重新压接 Echo ProdID=" + Encoding.Default.GetString(CellLoad_RPT.prodID).TrimEnd('\0')
                                                        + " RecipeID=" + Encoding.Default.GetString(CellLoad_RPT.recipeID).TrimEnd('\0')
@@ -679,7 +679,7 @@ namespace EQHost
                         CELLLoadChangeInfo?.Invoke(this, nBufType, strCellLoadInfo2);
                         OnReceiveObject?.Invoke(this, nBufType, CellLoad_RPT);
 
-                        EventStartRetryMeasure?.Invoke(this, cELLLOADING_RPT_RETRY);
+                        EventStartRetryMeasure?.Invoke(this, cellLoadRetry);
 
                         r = OnCELLLoadChange?.Invoke(this, nBufType, buf);//查询nextCell是否正常
                         if (r == null) r = new byte[Marshal.SizeOf(typeof(CELLLOADINGACK_RPT))];

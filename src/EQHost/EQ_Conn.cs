@@ -27,7 +27,7 @@ namespace EQHost
         public const ushort AVI_PACKET_CMD_INSP_RESULT = 0x5249;
         public const ushort AVI_PACKET_CMD_ALARM = 0x5253;
         public const ushort AVI_PACKET_CMD_ALARM_CLEAR = 0x4353;
-        public const ushort AVI_PACKET_TURNABLE_ROTATOR = 0x5254;
+        public const ushort AVI_PACKET_TURNTABLE_ROTATOR = 0x5254;
         public const ushort AVI_PACKET_CMD_CELL_GRADE_REQ = 0x5247;
         /// <summary>
         /// Same value as AVI_PACKET_CMD_INSP_RESULT. Only one of them can appear as a switch case,
@@ -487,14 +487,14 @@ namespace EQHost
             // Encoding.Default is the system ANSI code page, so the byte count can exceed the
             // character count for non-ASCII text.
             byte[] Temp = Encoding.Default.GetBytes(CAlarmInfo.AlarmValue);
-            int Maxlengh = Temp.Length;
+            int MaxLength = Temp.Length;
             // At most 99 bytes are copied, so the 100-byte field always keeps at least one
             // trailing zero byte. An empty message sends all zeros.
             if(Temp.Length >= Alarm.alarmVal.Length)
             {
-                Maxlengh = Alarm.alarmVal.Length - 1;
+                MaxLength = Alarm.alarmVal.Length - 1;
             }
-            Buffer.BlockCopy(Temp, 0, Alarm.alarmVal, 0, Maxlengh);
+            Buffer.BlockCopy(Temp, 0, Alarm.alarmVal, 0, MaxLength);
             // The alarm body is 104 bytes: 4-byte code plus 100 text bytes.
             byte[] msgBody = Converter.StructToBytes(Alarm);
             SysIPCPostAVIMsg(AVI_PACKET_CMD_ALARM, msgBody);
@@ -526,10 +526,10 @@ namespace EQHost
         /// <summary>
         /// 发送转盘旋转到EQ
         /// </summary> 
-        public void SendCanTuren2EQ()
+        public void SendCanTurn2EQ()
         {
             // The rotate command has no body, so it is sent as a 9-byte frame.
-            SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_TURNABLE_ROTATOR, null);
+            SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_TURNTABLE_ROTATOR, null);
         }
 
         #endregion
@@ -562,23 +562,19 @@ namespace EQHost
                 // buffer shorter than 8 bytes throws here and ends up in the catch below, so no
                 // reply is sent.
                 int msgBodyLen = BitConverter.ToInt32(buf, AVI_PACKET_DATA_LEN_POS);
-                byte n = buf[AVI_PACKET_CLIENT_ID_POS];
                 byte[] r = null;
-                byte[] bytearray = BitConverter.GetBytes(nBufType);
-                string strType = Encoding.Default.GetString(bytearray);
-                OnReciveInfo?.Invoke(this, nBufType, buf);
+                string strType = Encoding.Default.GetString(BitConverter.GetBytes(nBufType));
+                OnReceiveInfo?.Invoke(this, nBufType, buf);
 
                 // Same heartbeat log filter as the send path. preCmd holds the last logged sent
                 // command, not the last received one.
                 if (nBufType != AVI_PACKET_CMD_HEART_BEAT
                     || (nBufType != preCmd && nBufType == AVI_PACKET_CMD_HEART_BEAT))
                 {
-                    string strtype = Encoding.Default.GetString(BitConverter.GetBytes(nBufType));
-                    var byteArray = buf.ToArray();
-                    string hexValue = BitConverter.ToString(byteArray);
+                    string hexValue = BitConverter.ToString(buf);
                     hexValue = hexValue.Replace('-', ' ');
                     AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] + "接收" + StringServerName[Convert.ToInt32(m_eServerType)] + "  " +
-                        strType + " [" + hexValue + " ]", 4);
+                        strType + " [" + hexValue + " ]", Host.NETWORK);
                 }
 
                 // A thread's Name can be set only once in .NET, so it is set only while still
@@ -602,27 +598,27 @@ namespace EQHost
                         string recipename1 = Encoding.Default.GetString(Recipe_RPT.datVal).TrimEnd('\0');
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
                             "接收到" + StringServerName[Convert.ToInt32(m_eServerType)] +
-                            " RecipeChanged消息,RecipeName=" + recipename1, 4);
+                            " RecipeChanged消息,RecipeName=" + recipename1, Host.NETWORK);
 
                         // If no handler is subscribed, the change is accepted. Otherwise the
                         // handler returns false to refuse it.
-                        bool isSpecialAnge = true;
-                        byte[] SpecialMeassge = new byte[21];//Max 20 Char
+                        bool isChangeAccepted = true;
+                        byte[] ReplyMessage = new byte[21];//Max 20 Char
 
                         if (RecipeChangeInfo != null)
                         {
-                            isSpecialAnge = RecipeChangeInfo(this, nBufType, recipename1);
-                            if (!isSpecialAnge)
+                            isChangeAccepted = RecipeChangeInfo(this, nBufType, recipename1);
+                            if (!isChangeAccepted)
                             {
 
                                 string Mes = "手动模式运行,禁止切换";
-                                Array.Copy(Encoding.Default.GetBytes(Mes), 0, SpecialMeassge, 1, Math.Min(Encoding.Default.GetByteCount(Mes), SpecialMeassge.Length - 1));
+                                Array.Copy(Encoding.Default.GetBytes(Mes), 0, ReplyMessage, 1, Math.Min(Encoding.Default.GetByteCount(Mes), ReplyMessage.Length - 1));
                             }
                         }
                         // Reply body is 21 bytes. Byte 0 is 0 to accept or 1 to refuse, and bytes
                         // 1..20 hold the refusal text, zero-padded.
-                        SpecialMeassge[0] = (byte)(isSpecialAnge ? 0 : 1);
-                        SysIPCPostAVIMsg(AVI_PACKET_CMD_RECIPE_CHANGE, SpecialMeassge);
+                        ReplyMessage[0] = (byte)(isChangeAccepted ? 0 : 1);
+                        SysIPCPostAVIMsg(AVI_PACKET_CMD_RECIPE_CHANGE, ReplyMessage);
                         break;
                     #endregion
                     #region LA
@@ -630,7 +626,7 @@ namespace EQHost
                         //工作站收到消息 开始测量--IPC侧都要进行评价要求
                         CellLoad_RPT = Converter.BytesToStruct<CELLLOADING_RPT>(buf, Marshal.SizeOf(typeof(CELLLOADING_RPT)), AVI_PACKET_HEADER_LEN);
 
-                        string strApplicant =
+                        string strCellLoadInfo =
                                                        "Echo ProdID=" + Encoding.Default.GetString(CellLoad_RPT.prodID).TrimEnd('\0')
                                                        + " RecipeID=" + Encoding.Default.GetString(CellLoad_RPT.recipeID).TrimEnd('\0')
                                                        + "  StageIDA=" + Encoding.Default.GetString(CellLoad_RPT.workStageIDA).TrimEnd('\0')
@@ -640,13 +636,13 @@ namespace EQHost
                                                        + "  InspModeA=" + Convert.ToString(CellLoad_RPT.inspModA).TrimEnd('\0')
                                                        + "  InspModeB=" + Convert.ToString(CellLoad_RPT.inspModB).TrimEnd('\0');
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            "  Recive Cellloading Info,RecipeName=" + strApplicant, 4);
+                            "  Recive Cellloading Info,RecipeName=" + strCellLoadInfo, Host.NETWORK);
 
                         // Subscribers are called in a fixed order: the text info, the object, the
                         // start-measure event, then the handler that builds the acknowledgement.
                         // Any of them throwing stops the rest and suppresses the reply.
-                        CELLLoadChangeInfo?.Invoke(this, nBufType, strApplicant);
-                        OnReciveObject?.Invoke(this, nBufType, CellLoad_RPT);
+                        CELLLoadChangeInfo?.Invoke(this, nBufType, strCellLoadInfo);
+                        OnReceiveObject?.Invoke(this, nBufType, CellLoad_RPT);
 
                         EventStartMeasure?.Invoke(this, CellLoad_RPT);
 
@@ -666,9 +662,9 @@ namespace EQHost
                         CellLoad_RPT = Converter.BytesToStruct<CELLLOADING_RPT>(buf, Marshal.SizeOf(typeof(CELLLOADING_RPT)), AVI_PACKET_HEADER_LEN);
                         // Retry flag 1 marks this load as a repeat for EventStartRetryMeasure
                         // subscribers. The decoded report is copied into it.
-                        CELLLOADING_RPT_RETRY cELLLOADING_RPT_RETRY = new CELLLOADING_RPT_RETRY(1);
-                        cELLLOADING_RPT_RETRY.cellLoad_rpt = CellLoad_RPT;
-                        string strApplicant2 =
+                        CELLLOADING_RPT_RETRY cellLoadRetry = new CELLLOADING_RPT_RETRY(1);
+                        cellLoadRetry.cellLoad_rpt = CellLoad_RPT;
+                        string strCellLoadInfo2 =
                                                        "重新压接 Echo ProdID=" + Encoding.Default.GetString(CellLoad_RPT.prodID).TrimEnd('\0')
                                                        + " RecipeID=" + Encoding.Default.GetString(CellLoad_RPT.recipeID).TrimEnd('\0')
                                                        + "  StageIDA=" + Encoding.Default.GetString(CellLoad_RPT.workStageIDA).TrimEnd('\0')
@@ -678,12 +674,12 @@ namespace EQHost
                                                        + "  InspModeA=" + Convert.ToString(CellLoad_RPT.inspModA).TrimEnd('\0')
                                                        + "  InspModeB=" + Convert.ToString(CellLoad_RPT.inspModB).TrimEnd('\0');
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            " workstation Recive Cellloading Info,RecipeName=" + strApplicant2, 4);
+                            " workstation Recive Cellloading Info,RecipeName=" + strCellLoadInfo2, Host.NETWORK);
 
-                        CELLLoadChangeInfo?.Invoke(this, nBufType, strApplicant2);
-                        OnReciveObject?.Invoke(this, nBufType, CellLoad_RPT);
+                        CELLLoadChangeInfo?.Invoke(this, nBufType, strCellLoadInfo2);
+                        OnReceiveObject?.Invoke(this, nBufType, CellLoad_RPT);
 
-                        EventStartRetryMeasure?.Invoke(this, cELLLOADING_RPT_RETRY);
+                        EventStartRetryMeasure?.Invoke(this, cellLoadRetry);
 
                         r = OnCELLLoadChange?.Invoke(this, nBufType, buf);//查询nextCell是否正常
                         if (r == null) r = new byte[Marshal.SizeOf(typeof(CELLLOADINGACK_RPT))];
@@ -703,7 +699,7 @@ namespace EQHost
 
                             AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
                                 " workstation Recive HeartBeat Info"
-                                , 4);
+                                , Host.NETWORK);
                         }
                         // A heartbeat is answered with an empty-body heartbeat.
                         SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_CMD_HEART_BEAT, null);
@@ -735,7 +731,7 @@ namespace EQHost
                         // logged string.
                         str1 += Encoding.Default.GetString(Alarm_RPT.alarmVal);
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            " workstation Recive Alarm  Info " + str1, 4);
+                            " workstation Recive Alarm  Info " + str1, Host.NETWORK);
                         CELLLoadChangeInfo?.Invoke(this, nBufType, str1);
 
                         // The acknowledgement carries no body.
@@ -765,12 +761,12 @@ namespace EQHost
                         string str2 = "   " + Alarmclear_RPT.AlarmCode.ToString();
                         CELLLoadChangeInfo?.Invoke(this, nBufType, str2);
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                            " workstation Recive Alarm  Clear " + str2, 4);
+                            " workstation Recive Alarm  Clear " + str2, Host.NETWORK);
                         break;
                     #endregion
                     #region TR
 
-                    case AVI_PACKET_TURNABLE_ROTATOR:
+                    case AVI_PACKET_TURNTABLE_ROTATOR:
                         //不旋转的工作站不用理会该消息 即非2工位不用理会该消息
                         break;
 
@@ -806,18 +802,18 @@ namespace EQHost
                     #region DA
                     case AVI_PACKET_CMD_DA:
                         // The body is 5 bytes: a 4-byte Pos followed by the angle byte.
-                        InstAngleOK_RPT JudgeR = Converter.BytesToStruct<InstAngleOK_RPT>
+                        InstAngleOK_RPT AngleRpt = Converter.BytesToStruct<InstAngleOK_RPT>
                           (buf, Marshal.SizeOf(typeof(InstAngleOK_RPT)), AVI_PACKET_HEADER_LEN);
                         OnInstAngelOK?.Invoke(this, nBufType, buf);//角度到位
                         // Pos other than 1 or 2 throws. The catch then logs the error, and no echo
                         // is sent.
-                        SetCurrentAngelOK(JudgeR);
+                        SetCurrentAngelOK(AngleRpt);
                         // The echo body is just the 4-byte Pos from the request.
-                        byte[] InstId = BitConverter.GetBytes(JudgeR.Pos);
-                        string str3 = JudgeR.Pos.ToString() + "收到角度到位" + JudgeR.Angel.ToString();
+                        byte[] InstId = BitConverter.GetBytes(AngleRpt.Pos);
+                        string str3 = AngleRpt.Pos.ToString() + "收到角度到位" + AngleRpt.Angel.ToString();
                         CELLLoadChangeInfo?.Invoke(this, nBufType, str3);
                         AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
-                           " workstation Recive 色度分析仪到位信息 " + str3, 4);
+                           " workstation Recive 色度分析仪到位信息 " + str3, Host.NETWORK);
                         SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_CMD_DA, InstId);
                         break;
                     #endregion
@@ -836,7 +832,7 @@ namespace EQHost
                 // Every handler error ends here. The message is logged and nothing is sent back,
                 // so the peer sees no acknowledgement.
                 System.Diagnostics.Debug.WriteLine(ex.Message + "\n" + ex.StackTrace, 0);
-                AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] + ex.Message + "\n" + ex.StackTrace, 0);
+                AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] + ex.Message + "\n" + ex.StackTrace, Host.ERROR);
             }
         }
         #endregion
@@ -848,18 +844,18 @@ namespace EQHost
         /// <returns></returns>
         public static CellLoadRPT structCellLoadRPT2CellLoadRPT(CELLLOADING_RPT classRpt)
         {
-            CellLoadRPT resulr = new CellLoadRPT();
+            CellLoadRPT result = new CellLoadRPT();
             // Trim('\0') removes the zero padding from both ends of the fixed-size fields.
-            resulr.result[0].strcellID = Encoding.Default.GetString(classRpt.cellIDA).Trim('\0');
-            resulr.result[1].strcellID = Encoding.Default.GetString(classRpt.cellIDB).Trim('\0');
-            resulr.result[0].inspMOD = classRpt.inspModA;
-            resulr.result[1].inspMOD = classRpt.inspModB;
-            resulr.result[0].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDA).Trim('\0');
-            resulr.result[1].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDB).Trim('\0');
-            resulr.strProductID = Encoding.Default.GetString(classRpt.prodID).Trim('\0');
-            resulr.strRecipeID = Encoding.Default.GetString(classRpt.recipeID).Trim('\0');
+            result.result[0].strcellID = Encoding.Default.GetString(classRpt.cellIDA).Trim('\0');
+            result.result[1].strcellID = Encoding.Default.GetString(classRpt.cellIDB).Trim('\0');
+            result.result[0].inspMOD = classRpt.inspModA;
+            result.result[1].inspMOD = classRpt.inspModB;
+            result.result[0].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDA).Trim('\0');
+            result.result[1].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDB).Trim('\0');
+            result.strProductID = Encoding.Default.GetString(classRpt.prodID).Trim('\0');
+            result.strRecipeID = Encoding.Default.GetString(classRpt.recipeID).Trim('\0');
 
-            return resulr;
+            return result;
 
         }
 
@@ -890,7 +886,7 @@ namespace EQHost
         /// </summary>
         /// <param name="hostResult"></param>
         /// <param name="cellLoadRpt"></param>
-        public static void HostResultGetInfomationFromCellLoad(ref HostResult hostResult, CellLoadRPT cellLoadRpt)
+        public static void HostResultGetInformationFromCellLoad(ref HostResult hostResult, CellLoadRPT cellLoadRpt)
         {
             hostResult.dataOK = (byte)(0x00);
             // The loop follows the target's slot count (2), so cellLoadRpt must have at least as
@@ -911,7 +907,7 @@ namespace EQHost
         /// </summary>
         /// <param name="EQResult"></param>
         /// <param name="cellLoadRpt"></param>
-        public static void EQResultGetInfomationFromCellLoad(ref EQResult EQResult, CellLoadRPT cellLoadRpt)
+        public static void EQResultGetInformationFromCellLoad(ref EQResult EQResult, CellLoadRPT cellLoadRpt)
         {
             EQResult.DataOK = (byte)(0x00);
             for (int i = 0; i < EQResult.result.Count(); i++)
@@ -977,14 +973,13 @@ namespace EQHost
             if (msgType != AVI_PACKET_CMD_HEART_BEAT
                 || (msgType != preCmd && msgType == AVI_PACKET_CMD_HEART_BEAT))
             {
-                var byteArray = sendBytes.ToArray();
-                string hexValue = BitConverter.ToString(byteArray);
+                string hexValue = BitConverter.ToString(sendBytesArray);
                 hexValue = hexValue.Replace('-', ' ');
                 preCmd = msgType;
 
                 AddMsg(StringClientName[Convert.ToInt32(m_eClientID)] +
                 " Send    " + strtype + " [" + hexValue + "]" //编成16进制
-                , 4);
+                , Host.NETWORK);
             }
 
             // The return value is only reported to the log here. Callers decide whether a failed
@@ -993,7 +988,7 @@ namespace EQHost
 
             if (!rc)
             {
-                AddMsg("Send  " + strtype + " Fail", 0);
+                AddMsg("Send  " + strtype + " Fail", Host.ERROR);
             }
 
             return rc;
@@ -1063,8 +1058,8 @@ namespace EQHost
         #region 外检
         //只声明了事件及为委托，但并没有1个委托变量，所以外界不能调用此方法 因此延伸出订阅要求
         //需要调用者进行订阅:GuiResult += gui_result_info;
-        public event eventCommObject OnReciveObject;//委托的方法与委托的具体执行内容不同
-        public event eventTrans OnReciveInfo;
+        public event eventCommObject OnReceiveObject;//委托的方法与委托的具体执行内容不同
+        public event eventTrans OnReceiveInfo;
         #endregion
 
         #region  上下料转盘指定角度控制 
@@ -1085,19 +1080,15 @@ namespace EQHost
         {
             List<byte> Angelmessage = new List<byte>();
             // Body is 5 bytes: Pos as 4 bytes in machine order, then the angle.
-            byte[] Type = BitConverter.GetBytes(Pos);
-            Angelmessage.AddRange(Type);
+            Angelmessage.AddRange(BitConverter.GetBytes(Pos));
             Angelmessage.Add(Angel);
             if (Pos <= 2 && Pos > 0)
             {
                 int i = Pos - 1;
-                InstAngleOK_RPT_Array[i].Angel = 0;
                 InstAngleOK_RPT_Array[i].Angel = 0;//reset
                 RcvAngelEvents[i].Reset();
             }
-            bool rt = false;
-            rt = SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_CMD_CA, Angelmessage.ToArray());
-            return rt;
+            return SysIPCPostAVIMsg(EQ_Conn.AVI_PACKET_CMD_CA, Angelmessage.ToArray());
         }
 
         /// <summary>
@@ -1141,9 +1132,9 @@ namespace EQHost
             {
                 RcvAngelEvents[i].Reset();
                 Angel = InstAngleOK_RPT_Array[i].Angel;
-                AddMsg(Pos.ToString() + "收到到位信息,角度为" + Angel.ToString(), 4);
+                AddMsg(Pos.ToString() + "收到到位信息,角度为" + Angel.ToString(), Host.NETWORK);
             }
-            else AddMsg(Pos.ToString() + "没有收到到位信息 ", 4);
+            else AddMsg(Pos.ToString() + "没有收到到位信息 ", Host.NETWORK);
             return rt;
         }
 

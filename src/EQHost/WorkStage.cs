@@ -47,7 +47,7 @@ namespace PG_SERVER2.EQHost
         public EQ_Conn HOST = new EQ_Conn();
         public PGHOST.PGHost[] PG_HOST = new PGHOST.PGHost[2];
 
-        bool M_bManualTest = false;
+        bool m_bManualTest = false;
 
         bool bNewRecorder = true;
 
@@ -97,8 +97,8 @@ namespace PG_SERVER2.EQHost
             bNewRecorder = true;
             this.cellLoadRPT = structCellLoadRPT2CellLoadRPT(e);
 
-            HostResultGetInfomationFromCellLoad(ref this.HostResult, this.cellLoadRPT);
-            EQResultGetInfomationFromCellLoad(ref this.EQResult, this.cellLoadRPT);
+            HostResultGetInformationFromCellLoad(ref this.HostResult, this.cellLoadRPT);
+            EQResultGetInformationFromCellLoad(ref this.EQResult, this.cellLoadRPT);
 
             Thread td = new Thread(() => ThreadTestAndSend(this));
             td.Name = "测试线程";
@@ -117,11 +117,11 @@ namespace PG_SERVER2.EQHost
                 bool bFlag1 = PG_HOST[0] != null && PG_HOST[0].bManualTest;
                 bool bFlag2 = PG_HOST[1] != null && PG_HOST[1].bManualTest;
 
-                return M_bManualTest || bFlag2 || bFlag1;
+                return m_bManualTest || bFlag2 || bFlag1;
             }
             set
             {
-                this.M_bManualTest = value;
+                this.m_bManualTest = value;
                 if (PG_HOST[0] != null) PG_HOST[0].bManualTest = value;
                 if (PG_HOST[1] != null) PG_HOST[1].bManualTest = value;
             }
@@ -133,8 +133,8 @@ namespace PG_SERVER2.EQHost
             bNewRecorder = false;
             this.cellLoadRPT = structCellLoadRPT2CellLoadRPT(e.cellLoad_rpt);
 
-            HostResultGetInfomationFromCellLoad(ref this.HostResult, this.cellLoadRPT);
-            EQResultGetInfomationFromCellLoad(ref this.EQResult, this.cellLoadRPT);
+            HostResultGetInformationFromCellLoad(ref this.HostResult, this.cellLoadRPT);
+            EQResultGetInformationFromCellLoad(ref this.EQResult, this.cellLoadRPT);
 
             Thread td = new Thread(() => ThreadTestAndSend(this));
             td.Name = "测试线程";
@@ -147,7 +147,7 @@ namespace PG_SERVER2.EQHost
         /// station with a missing PG or inspMod 0 never calls StartTest, so its flag must be set by
         /// other means or WaitAll never returns.
         /// </summary>
-        private void WhiteBlanceTest()
+        private void WhiteBalanceTest()
         {
             List<ManualResetEvent> lstEvt = new List<ManualResetEvent>(2);
             lstEvt.Add(ListWhiteBalance[0].m_EventEndFlag);
@@ -299,8 +299,8 @@ namespace PG_SERVER2.EQHost
         }
 
         /// <summary>
-        /// Despite the name, this only sends the DV data report for each assigned PG. It always
-        /// returns true.
+        /// Sends the DV data report for each assigned PG; making the report also saves its ini
+        /// file. It always returns true.
         /// </summary>
         public bool SaveIni(PGHOST.PGHost[] pgHost)
         {
@@ -337,7 +337,7 @@ namespace PG_SERVER2.EQHost
             return bResult;
         }
 
-        void ClearBlanacedFlag(DataTable dtGamma)
+        void ClearBalancedFlag(DataTable dtGamma)
         {
 
             try
@@ -362,8 +362,6 @@ namespace PG_SERVER2.EQHost
             try
             {
                 string[] lstDefect = new string[] { };
-                string[] TestInfo = new string[] { };
-                string strPos = string.Empty;
                 float nDelayTime = 2000;
                 float Max_I = 1000;
                 float Min_I = 100;
@@ -403,12 +401,12 @@ namespace PG_SERVER2.EQHost
                                 string strError = "PG 下载Pattern不正确,请重新下载";
                                 // A failed Power_on still continues to the measurement below; the
                                 // equipment is only alarmed.
-                                SendAlarm(Convert.ToByte(EQErrorCode.ErrorRecipeNoteFound), strError);
+                                SendAlarm(Convert.ToByte(EQErrorCode.ErrorRecipeNotFound), strError);
                             }
                             DataTable dtTmp = this.PG_HOST[i].DataSetPGPatternList.Tables["Gamma"];
                             // Resets SUCCESSED on every Gamma row so the align run leaves no
                             // white-balance pass flags behind.
-                            ClearBlanacedFlag(dtTmp);
+                            ClearBalancedFlag(dtTmp);
                         }
                     }
                 }
@@ -477,7 +475,7 @@ namespace PG_SERVER2.EQHost
                 EventStageInfoChange(workStage);
             if (m_eClientID == eClientID.eClient_Gamma)
             {
-                WhiteBlanceTest();
+                WhiteBalanceTest();
             }
             else
             {
@@ -515,12 +513,12 @@ namespace PG_SERVER2.EQHost
         public enum EQErrorCode
         {
             ErrorCommon = 2,
-            ErrorRecipeNoteFound = 3,
+            ErrorRecipeNotFound = 3,
             /// <summary>
-            /// Shares value 3 with ErrorRecipeNoteFound, so the two cannot be told apart once
+            /// Shares value 3 with ErrorRecipeNotFound, so the two cannot be told apart once
             /// converted to a byte.
             /// </summary>
-            ErrorRecipeNoteMatch = 3,
+            ErrorRecipeNotMatch = 3,
             ErrorPGInstError = 5,
             ErrorHostConnectError = 6,
             ErrorSameStage = 7,

@@ -98,7 +98,7 @@ namespace PG_SERVER2.PGHOST
         /// Reads and writes the recipe CRC32 through the driver; this is the same value
         /// CheckCRC32OK compares with.
         /// </summary>
-        public uint RecipeMD5
+        public uint RecipeCRC32
         {
             get { return base.ReadRecipeCRC32(); }
             set { base.WriteRecipeCRC32(value); }

@@ -81,7 +81,7 @@ namespace PG_SERVER2.PGHOST
         static string PG_PIN_DEF_FILE_EXAMPLE = "Pattern.EXAMPLE.xml";
         static string strOledDefName = "OLEDDef.xml";
         public static string strMtpPath = ".\\mtp\\";
-        private int bOCPCnt = 0;
+        private int nOCPCnt = 0;
         private static int RefCount = 0;
 
         /// <summary>
@@ -242,11 +242,11 @@ namespace PG_SERVER2.PGHOST
             }
             // Counts consecutive over-limit updates. A single update under the limit resets the
             // count to zero.
-            bOCPCnt = bcheckOCPCurr ? bOCPCnt + 1 : 0;
+            nOCPCnt = bcheckOCPCurr ? nOCPCnt + 1 : 0;
             // Trips on the fourth consecutive over-limit update: counts 1, 2 and 3 are tolerated,
             // and 4 latches bOCP and powers off. The count is not reset here, so each further
             // over-limit update calls Power_off again.
-            if (bOCPCnt > 3)
+            if (nOCPCnt > 3)
             {
                 bOCP = true;
                 // fcurrent is the reading that broke the loop, so the log shows the first channel

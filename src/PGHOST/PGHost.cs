@@ -2023,16 +2023,16 @@ namespace PG_SERVER2.PGHOST
                             }
                             bool bgammaOk = (LErrorCodes.Count() == 0 && xyErrorCodes.Count() == 0);
                             // A row that passes both limits counts as successful even if SUCCESSED
-                            // was false, so gammaFail equals bSuccessed from here on.
+                            // was false, so gammaPass equals bSuccessed from here on.
                             if (!bSuccessed & bgammaOk)
                             {
                                 bSuccessed = true;
                             }
-                            bool gammaFail = (bSuccessed | bgammaOk);
+                            bool gammaPass = (bSuccessed | bgammaOk);
                             bool bCheckJNCD = false;
                             bool.TryParse(dtsrc.Rows[j]["CAL_JNCD"].ToString(), out bCheckJNCD);
                             //补充gamma不成功 JNCD检查
-                            if (!gammaFail && bCheckJNCD)
+                            if (!gammaPass && bCheckJNCD)
                             {
                                 // A JNCD code is raised only for a row that is still unsuccessful
                                 // and has CAL_JNCD true. The JNCD value itself is judged later, in
@@ -2089,7 +2089,7 @@ namespace PG_SERVER2.PGHOST
 
         private void CAL_EFFIC(DataRow rowSrc, DataRow rowDst)
         {
-            bool bskip = false;
+            bool bCalc = false;
             string N_BEF_VERTICAL_EFFICIENCY = dicDFSCalcResult["BEF_VERTICAL_EFFICIENCY"];
             string N_BEF_SIDE_EFFICIENCY = dicDFSCalcResult["BEF_SIDE_EFFICIENCY"];
             string N_AFT_VERTICAL_EFFICIENCY = dicDFSCalcResult["AFT_VERTICAL_EFFICIENCY"];
@@ -2102,8 +2102,8 @@ namespace PG_SERVER2.PGHOST
             string N_AFT_CURRENT = dicDFSCalcResult["AFT_CURRENT"];
             // Efficiency is computed only when CAL_EFFIC parses as true. The inputs are the
             // luminance and current values already copied into the DFS row.
-            bool.TryParse(rowSrc["CAL_EFFIC"].ToString(), out bskip);
-            if (bskip)
+            bool.TryParse(rowSrc["CAL_EFFIC"].ToString(), out bCalc);
+            if (bCalc)
             {
                 double Lv1 = 0, Lv2 = 0, Lv3 = 0, Lv4 = 0, BEF_CURRENT = 0, AFT_CURRENT = 0;
                 double.TryParse(rowDst[N_BEF_VERTICAL_LV].ToString(), out Lv1);
@@ -2140,9 +2140,9 @@ namespace PG_SERVER2.PGHOST
         {
             string[] JNCDErrorCodes = new string[0];
 
-            bool bskip = false;
+            bool bCalc = false;
             string gammaName = rowsrc["Name"].ToString();
-            bool.TryParse(rowsrc["CAL_JNCD"].ToString(), out bskip);
+            bool.TryParse(rowsrc["CAL_JNCD"].ToString(), out bCalc);
             string N_BEF_SIDE_JNCD = dicDFSCalcResult["BEF_SIDE_JNCD"];
             string N_AFT_SIDE_JNCD = dicDFSCalcResult["AFT_SIDE_JNCD"];
             // x_ holds the before vertical x,y pair and y_ the before side pair. xy_AFT holds the
@@ -2179,7 +2179,7 @@ namespace PG_SERVER2.PGHOST
             rowDst["AFT_SIDE_U"] = u_Values[0].ToString("F3");
             rowDst["AFT_SIDE_V"] = u_Values[1].ToString("F3");
             // The JNCD values and their code are computed only when CAL_JNCD parses as true.
-            if (bskip)
+            if (bCalc)
             {
                 {
                     // The before JNCD compares vertical with side chromaticity from the before

@@ -175,8 +175,8 @@ namespace PG_SERVER2.PGHOST
         /// </summary>
         private void PGHost_EventOCPUpdate_6902(object sender, EventArgs e)
         {
-            OCPEvent6902Args enentArgs = e as OCPEvent6902Args;
-            var arr = enentArgs.nOCPOVPUpdate2;
+            OCPEvent6902Args eventArgs = e as OCPEvent6902Args;
+            var arr = eventArgs.nOCPOVPUpdate2;
             for (int i = 0; i < arr.Count(); i++)
             {
                 if (arr[i].ERRORSTATUS != 0)
@@ -207,8 +207,8 @@ namespace PG_SERVER2.PGHOST
                             // A blank or non-numeric OCPCurrent makes float.Parse throw out of
                             // this handler.
                             OCPThreashold = float.Parse(sOCP);
-                            var pattenname = PatternNames[(int)Pattern];
-                            LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, $"{pattenname}设定OCP电流值为{((float)OCPThreashold).ToString("F3")}");
+                            var patternName = PatternNames[(int)Pattern];
+                            LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, $"{patternName}设定OCP电流值为{((float)OCPThreashold).ToString("F3")}");
                         }
                     }
                 }
@@ -452,7 +452,7 @@ namespace PG_SERVER2.PGHOST
         /// failure stays counted, so the number of live entries is the number of failures within
         /// the last nFailSampleCnt calls.
         /// </summary>
-        private bool BalanceRandonFailWarning(bool bBalanceFail, ref string strErrMessage, ref EQHost.WorkStage.EQErrorCode ErrorCode)
+        private bool BalanceRandomFailWarning(bool bBalanceFail, ref string strErrMessage, ref EQHost.WorkStage.EQErrorCode ErrorCode)
         {
             EQHost.WorkStage.EQErrorCode errorCode = ErrorCode;
             string errMessage = string.Empty;
@@ -526,7 +526,7 @@ namespace PG_SERVER2.PGHOST
             }
             // The random-failure window is updated on every call, pass or fail. Its message is
             // appended to errMessage, and its own result is not used.
-            BalanceRandonFailWarning(bBalanceFail, ref errMessage, ref ErrorCode);
+            BalanceRandomFailWarning(bBalanceFail, ref errMessage, ref ErrorCode);
             //计算pg连续失败
             ConfigValue cfg = FormMain.configvalue;
             // Trips when the count exceeds the limit: with OnePGMaxErrCount set to 3, the alarm
@@ -1383,7 +1383,7 @@ namespace PG_SERVER2.PGHOST
         public DateTime dtPowerON { get; set; } = DateTime.Now;
         public DateTime dtPowerOFF { get; set; } = DateTime.Now;
 
-        private string[] GetErrCode(string PatterName, string ErrorType)
+        private string[] GetErrCode(string PatternName, string ErrorType)
         {
             #region
             List<string> listErrors = new List<string>(2);
@@ -1397,7 +1397,7 @@ namespace PG_SERVER2.PGHOST
                     // requested type inside a longer text also matches. Every matching Code is
                     // returned in table order.
                     var ds = from p in dt.AsEnumerable()
-                             where p.Field<string>("Name").ToString() == PatterName &&
+                             where p.Field<string>("Name").ToString() == PatternName &&
                                  p.Field<string>("ErrorType").ToString().Contains(ErrorType)
                              select p;
                     foreach (var row in ds)
@@ -2310,7 +2310,7 @@ namespace PG_SERVER2.PGHOST
         }
 
         public string DFSLocalPath { get; private set; }
-        public string DFSRemotrePath { get; private set; }
+        public string DFSRemotePath { get; private set; }
         /// <summary>
         /// 保存DFS文件
         /// </summary>
@@ -2360,7 +2360,7 @@ namespace PG_SERVER2.PGHOST
                 // Both paths are built from the power-off time, so the file names follow the end
                 // of the test rather than the save time.
                 DateTime dtPOD = dtPowerOFF;
-                DFSRemotrePath = EncodeFilePath(RemotePath, config, dtPOD, strPanelID);
+                DFSRemotePath = EncodeFilePath(RemotePath, config, dtPOD, strPanelID);
                 DFSLocalPath = EncodeFilePath(LocalPath, config, dtPOD, strPanelID);
                 ImportData(dtGamma, dtDFS);
                 // The DFS file is written with the separator characters '^', ':' and ';'. A CSV
@@ -2378,28 +2378,28 @@ namespace PG_SERVER2.PGHOST
                 // false.
                 if (this.bManualTest == false)
                 {
-                    var dfsPath = Path.GetDirectoryName(DFSRemotrePath);
+                    var dfsPath = Path.GetDirectoryName(DFSRemotePath);
                     try
                     {
                         if (CommonLib.IO.CommonFile.TestAndCreateDir(dfsPath))
                         {
                             LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, $"{dfsPath}目录存在!");
 
-                            File.Copy(DFSLocalPath, DFSRemotrePath, true);
-                            if (File.Exists(DFSRemotrePath))
+                            File.Copy(DFSLocalPath, DFSRemotePath, true);
+                            if (File.Exists(DFSRemotePath))
                             {
-                                LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, DFSRemotrePath + "保存完毕");
+                                LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, DFSRemotePath + "保存完毕");
                             }
                         }
                     }
                     catch (Exception ex)
                     {
-                        LOG.LogStorage.Logs.Add(LOG.LogLevel.ERROR, DFSRemotrePath + String.Format("文件保存失败{0}", ex.ToString()));
+                        LOG.LogStorage.Logs.Add(LOG.LogLevel.ERROR, DFSRemotePath + String.Format("文件保存失败{0}", ex.ToString()));
                     }
                 }
                 else
                 {
-                    LOG.LogStorage.Logs.Add(LOG.LogLevel.WARN, $"{strPanelID}手动模式或者非正常结束 {DFSRemotrePath}不予保存");
+                    LOG.LogStorage.Logs.Add(LOG.LogLevel.WARN, $"{strPanelID}手动模式或者非正常结束 {DFSRemotePath}不予保存");
                 }
             }
             catch (Exception exp)

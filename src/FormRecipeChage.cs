@@ -268,7 +268,7 @@ namespace PG_SERVER2
 
                     #endregion
 
-                    FormMain.ConnManger.SlientDownload(recipeMainFile);
+                    FormMain.ConnManger.SilentDownload(recipeMainFile);
                     dataGridViewRecipe.Visible = true;
 
                     ShowAllProgress(100, false);

@@ -715,7 +715,7 @@ namespace PG_SERVER2.PGHOST
         #region 公共方法
 
 
-        public void SlientDownload(string strXMLRecipeFileName)
+        public void SilentDownload(string strXMLRecipeFileName)
         {
             Action<string> action = (obj) =>FormMain.ConnManger.Download(obj);
             IAsyncResult result = action.BeginInvoke(strXMLRecipeFileName,

@@ -43,7 +43,7 @@ namespace PG_SERVER2.Tests
             });
             WaitUntil(() => PG_SERVER2.RabbitMQ.Common.IsUInit, 60000);
             WaitUntil(() => FormMain.ConnManger.DicPGHost.Count == 2 && FormMain.ConnManger.DicPGHost.Values.All(p => p.bConnect), 20000);
-            UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(RecipeFile));
+            UiThread.Invoke(() => FormMain.ConnManger.SilentDownload(RecipeFile));
         }
 
         public static void WaitUntil(Func<bool> condition, int timeoutMs)

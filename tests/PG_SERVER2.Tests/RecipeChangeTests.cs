@@ -66,12 +66,12 @@ namespace PG_SERVER2.Tests
             File.WriteAllText(bad, File.ReadAllText(ProgramFixture.RecipeFile).Replace("<CHECKType>RED</CHECKType>", "<CHECKType>PINK</CHECKType>"));
             try
             {
-                UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(bad));
+                UiThread.Invoke(() => FormMain.ConnManger.SilentDownload(bad));
                 Assert.Equal("EXAMPLE", program.PG("1-1").RecipeName);
             }
             finally
             {
-                UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(ProgramFixture.RecipeFile));
+                UiThread.Invoke(() => FormMain.ConnManger.SilentDownload(ProgramFixture.RecipeFile));
                 File.Delete(bad);
             }
         }
@@ -142,7 +142,7 @@ namespace PG_SERVER2.Tests
                 cfg.bchkAutoRecipe = 0;
                 cfg.EnWarning2EQ = false;
                 Config.WriteConfig("model_select", chosen);
-                UiThread.Invoke(() => FormMain.ConnManger.SlientDownload(ProgramFixture.RecipeFile));
+                UiThread.Invoke(() => FormMain.ConnManger.SilentDownload(ProgramFixture.RecipeFile));
                 Directory.Delete(dir, true);
             }
         }

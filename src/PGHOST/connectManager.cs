@@ -379,7 +379,7 @@ namespace PG_SERVER2.PGHOST
 
         private void RabbitMQ_ErrorEvent(string msg)
         {
-            LOG.LogStorage.Logs.Add((LogLevel)0, msg);
+            LOG.LogStorage.Logs.Add(LogLevel.Error, msg);
         }
 
         private void RabbitMQ_DateTimeSetEvent(JsonMessage info, ref string returnData)
@@ -462,7 +462,7 @@ namespace PG_SERVER2.PGHOST
             catch (Exception ex)
             {
                 info.Result.Message = "CellLoading Fail";
-                LOG.LogStorage.Logs.Add((LogLevel)0, ex.ToString());
+                LOG.LogStorage.Logs.Add(LogLevel.Error, ex.ToString());
             }
             
             info.Header.UserId = "Gamma"; //把requestHeader的Userid改为对应的Pg.ini的Tag的值
@@ -697,14 +697,14 @@ namespace PG_SERVER2.PGHOST
                 string strXMLRecipeFileName = string.Empty;
 
                 strXMLRecipeFileName = CommonLib.Crypt.Config.ReadConfig("AllPatternListName"); ;
-                AddMsg("载入配置,上次的Recipe文件名为" + strXMLRecipeFileName,2);
+                AddMsg("载入配置,上次的Recipe文件名为" + strXMLRecipeFileName,TRACE);
                 RecipeChage?.Invoke(this, Path.GetFileNameWithoutExtension(strXMLRecipeFileName));
                 return strXMLRecipeFileName;
             }
             set
             {
                 CommonLib.Crypt.Config.WriteConfig("AllPatternListName", value);
-                AddMsg("写入新配置,本次的Recipe文件名为" + value, 2);
+                AddMsg("写入新配置,本次的Recipe文件名为" + value, TRACE);
                 RecipeChage?.Invoke(this, Path.GetFileNameWithoutExtension(value));
                 PGHostLoadPGPatternList(value);
             }
@@ -812,13 +812,13 @@ namespace PG_SERVER2.PGHOST
                 }
                 else
                 {
-                    AddMsg("加载 " + XMLRecipeFileName + "为空", 0);
+                    AddMsg("加载 " + XMLRecipeFileName + "为空", ERROR);
                 }
 
             }
             catch (Exception e)
             {
-                AddMsg(e.ToString(), 0);
+                AddMsg(e.ToString(), ERROR);
                 throw;
             }
         }
@@ -900,7 +900,7 @@ namespace PG_SERVER2.PGHOST
             }
             catch (Exception e1)
             {
-                AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
+                AddMsg(e1.Message + "\n" + e1.StackTrace, ERROR);
             }
         }
 
@@ -1263,7 +1263,7 @@ namespace PG_SERVER2.PGHOST
                     SetAppState(AppState.Started);
 
                     string strMsg = string.Format("({0}:{1})", IpAddress, Port);
-                    AddMsg(string.Format("$Server Start OK -> ({0}:{1})", IpAddress, Port), 2);
+                    AddMsg(string.Format("$Server Start OK -> ({0}:{1})", IpAddress, Port), TRACE);
                 }
                 else
                 {
@@ -1273,7 +1273,7 @@ namespace PG_SERVER2.PGHOST
             }
             catch (Exception e)
             {
-                AddMsg(e.Message, 0);
+                AddMsg(e.Message, ERROR);
             }
             return AppState.Started == appState;
         }
@@ -1297,12 +1297,12 @@ namespace PG_SERVER2.PGHOST
                 OnClose += new TcpServerEvent.OnCloseEventHandler(On_Close);
                 OnShutdown += new TcpServerEvent.OnShutdownEventHandler(On_Shutdown);
                 SetAppState(AppState.Stoped);
-                AddMsg(string.Format(@"HP-Socket Version: {0}", Version), 2);
+                AddMsg(string.Format(@"HP-Socket Version: {0}", Version), TRACE);
             }
             catch (Exception e)
             {
                 SetAppState(AppState.Error);
-                AddMsg(e.Message, 2);
+                AddMsg(e.Message, TRACE);
             }
         }
 
@@ -1393,7 +1393,7 @@ namespace PG_SERVER2.PGHOST
 
         private HandleResult On_Shutdown()
         {
-            AddMsg(" > [OnShutdown]", 2);
+            AddMsg(" > [OnShutdown]", TRACE);
             SetAppState(AppState.Stoped);
             return HandleResult.Ok;
         }
@@ -1401,13 +1401,13 @@ namespace PG_SERVER2.PGHOST
         private HandleResult On_Close(IntPtr connId, SocketOperation enOperation, int errorCode)
         {
             if (errorCode == 0)
-                AddMsg(string.Format(" > [{0},OnClose]", connId), 2);
+                AddMsg(string.Format(" > [{0},OnClose]", connId), TRACE);
             else
-                AddMsg(string.Format(" > [{0},OnError] -> OP:{1},CODE:{2}", connId, enOperation, errorCode), 2);
+                AddMsg(string.Format(" > [{0},OnError] -> OP:{1},CODE:{2}", connId, enOperation, errorCode), TRACE);
 
             if (!extra.Remove(connId))
             {
-                AddMsg(string.Format(" > [{0},OnClose] -> SetConnectionExtra({0}, null) fail", connId), 2);
+                AddMsg(string.Format(" > [{0},OnClose] -> SetConnectionExtra({0}, null) fail", connId), TRACE);
             }
             return HandleResult.Ok;
         }
@@ -1449,11 +1449,11 @@ namespace PG_SERVER2.PGHOST
             ushort port = 0;
             if (GetRemoteAddress(connId, ref strIpAddress, ref port))
             {
-                AddMsg(string.Format(" > [{0},OnAccept] -> PASS({1}:{2})", connId, strIpAddress.ToString(), port), 2);
+                AddMsg(string.Format(" > [{0},OnAccept] -> PASS({1}:{2})", connId, strIpAddress.ToString(), port), TRACE);
             }
             else
             {
-                AddMsg(string.Format(" > [{0},OnAccept] -> Server_GetClientAddress() Error", connId), 2);
+                AddMsg(string.Format(" > [{0},OnAccept] -> Server_GetClientAddress() Error", connId), TRACE);
             }
 
 
@@ -1463,12 +1463,12 @@ namespace PG_SERVER2.PGHOST
             clientInfo.Port = port;
             if (!extra.Set(connId, clientInfo))
             {
-                AddMsg(string.Format(" > [{0},OnAccept] -> SetConnectionExtra fail", connId), 2);
+                AddMsg(string.Format(" > [{0},OnAccept] -> SetConnectionExtra fail", connId), TRACE);
             }
             return HandleResult.Ok;
         }
 
-        private void AddMsg(string msg, int MsgLevel = 2)
+        private void AddMsg(string msg, int MsgLevel = TRACE)
         {
             Debug.WriteLine(msg);
             AddMsgEvent?.Invoke(msg, MsgLevel);
@@ -1552,13 +1552,13 @@ namespace PG_SERVER2.PGHOST
             {
                 txAck.ErrorCode = e1.Message;
                 Debug.WriteLine(e1.Message);
-                AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
+                AddMsg(e1.Message + "\n" + e1.StackTrace, ERROR);
             }
 
             string Rx = JsonConvert.SerializeObject(txAck);//返回反馈信息
 
             if (txAck.ErrorCode != "NONE")
-                AddMsg(Rx, 0);//输出到错误信息+PG_State中
+                AddMsg(Rx, ERROR);//输出到错误信息+PG_State中
             Result = Encoding.Default.GetBytes(Rx);
 
             return Result;
@@ -1644,7 +1644,7 @@ namespace PG_SERVER2.PGHOST
                             }
                             catch (Exception e1)
                             {
-                                AddMsg(e1.Message + e1.StackTrace, 0);
+                                AddMsg(e1.Message + e1.StackTrace, ERROR);
                             }
                             break;
                         case "PatternNo":
@@ -1671,7 +1671,7 @@ namespace PG_SERVER2.PGHOST
                             catch (Exception e1)
                             {
                                 txAck.ErrorCode = e1.Message;
-                                AddMsg(e1.Message + e1.StackTrace, 0);
+                                AddMsg(e1.Message + e1.StackTrace, ERROR);
                             }
                             break;
                     }
@@ -1686,14 +1686,14 @@ namespace PG_SERVER2.PGHOST
 
                 if (txAck.ErrorCode != "NONE")
                 {
-                    AddMsg(Rx, 0);//输出到错误信息+PG_State中
+                    AddMsg(Rx, ERROR);//输出到错误信息+PG_State中
                 }
                 Result = Encoding.Default.GetBytes(Rx);
             }
             catch (Exception e1)
             {
                 Debug.WriteLine(e1.Message);
-                AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
+                AddMsg(e1.Message + "\n" + e1.StackTrace, ERROR);
             }
             return Result;
         }
@@ -1709,7 +1709,7 @@ namespace PG_SERVER2.PGHOST
             try
             {
                 strJSON_String = GetJsonString(bytes, Length);
-                AddMsg("PGSERVER recived JSON " + strJSON_String + "From " + clientInfo.IpAddress + ":" + clientInfo.Port, 2);
+                AddMsg("PGSERVER recived JSON " + strJSON_String + "From " + clientInfo.IpAddress + ":" + clientInfo.Port, TRACE);
                 rxCmd = JsonConvert.DeserializeObject<ConnectManager.RxCMD>(strJSON_String);
 
                 clientInfo.StationID = rxCmd.STATION_ID;
@@ -1745,7 +1745,7 @@ namespace PG_SERVER2.PGHOST
             catch (Exception e1)
             {
                 Debug.WriteLine(e1.Message + "\n" + e1.StackTrace);
-                AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
+                AddMsg(e1.Message + "\n" + e1.StackTrace, ERROR);
             }
             return Result;
         }
@@ -1809,13 +1809,13 @@ namespace PG_SERVER2.PGHOST
             {
                 txAck.ErrorCode = e1.Message;
                 Debug.WriteLine(e1.Message);
-                AddMsg(e1.Message + "\n" + e1.StackTrace, 0);
+                AddMsg(e1.Message + "\n" + e1.StackTrace, ERROR);
             }
 
             string Rx = JsonConvert.SerializeObject(txAck);//返回反馈信息
 
             if (txAck.ErrorCode != "NONE")
-                AddMsg(Rx, 0);//输出到错误信息+PG_State中
+                AddMsg(Rx, ERROR);//输出到错误信息+PG_State中
             Result = Encoding.Default.GetBytes(Rx);
 
             return Result;

@@ -548,8 +548,8 @@ namespace PG_SERVER2.PGHOST
             jMessage.Header.UserId = "Gamma";
             jMessage.Header.Tag = "CIMPC";
 
-            string jsrt的 = JsonConvert.SerializeObject(CIM_Report);
-            jMessage.Body = JsonConvert.DeserializeObject<JObject>(jsrt的);
+            string jstr = JsonConvert.SerializeObject(CIM_Report);
+            jMessage.Body = JsonConvert.DeserializeObject<JObject>(jstr);
             jMessage.Result.Message = "";
             jMessage.Result.Code = "1";
 
@@ -937,12 +937,12 @@ namespace PG_SERVER2.PGHOST
                 {
                     DicPGHost[StageID].m_EventStateUpdate -= OnEventStateUpdate;
                     DicPGHost[StageID].m_EventStateUpdate += OnEventStateUpdate;
-                    string strMACAloha = "00-00-00-00-00-00";
+                    string strMACOffline = "00-00-00-00-00-00";
                     string strMac = "00-00-00-00-00-00";
 
                     string strIP = DicPGHost[StageID].FLanIP;
 
-                    if (dicIPMAC.TryGetValue(strIP, out strMac) && strMac != strMACAloha)
+                    if (dicIPMAC.TryGetValue(strIP, out strMac) && strMac != strMACOffline)
                     {
                         DicPGHost[StageID].Initial();
                         AddMsg("PG " + StageID + " 连接成功", TRACE);
@@ -975,12 +975,12 @@ namespace PG_SERVER2.PGHOST
                 ClosePG();//一个PG只能由一个连接
                 BindStageAndIP();
 
-                string strMACAloha = "00-00-00-00-00-00";
+                string strMACOffline = "00-00-00-00-00-00";
                 string strMac = "00-00-00-00-00-00";
 
                 foreach (var tmp in dicIPMAC)
                 {
-                    if (tmp.Value != strMACAloha)
+                    if (tmp.Value != strMACOffline)
                     {
                         break;
                     }
@@ -992,7 +992,7 @@ namespace PG_SERVER2.PGHOST
                 foreach (KeyValuePair<string, PGHost> p1 in DicPGHost)//BY STAGE ID
                 {
                     string strIP = p1.Value.FLanIP;
-                    if (dicIPMAC.TryGetValue(strIP, out strMac) && strMac != strMACAloha)
+                    if (dicIPMAC.TryGetValue(strIP, out strMac) && strMac != strMACOffline)
                     {
                         p1.Value.Initial();
                         AddMsg("PG " + p1.Key + " 连接成功", TRACE);
@@ -1159,13 +1159,13 @@ namespace PG_SERVER2.PGHOST
             dt1.Columns.Add(new DataColumn("CurrentPattern"));
         }
 
-        public ConnectManager(Form Parenet)
+        public ConnectManager(Form Parent)
         {
             dtPGAddColumn();
             extra = new PGServerExtra(this);
             extra.EventInfoChange += EventInfoChange;
 
-            owner = Parenet;
+            owner = Parent;
         }
 
         public void ConnRabbitMQ()

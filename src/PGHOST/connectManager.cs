@@ -455,7 +455,6 @@ namespace PG_SERVER2.PGHOST
                 Array.Copy(Encoding.Default.GetBytes(info.Body["ProductID"].ToString()), cellLoadingReport.prodID, info.Body["ProductID"].ToString().Length);
 
                 string stationName = "Gamma";
-                WorkStage TProcess2Work = TWorkStage[stationName];
 
                 TWorkStage[stationName].OnActionStartMeasure(this, cellLoadingReport);
             }
@@ -511,8 +510,7 @@ namespace PG_SERVER2.PGHOST
             jMessage.Header.UserId = "Gamma";
             jMessage.Header.Tag = "CIMPC";
 
-            RecipeParameterReport ERP = recipeParameterReport;
-            string jstr = JsonConvert.SerializeObject(ERP);
+            string jstr = JsonConvert.SerializeObject(recipeParameterReport);
 
             jMessage.Body = JsonConvert.DeserializeObject< JObject>(jstr);
             jMessage.Result.Message = "";
@@ -1314,8 +1312,7 @@ namespace PG_SERVER2.PGHOST
             jMessage.Header.UserId = "Gamma";
             jMessage.Header.Tag = "CIMPC";
 
-            CDVData ERP = dVDataReport;
-            string jstr = JsonConvert.SerializeObject(ERP);
+            string jstr = JsonConvert.SerializeObject(dVDataReport);
             jMessage.Body = JsonConvert.DeserializeObject<JObject>(jstr);
             jMessage.Result.Message = "";
             jMessage.Result.Code = "1";
@@ -1740,7 +1737,6 @@ namespace PG_SERVER2.PGHOST
                 list.AddRange(Result);
                 list.Add(Convert.ToByte(Comm_Pack.COMM_FLAG.ETX));
                 Result = list.ToArray();
-                string aa = Encoding.Default.GetString(Result);
             }
             catch (Exception e1)
             {

@@ -598,12 +598,10 @@ namespace PG_SERVER2.PGHOST
         public string[] GetPatternNamesByClientID(string ClientID)
         {
             List<string> listPatternName = new List<string>(20);
-            var ds = this.DataSetPGPatternList;
             // An unknown table name gives an empty array.
             if (DataSetPGPatternList.Tables.Contains(ClientID))
             {
-                var strtable = ClientID;
-                var table = DataSetPGPatternList.Tables[strtable];
+                var table = DataSetPGPatternList.Tables[ClientID];
                 foreach (System.Data.DataRow row in table.Rows)
                 {
                     listPatternName.Add(row["Name"].ToString());
@@ -615,7 +613,6 @@ namespace PG_SERVER2.PGHOST
         public string[] GetPatternNamesByClientID(int ClientID)
         {
             List<string> listPatternName = new List<string>(20);
-            var ds = this.DataSetPGPatternList;
             // The bound is the number of tables in the recipe, but the table is found by the
             // station type name at that index. An out-of-range ClientID returns an empty array.
             if (ClientID < DataSetPGPatternList.Tables.Count)
@@ -658,9 +655,7 @@ namespace PG_SERVER2.PGHOST
 
         public bool SaveStatisticsInfo(enumCHKType chkType)
         {
-            bool bres = false;
-            bres = dtGammaSumLog.SaveStatisticsInfo(chkType, TagName, dtPowerOFF);
-            return bres;
+            return dtGammaSumLog.SaveStatisticsInfo(chkType, TagName, dtPowerOFF);
         }
 
         /// <summary>
@@ -1175,8 +1170,7 @@ namespace PG_SERVER2.PGHOST
                 CRCVal = CalcCRC32Value(dtPGPattern, PatternDirectory);
             uint CRCtmpProgram = ReadRecipeCRC32();
 
-            bool bCRCOK = (CRCtmpProgram == CRCVal);
-            return bCRCOK;
+            return CRCtmpProgram == CRCVal;
         }
 
         public bool Power_on()
@@ -1686,7 +1680,6 @@ namespace PG_SERVER2.PGHOST
             // The third character of TagName selects the JNCDParam rows by POS, so TagName must be
             // at least three characters long; "1-2" gives POS "2".
             string strPOS = TagName.Substring(2, 1);
-            double ocffset = __JNCD;
             double offset = 0;
             if (DataSetPGPatternList.Tables.Contains("JNCDParam"))
             {
@@ -1707,7 +1700,7 @@ namespace PG_SERVER2.PGHOST
                     LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, strLog);
                 }
             }
-            double finalValue = ocffset + offset;
+            double finalValue = __JNCD + offset;
             return finalValue;
         }
 

@@ -55,8 +55,7 @@ namespace PG_SERVER2.PGHOST
             mgr.GetRemoteAddress(key, ref info);
             // Raised before the entry is removed, and even when the key is not present.
             EventInfoChange?.Invoke(key, info, false);
-            bool ret = base.Remove(key);
-            return ret;
+            return base.Remove(key);
         }
 
         public new bool Set(nint key, ClientInfo newValue)

@@ -1707,11 +1707,11 @@ namespace PG_SERVER2.PGHOST
         public void SendDVDataReport()
         {
             // The last power-off time is passed to MakeDV as the start time of the report.
-            var strTimeStarted = dtPowerOFF;
+            var dtTimeStarted = dtPowerOFF;
             var dataSet = DataSetPGPatternList;
             string strPanelID = this.strPanelID;
             CDVData dv = new CDVData();
-            dv.MakeDV(dataSet, strTestResult, strTimeStarted, strPanelID);
+            dv.MakeDV(dataSet, strTestResult, dtTimeStarted, strPanelID);
 
             dv.PanelID = strPanelID;
             ConnectManager connectManager = FormMain.ConnManger;

@@ -1054,7 +1054,7 @@ namespace PG_SERVER2.PGHOST
             int row = 3;
             int col = 2;
             string strPatternName = "";
-            if (this.PatternNames.Count() > (uint)this.Pattern)
+            if (this.PatternNames.Count() > this.Pattern)
             {
                 strPatternName = PatternNames[(int)this.Pattern];
             }
@@ -1348,7 +1348,7 @@ namespace PG_SERVER2.PGHOST
             bool bRet = base.Pattern_next();
             if (bRet)  //将RGB电压设定文件替换
             {
-                if (this.PatternNames.Count() > (uint)this.Pattern)
+                if (this.PatternNames.Count() > this.Pattern)
                 {
                     string PatternName = PatternNames[(int)this.Pattern];
                     UpdateRGBVoltage(PatternName);
@@ -1362,7 +1362,7 @@ namespace PG_SERVER2.PGHOST
             bool bRet = base.Pattern_pre();
             if (bRet)
             {
-                if (this.PatternNames.Count() > (uint)this.Pattern)
+                if (this.PatternNames.Count() > this.Pattern)
                 {
                     string PatternName = PatternNames[(int)this.Pattern];
                     UpdateRGBVoltage(PatternName);
@@ -1639,10 +1639,10 @@ namespace PG_SERVER2.PGHOST
                     DataRow[] drs = dtDst.Select(strFilter);
                     if (drs.Count() > 0)
                     {
-                        foreach (var row in dtDst.Rows)
+                        foreach (DataRow row in dtDst.Rows)
                         {
-                            ((DataRow)row)["MTP_FINAL_RESULT"] = item.Value;
-                            ((DataRow)row)["MTP_FINAL_CODE"] = item.Key;
+                            row["MTP_FINAL_RESULT"] = item.Value;
+                            row["MTP_FINAL_CODE"] = item.Key;
                         }
                         bHasErrCode = true;
                         break;

@@ -266,7 +266,7 @@ namespace PG_SERVER2
 
                     #endregion
 
-                    FormMain.ConnManager.SlientDownload(recipeMainFile);
+                    FormMain.ConnManager.SilentDownload(recipeMainFile);
                     dataGridViewRecipe.Visible = true;
 
                     ShowAllProgress(100, false);

@@ -81,7 +81,7 @@ namespace PG_SERVER2.PGHOST
         static string PG_PIN_DEF_FILE_EXAMPLE = "Pattern.EXAMPLE.xml";
         static string strOledDefName = "OLEDDef.xml";
         public static string strMtpPath = ".\\mtp\\";
-        private int bOCPCnt = 0;
+        private int nOCPCnt = 0;
         private static int RefCount = 0;
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace PG_SERVER2.PGHOST
         /// Reads and writes the recipe CRC32 through the driver; this is the same value
         /// CheckCRC32OK compares with.
         /// </summary>
-        public uint RecipeMD5
+        public uint RecipeCRC32
         {
             get { return base.ReadRecipeCRC32(); }
             set { base.WriteRecipeCRC32(value); }
@@ -175,8 +175,8 @@ namespace PG_SERVER2.PGHOST
         /// </summary>
         private void PGHost_EventOCPUpdate_6902(object sender, EventArgs e)
         {
-            OCPEvent6902Args enentArgs = e as OCPEvent6902Args;
-            var arr = enentArgs.nOCPOVPUpdate2;
+            OCPEvent6902Args eventArgs = e as OCPEvent6902Args;
+            var arr = eventArgs.nOCPOVPUpdate2;
             for (int i = 0; i < arr.Count(); i++)
             {
                 if (arr[i].ERRORSTATUS != 0)
@@ -207,8 +207,8 @@ namespace PG_SERVER2.PGHOST
                             // A blank or non-numeric OCPCurrent makes float.Parse throw out of
                             // this handler.
                             OCPThreashold = float.Parse(sOCP);
-                            var pattenname = PatternNames[(int)Pattern];
-                            LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, $"{pattenname}设定OCP电流值为{((float)OCPThreashold).ToString("F3")}");
+                            var patternName = PatternNames[(int)Pattern];
+                            LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, $"{patternName}设定OCP电流值为{((float)OCPThreashold).ToString("F3")}");
                         }
                     }
                 }
@@ -242,11 +242,11 @@ namespace PG_SERVER2.PGHOST
             }
             // Counts consecutive over-limit updates. A single update under the limit resets the
             // count to zero.
-            bOCPCnt = bcheckOCPCurr ? bOCPCnt + 1 : 0;
+            nOCPCnt = bcheckOCPCurr ? nOCPCnt + 1 : 0;
             // Trips on the fourth consecutive over-limit update: counts 1, 2 and 3 are tolerated,
             // and 4 latches bOCP and powers off. The count is not reset here, so each further
             // over-limit update calls Power_off again.
-            if (bOCPCnt > 3)
+            if (nOCPCnt > 3)
             {
                 bOCP = true;
                 // fcurrent is the reading that broke the loop, so the log shows the first channel
@@ -452,7 +452,7 @@ namespace PG_SERVER2.PGHOST
         /// failure stays counted, so the number of live entries is the number of failures within
         /// the last nFailSampleCnt calls.
         /// </summary>
-        private bool BalanceRandonFailWarning(bool bBalanceFail, ref string strErrMessage, ref EQHost.WorkStage.EQErrorCode ErrorCode)
+        private bool BalanceRandomFailWarning(bool bBalanceFail, ref string strErrMessage, ref EQHost.WorkStage.EQErrorCode ErrorCode)
         {
             EQHost.WorkStage.EQErrorCode errorCode = ErrorCode;
             string errMessage = string.Empty;
@@ -526,7 +526,7 @@ namespace PG_SERVER2.PGHOST
             }
             // The random-failure window is updated on every call, pass or fail. Its message is
             // appended to errMessage, and its own result is not used.
-            BalanceRandonFailWarning(bBalanceFail, ref errMessage, ref ErrorCode);
+            BalanceRandomFailWarning(bBalanceFail, ref errMessage, ref ErrorCode);
             //计算pg连续失败
             ConfigValue cfg = FormMain.configvalue;
             // Trips when the count exceeds the limit: with OnePGMaxErrCount set to 3, the alarm
@@ -598,12 +598,10 @@ namespace PG_SERVER2.PGHOST
         public string[] GetPatternNamesByClientID(string ClientID)
         {
             List<string> listPatternName = new List<string>(20);
-            var ds = this.DataSetPGPatternList;
             // An unknown table name gives an empty array.
             if (DataSetPGPatternList.Tables.Contains(ClientID))
             {
-                var strtable = ClientID;
-                var table = DataSetPGPatternList.Tables[strtable];
+                var table = DataSetPGPatternList.Tables[ClientID];
                 foreach (System.Data.DataRow row in table.Rows)
                 {
                     listPatternName.Add(row["Name"].ToString());
@@ -615,7 +613,6 @@ namespace PG_SERVER2.PGHOST
         public string[] GetPatternNamesByClientID(int ClientID)
         {
             List<string> listPatternName = new List<string>(20);
-            var ds = this.DataSetPGPatternList;
             // The bound is the number of tables in the recipe, but the table is found by the
             // station type name at that index. An out-of-range ClientID returns an empty array.
             if (ClientID < DataSetPGPatternList.Tables.Count)
@@ -658,9 +655,7 @@ namespace PG_SERVER2.PGHOST
 
         public bool SaveStatisticsInfo(enumCHKType chkType)
         {
-            bool bres = false;
-            bres = dtGammaSumLog.SaveStatisticsInfo(chkType, TagName, dtPowerOFF);
-            return bres;
+            return dtGammaSumLog.SaveStatisticsInfo(chkType, TagName, dtPowerOFF);
         }
 
         /// <summary>
@@ -1059,7 +1054,7 @@ namespace PG_SERVER2.PGHOST
             int row = 3;
             int col = 2;
             string strPatternName = "";
-            if (this.PatternNames.Count() > (uint)this.Pattern)
+            if (this.PatternNames.Count() > this.Pattern)
             {
                 strPatternName = PatternNames[(int)this.Pattern];
             }
@@ -1175,8 +1170,7 @@ namespace PG_SERVER2.PGHOST
                 CRCVal = CalcCRC32Value(dtPGPattern, PatternDirectory);
             uint CRCtmpProgram = ReadRecipeCRC32();
 
-            bool bCRCOK = (CRCtmpProgram == CRCVal);
-            return bCRCOK;
+            return CRCtmpProgram == CRCVal;
         }
 
         public bool Power_on()
@@ -1354,7 +1348,7 @@ namespace PG_SERVER2.PGHOST
             bool bRet = base.Pattern_next();
             if (bRet)  //将RGB电压设定文件替换
             {
-                if (this.PatternNames.Count() > (uint)this.Pattern)
+                if (this.PatternNames.Count() > this.Pattern)
                 {
                     string PatternName = PatternNames[(int)this.Pattern];
                     UpdateRGBVoltage(PatternName);
@@ -1368,7 +1362,7 @@ namespace PG_SERVER2.PGHOST
             bool bRet = base.Pattern_pre();
             if (bRet)
             {
-                if (this.PatternNames.Count() > (uint)this.Pattern)
+                if (this.PatternNames.Count() > this.Pattern)
                 {
                     string PatternName = PatternNames[(int)this.Pattern];
                     UpdateRGBVoltage(PatternName);
@@ -1383,7 +1377,7 @@ namespace PG_SERVER2.PGHOST
         public DateTime dtPowerON { get; set; } = DateTime.Now;
         public DateTime dtPowerOFF { get; set; } = DateTime.Now;
 
-        private string[] GetErrCode(string PatterName, string ErrorType)
+        private string[] GetErrCode(string PatternName, string ErrorType)
         {
             #region
             List<string> listErrors = new List<string>(2);
@@ -1397,7 +1391,7 @@ namespace PG_SERVER2.PGHOST
                     // requested type inside a longer text also matches. Every matching Code is
                     // returned in table order.
                     var ds = from p in dt.AsEnumerable()
-                             where p.Field<string>("Name").ToString() == PatterName &&
+                             where p.Field<string>("Name").ToString() == PatternName &&
                                  p.Field<string>("ErrorType").ToString().Contains(ErrorType)
                              select p;
                     foreach (var row in ds)
@@ -1645,10 +1639,10 @@ namespace PG_SERVER2.PGHOST
                     DataRow[] drs = dtDst.Select(strFilter);
                     if (drs.Count() > 0)
                     {
-                        foreach (var row in dtDst.Rows)
+                        foreach (DataRow row in dtDst.Rows)
                         {
-                            ((DataRow)row)["MTP_FINAL_RESULT"] = item.Value;
-                            ((DataRow)row)["MTP_FINAL_CODE"] = item.Key;
+                            row["MTP_FINAL_RESULT"] = item.Value;
+                            row["MTP_FINAL_CODE"] = item.Key;
                         }
                         bHasErrCode = true;
                         break;
@@ -1686,7 +1680,6 @@ namespace PG_SERVER2.PGHOST
             // The third character of TagName selects the JNCDParam rows by POS, so TagName must be
             // at least three characters long; "1-2" gives POS "2".
             string strPOS = TagName.Substring(2, 1);
-            double ocffset = __JNCD;
             double offset = 0;
             if (DataSetPGPatternList.Tables.Contains("JNCDParam"))
             {
@@ -1707,18 +1700,18 @@ namespace PG_SERVER2.PGHOST
                     LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, strLog);
                 }
             }
-            double finalValue = ocffset + offset;
+            double finalValue = __JNCD + offset;
             return finalValue;
         }
 
         public void SendDVDataReport()
         {
             // The last power-off time is passed to MakeDV as the start time of the report.
-            var strTimeStarted = dtPowerOFF;
+            var dtTimeStarted = dtPowerOFF;
             var dataSet = DataSetPGPatternList;
             string strPanelID = this.strPanelID;
             CDVData dv = new CDVData();
-            dv.MakeDV(dataSet, strTestResult, strTimeStarted, strPanelID);
+            dv.MakeDV(dataSet, strTestResult, dtTimeStarted, strPanelID);
 
             dv.PanelID = strPanelID;
             ConnectManager connectManager = FormMain.ConnManager;
@@ -2023,16 +2016,16 @@ namespace PG_SERVER2.PGHOST
                             }
                             bool bgammaOk = (LErrorCodes.Count() == 0 && xyErrorCodes.Count() == 0);
                             // A row that passes both limits counts as successful even if SUCCESSED
-                            // was false, so gammaFail equals bSuccessed from here on.
+                            // was false, so gammaPass equals bSuccessed from here on.
                             if (!bSuccessed & bgammaOk)
                             {
                                 bSuccessed = true;
                             }
-                            bool gammaFail = (bSuccessed | bgammaOk);
+                            bool gammaPass = (bSuccessed | bgammaOk);
                             bool bCheckJNCD = false;
                             bool.TryParse(dtsrc.Rows[j]["CAL_JNCD"].ToString(), out bCheckJNCD);
                             //补充gamma不成功 JNCD检查
-                            if (!gammaFail && bCheckJNCD)
+                            if (!gammaPass && bCheckJNCD)
                             {
                                 // A JNCD code is raised only for a row that is still unsuccessful
                                 // and has CAL_JNCD true. The JNCD value itself is judged later, in
@@ -2089,7 +2082,7 @@ namespace PG_SERVER2.PGHOST
 
         private void CAL_EFFIC(DataRow rowSrc, DataRow rowDst)
         {
-            bool bskip = false;
+            bool bCalc = false;
             string N_BEF_VERTICAL_EFFICIENCY = dicDFSCalcResult["BEF_VERTICAL_EFFICIENCY"];
             string N_BEF_SIDE_EFFICIENCY = dicDFSCalcResult["BEF_SIDE_EFFICIENCY"];
             string N_AFT_VERTICAL_EFFICIENCY = dicDFSCalcResult["AFT_VERTICAL_EFFICIENCY"];
@@ -2102,8 +2095,8 @@ namespace PG_SERVER2.PGHOST
             string N_AFT_CURRENT = dicDFSCalcResult["AFT_CURRENT"];
             // Efficiency is computed only when CAL_EFFIC parses as true. The inputs are the
             // luminance and current values already copied into the DFS row.
-            bool.TryParse(rowSrc["CAL_EFFIC"].ToString(), out bskip);
-            if (bskip)
+            bool.TryParse(rowSrc["CAL_EFFIC"].ToString(), out bCalc);
+            if (bCalc)
             {
                 double Lv1 = 0, Lv2 = 0, Lv3 = 0, Lv4 = 0, BEF_CURRENT = 0, AFT_CURRENT = 0;
                 double.TryParse(rowDst[N_BEF_VERTICAL_LV].ToString(), out Lv1);
@@ -2140,9 +2133,9 @@ namespace PG_SERVER2.PGHOST
         {
             string[] JNCDErrorCodes = new string[0];
 
-            bool bskip = false;
+            bool bCalc = false;
             string gammaName = rowsrc["Name"].ToString();
-            bool.TryParse(rowsrc["CAL_JNCD"].ToString(), out bskip);
+            bool.TryParse(rowsrc["CAL_JNCD"].ToString(), out bCalc);
             string N_BEF_SIDE_JNCD = dicDFSCalcResult["BEF_SIDE_JNCD"];
             string N_AFT_SIDE_JNCD = dicDFSCalcResult["AFT_SIDE_JNCD"];
             // x_ holds the before vertical x,y pair and y_ the before side pair. xy_AFT holds the
@@ -2179,7 +2172,7 @@ namespace PG_SERVER2.PGHOST
             rowDst["AFT_SIDE_U"] = u_Values[0].ToString("F3");
             rowDst["AFT_SIDE_V"] = u_Values[1].ToString("F3");
             // The JNCD values and their code are computed only when CAL_JNCD parses as true.
-            if (bskip)
+            if (bCalc)
             {
                 {
                     // The before JNCD compares vertical with side chromaticity from the before
@@ -2310,7 +2303,7 @@ namespace PG_SERVER2.PGHOST
         }
 
         public string DFSLocalPath { get; private set; }
-        public string DFSRemotrePath { get; private set; }
+        public string DFSRemotePath { get; private set; }
         /// <summary>
         /// 保存DFS文件
         /// </summary>
@@ -2360,7 +2353,7 @@ namespace PG_SERVER2.PGHOST
                 // Both paths are built from the power-off time, so the file names follow the end
                 // of the test rather than the save time.
                 DateTime dtPOD = dtPowerOFF;
-                DFSRemotrePath = EncodeFilePath(RemotePath, config, dtPOD, strPanelID);
+                DFSRemotePath = EncodeFilePath(RemotePath, config, dtPOD, strPanelID);
                 DFSLocalPath = EncodeFilePath(LocalPath, config, dtPOD, strPanelID);
                 ImportData(dtGamma, dtDFS);
                 // The DFS file is written with the separator characters '^', ':' and ';'. A CSV
@@ -2378,28 +2371,28 @@ namespace PG_SERVER2.PGHOST
                 // false.
                 if (this.bManualTest == false)
                 {
-                    var dfsPath = Path.GetDirectoryName(DFSRemotrePath);
+                    var dfsPath = Path.GetDirectoryName(DFSRemotePath);
                     try
                     {
                         if (CommonLib.IO.CommonFile.TestAndCreateDir(dfsPath))
                         {
                             LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, $"{dfsPath}目录存在!");
 
-                            File.Copy(DFSLocalPath, DFSRemotrePath, true);
-                            if (File.Exists(DFSRemotrePath))
+                            File.Copy(DFSLocalPath, DFSRemotePath, true);
+                            if (File.Exists(DFSRemotePath))
                             {
-                                LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, DFSRemotrePath + "保存完毕");
+                                LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, DFSRemotePath + "保存完毕");
                             }
                         }
                     }
                     catch (Exception ex)
                     {
-                        LOG.LogStorage.Logs.Add(LOG.LogLevel.ERROR, DFSRemotrePath + String.Format("文件保存失败{0}", ex.ToString()));
+                        LOG.LogStorage.Logs.Add(LOG.LogLevel.ERROR, DFSRemotePath + String.Format("文件保存失败{0}", ex.ToString()));
                     }
                 }
                 else
                 {
-                    LOG.LogStorage.Logs.Add(LOG.LogLevel.WARN, $"{strPanelID}手动模式或者非正常结束 {DFSRemotrePath}不予保存");
+                    LOG.LogStorage.Logs.Add(LOG.LogLevel.WARN, $"{strPanelID}手动模式或者非正常结束 {DFSRemotePath}不予保存");
                 }
             }
             catch (Exception exp)

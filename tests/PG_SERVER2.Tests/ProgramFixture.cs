@@ -43,7 +43,7 @@ namespace PG_SERVER2.Tests
             });
             WaitUntil(() => PG_SERVER2.RabbitMQ.Common.IsUInit, 60000);
             WaitUntil(() => FormMain.ConnManager.DicPGHost.Count == 2 && FormMain.ConnManager.DicPGHost.Values.All(p => p.bConnect), 20000);
-            UiThread.Invoke(() => FormMain.ConnManager.SlientDownload(RecipeFile));
+            UiThread.Invoke(() => FormMain.ConnManager.SilentDownload(RecipeFile));
         }
 
         public static void WaitUntil(Func<bool> condition, int timeoutMs)

@@ -473,7 +473,7 @@ namespace PG_SERVER2.EDITOR
 				string strTime = "T" + StepInt.ToString();
 
 				float TimeScale = 0;
-				float timeDefciceScale = 0;
+				float timeHCount = 0;
 				float t_timeHDefine = 0;
 				float voltage = Convert.ToSingle(textBoxStepVoltage.Text);
 				if (!checkBoxEnH.Checked)
@@ -482,13 +482,13 @@ namespace PG_SERVER2.EDITOR
 				}
 				else
 				{
-					timeDefciceScale = Convert.ToSingle(textBoxStepTimeScale.Text);
+					timeHCount = Convert.ToSingle(textBoxStepTimeScale.Text);
 					t_timeHDefine = Convert.ToSingle(textBoxHTime.Text);
 				}
 
 				// In H mode the stored time is H time × count. For example, 8.6 × 2 = 17.2, stored
 				// as "17.200".
-				TimeScale = checkBoxEnH.Checked ? t_timeHDefine * timeDefciceScale : TimeScale;
+				TimeScale = checkBoxEnH.Checked ? t_timeHDefine * timeHCount : TimeScale;
 				DataTable ds = (DataGridPatternDetail.DataSource as DataTable);
 
 				DataRow row = ds.Rows[index];

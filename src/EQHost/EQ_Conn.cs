@@ -76,9 +76,9 @@ namespace EQHost
             public string resultB;
             public INSPECTRESULT_IPC2EQ_RPT(int x)
             {
-                DataOK = (byte)(0x00);
-                inspModA = (byte)(0x00);
-                inspModB = (byte)(0x00);
+                DataOK = 0x00;
+                inspModA = 0x00;
+                inspModB = 0x00;
                 resultA = string.Empty;
                 resultB = string.Empty;
                 workStageIDA = new byte[4];
@@ -204,7 +204,7 @@ namespace EQHost
                 cellIDA = new byte[20];
                 workStageIDB = new byte[3];
                 cellIDB = new byte[20];
-                this.inspModA = this.inspModB = (byte)0;//0：Normal, 1:Skip, 2:Disable
+                this.inspModA = this.inspModB = 0;//0：Normal, 1:Skip, 2:Disable
             }
         }
 
@@ -888,7 +888,7 @@ namespace EQHost
         /// <param name="cellLoadRpt"></param>
         public static void HostResultGetInformationFromCellLoad(ref HostResult hostResult, CellLoadRPT cellLoadRpt)
         {
-            hostResult.dataOK = (byte)(0x00);
+            hostResult.dataOK = 0x00;
             // The loop follows the target's slot count (2), so cellLoadRpt must have at least as
             // many slots.
             for (int i = 0; i < hostResult.result.Count(); i++)
@@ -909,7 +909,7 @@ namespace EQHost
         /// <param name="cellLoadRpt"></param>
         public static void EQResultGetInformationFromCellLoad(ref EQResult EQResult, CellLoadRPT cellLoadRpt)
         {
-            EQResult.DataOK = (byte)(0x00);
+            EQResult.DataOK = 0x00;
             for (int i = 0; i < EQResult.result.Count(); i++)
             {
                 EQResult.result[i].workStageID = cellLoadRpt.result[i].strWorkStageID;

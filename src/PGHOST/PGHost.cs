@@ -2460,8 +2460,7 @@ namespace PG_SERVER2.PGHOST
                 Func<int, DataRow[]> getRows = (int NO) =>
                 {
                     string filter = string.Format("[No.]={0}", NO);
-                    var rows = dtSrc.Select(filter);
-                    return rows;
+                    return dtSrc.Select(filter);
                 };
                 // Packet slot i takes the Gamma row whose No. is dataMap[i]: slots 0, 1 and 2 take
                 // No. 2, 3 and 4, and slot 3 takes No. 1. A missing number leaves that slot as

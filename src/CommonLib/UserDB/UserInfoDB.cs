@@ -45,16 +45,16 @@ namespace CommonLib.UserDB
 
         private static Dictionary<string, User> Load(string file)
         {
-            var list = new Dictionary<string, User>(StringComparer.OrdinalIgnoreCase);
-            if (!File.Exists(file)) return list;
+            var users = new Dictionary<string, User>(StringComparer.OrdinalIgnoreCase);
+            if (!File.Exists(file)) return users;
             foreach (string line in File.ReadAllLines(file, Encoding.UTF8))
             {
                 string[] f = line.Split(',');
                 int level;
                 if (f.Length < 3 || !int.TryParse(f[2].Trim(), out level)) continue;
-                list[f[0].Trim()] = new User { Password = f[1].Trim(), Level = level };
+                users[f[0].Trim()] = new User { Password = f[1].Trim(), Level = level };
             }
-            return list;
+            return users;
         }
     }
 }

@@ -798,7 +798,7 @@ namespace PG_SERVER2.EDITOR
                             // The folder's watcher is released before the folder itself is
                             // removed.
                             FileWatcher.Dispose();
-                            CommonFile.ForceDeleteDirctory(PGHost.strMtpPath + ModalName);
+                            CommonFile.ForceDeleteDirectory(PGHost.strMtpPath + ModalName);
                         }
                         // The grid row is removed directly rather than re-reading the folder.
                         DataGridRecipe.Rows.RemoveAt(iRowIndex);

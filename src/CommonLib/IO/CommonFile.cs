@@ -45,7 +45,7 @@ namespace CommonLib.IO
         /// <summary>
         /// Deletes a folder with everything in it, read-only files included.
         /// </summary>
-        public static void ForceDeleteDirctory(string dir)
+        public static void ForceDeleteDirectory(string dir)
         {
             DirectoryInfo info = new DirectoryInfo(dir);
             if (!info.Exists) return;

@@ -60,7 +60,7 @@ namespace PG_SERVER2
                 // Today is detected by comparing long date strings, so the match is by calendar
                 // day in the current culture.
                 string nowday = DateTime.Now.ToLongDateString();
-                string qurday = dtPickQuery.Value.ToLongDateString();
+                string queryday = dtPickQuery.Value.ToLongDateString();
 
                 CommonLib.IO.DBCSVFile.GetLogDate(dtPickQuery.Value, "00:00:00",
                     out string year, out string month, out string dayName);
@@ -71,7 +71,7 @@ namespace PG_SERVER2
                 string filename = ".\\产能LOG\\";
                 filename = filename + year + "\\" + month;
                 filename = filename + "\\" + dayName + "_GAMMA生产统计.xls";
-                if (nowday == qurday)  //Log里面的信息
+                if (nowday == queryday)  //Log里面的信息
 
                 {
                     lock (PGHost.dtGammaLog.Rows.SyncRoot)

@@ -45,8 +45,8 @@ namespace PG_SERVER2.Gamma
             {
                 try
                 {
-                    // The field initializer and the parameterless constructor do not run here, so
-                    // the tables are created on demand before any XML is read into them.
+                    // The parameterless constructor does not run here, so the tables are
+                    // created on demand before any XML is read into them.
                     if (!ds.Tables.Contains("dtVoltage")) { InitDTVoltage(); }
 
                     if (!ds.Tables.Contains("dtPreVoltage")) { InitPreDTVoltage(); }

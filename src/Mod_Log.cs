@@ -554,12 +554,10 @@ namespace PG_SERVER2
                 return false;
             Func<string, DataRow[]> selectDataRow = (string PatternName) =>
             {
-                DataRow[] rs = null;
                 // Single quotes are doubled so that a pattern name such as O'1 still forms a valid
                 // filter expression.
                 string filterExpression = string.Format("[Name]='{0}'", PatternName.Replace("'", "''"));
-                rs = dtResult.Select(filterExpression);
-                return rs;
+                return dtResult.Select(filterExpression);
 
             };
             // Each value is written to the DVData property named "<prefix>_<suffix>". For example,

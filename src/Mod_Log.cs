@@ -572,8 +572,7 @@ namespace PG_SERVER2
                           PropertyInfo[] infos = StageIDIni.DVData.GetType().GetProperties();
                           for (int i = 0; i < infos.Count(); i++)
                           {
-                              string s = infos[i].Name;
-                              if (s == PropertiesName)
+                              if (infos[i].Name == PropertiesName)
                               {
                                   infos[i].SetValue(StageIDIni.DVData, FieldValues[j]);
                                   break;

@@ -285,7 +285,7 @@ namespace PG_SERVER2.INST
         {
             Byte[] defMessageReceive = new byte[200];
             string message = "";
-            int ret_value = 0;
+            int pos = 0;
             int receivedCount = 0;
             bool receiving = true;
             try
@@ -295,9 +295,9 @@ namespace PG_SERVER2.INST
                 {
                     while (receiving)
                     {
-                        receivedCount = serPort.Read(defMessageReceive, ret_value, Math.Min(50, defMessageReceive.Length - ret_value));  //在这加了一个参数pos，相当于让数组每次从第 pos位开始向屋里填充值。这样就解决了只能读出最后一个值的问题
-                        ret_value = ret_value + receivedCount;
-                        if (ret_value > defMessageReceive.Count() - 20)
+                        receivedCount = serPort.Read(defMessageReceive, pos, Math.Min(50, defMessageReceive.Length - pos));  //在这加了一个参数pos，相当于让数组每次从第 pos位开始向屋里填充值。这样就解决了只能读出最后一个值的问题
+                        pos = pos + receivedCount;
+                        if (pos > defMessageReceive.Count() - 20)
                             break;
 
                         // The whole buffer is decoded and trailing NULs are trimmed, so partial

@@ -192,14 +192,14 @@ namespace PG_SERVER2.INST
 
         private void setSBW(SBW value)
         {
-            string strGetSbw = value.ToString();
+            string strSetSbw = value.ToString();
 
             string strSetPara = string.Format(":sens:sbw {0} \n", value.ToString());
             if (serPort != null && Connected)
             {
                 serPort.Write(strSetPara);
                 Thread.Sleep(100);
-                string strSend = string.Format("Hyperion " + Tag + "设置SBW模式  {0} ", strGetSbw);
+                string strSend = string.Format("Hyperion " + Tag + "设置SBW模式  {0} ", strSetSbw);
                 AddMsg(strSend, 2);
             }
         }

@@ -563,11 +563,11 @@ namespace PG_SERVER2
             // Each value is written to the DVData property named "<prefix>_<suffix>". For example,
             // prefix "W" and suffix "X1" set W_X1. A name with no matching property is skipped
             // without any log. strPropertiesNames and FieldValues are paired by index.
-            Action<string, string[], string[]> setFields = (string PatternName, string[] strPropertiesNames, string[] FieldValues) =>
+            Action<string, string[], string[]> setFields = (string DVPrefix, string[] strPropertiesNames, string[] FieldValues) =>
               {
                   for (int j = 0; j < strPropertiesNames.Count(); j++)
                   {
-                      string PropertiesName = PatternName + "_" + strPropertiesNames[j];
+                      string PropertiesName = DVPrefix + "_" + strPropertiesNames[j];
                       {
                           PropertyInfo[] infos = StageIDIni.DVData.GetType().GetProperties();
                           for (int i = 0; i < infos.Count(); i++)
@@ -599,7 +599,7 @@ namespace PG_SERVER2
             StageIDIni.DVData.AFT_SIDE_JNCD = "0";
             for (int j = 0; j < arrDVList.GetLength(0); j++)
             {
-                string patt = arrDVList[j, 0];
+                string dvPrefix = arrDVList[j, 0];
                 string patternName = arrDVList[j, 1];
                 DataRow[] drs = selectDataRow(patternName);
                 // Only the first row that matches the pattern name is used.
@@ -618,13 +618,13 @@ namespace PG_SERVER2
 
                     string[] values = new string[] { v1, v2, v3, v4, v5, v6, v7, v8, v9, v10 };
                     string[] PropertiesNames = new string[] { "X1", "Y1", "L1", "X2", "Y2", "L2", "VR", "VG", "VB", "I" };
-                    setFields(patt, PropertiesNames, values);
+                    setFields(dvPrefix, PropertiesNames, values);
                 }
                 else
                 {
                     LogStorage.Logs.Add(LogLevel.DEBUG, string.Format("DView Pattern 列表中未找到 {0}!!! ", patternName));
                 }
-                if (patt == "W")
+                if (dvPrefix == "W")
                 {
                     DataRow[] drs1 = selectDataRow(patternName);
                     double[] doXYb = new double[2];

@@ -192,14 +192,14 @@ namespace PG_SERVER2.INST
 
         private void setSBW(SBW value)
         {
-            string strGetSbw = value.ToString();
+            string strSetSbw = value.ToString();
 
             string strSetPara = string.Format(":sens:sbw {0} \n", value.ToString());
             if (serPort != null && Connected)
             {
                 serPort.Write(strSetPara);
                 Thread.Sleep(100);
-                string strSend = string.Format("Hyperion " + Tag + "设置SBW模式  {0} ", strGetSbw);
+                string strSend = string.Format("Hyperion " + Tag + "设置SBW模式  {0} ", strSetSbw);
                 AddMsg(strSend, 2);
             }
         }
@@ -285,7 +285,7 @@ namespace PG_SERVER2.INST
         {
             Byte[] defMessageReceive = new byte[200];
             string message = "";
-            int ret_value = 0;
+            int pos = 0;
             int receivedCount = 0;
             bool receiving = true;
             try
@@ -295,9 +295,9 @@ namespace PG_SERVER2.INST
                 {
                     while (receiving)
                     {
-                        receivedCount = serPort.Read(defMessageReceive, ret_value, Math.Min(50, defMessageReceive.Length - ret_value));  //在这加了一个参数pos，相当于让数组每次从第 pos位开始向屋里填充值。这样就解决了只能读出最后一个值的问题
-                        ret_value = ret_value + receivedCount;
-                        if (ret_value > defMessageReceive.Count() - 20)
+                        receivedCount = serPort.Read(defMessageReceive, pos, Math.Min(50, defMessageReceive.Length - pos));  //在这加了一个参数pos，相当于让数组每次从第 pos位开始向屋里填充值。这样就解决了只能读出最后一个值的问题
+                        pos = pos + receivedCount;
+                        if (pos > defMessageReceive.Count() - 20)
                             break;
 
                         // The whole buffer is decoded and trailing NULs are trimmed, so partial

@@ -1283,11 +1283,11 @@ namespace PG_SERVER2.EDITOR
         {
             try
             {
-                string recipeName = null;
+                string patternName = null;
                 if (DataGridRecipe.SelectedCells.Count > 0)
                 {
-                    recipeName = DataGridPatternList.SelectedCells[0].Value.ToString();
-                    if (recipeName != null)
+                    patternName = DataGridPatternList.SelectedCells[0].Value.ToString();
+                    if (patternName != null)
                     {
                         string oldPattern = PGHost.strMtpPath + ModalName + "\\" + DataGridPatternList.CurrentRow.Cells["Name"].Value.ToString() + ".pattern";
                         string newPattern = CustomWindows.InputBox("Please input New pattern Name", "   New Pattern File Name", DataGridPatternList.CurrentRow.Cells["Name"].Value.ToString());

@@ -742,9 +742,9 @@ namespace PG_SERVER2.EDITOR
                     recipeName = DataGridRecipe.CurrentRow.Cells["Recipe"].Value.ToString();
                 // The proposed name is the selected recipe plus "new". With no row selected,
                 // recipeName is null and the proposal is just "new".
-                string strPatternName = recipeName + "new";
-                strPatternName = CustomWindows.InputBox("Please input New Recipe Name", "    new Recipe name", strPatternName);
-                if (strPatternName != null)
+                string strNewRecipeName = recipeName + "new";
+                strNewRecipeName = CustomWindows.InputBox("Please input New Recipe Name", "    new Recipe name", strNewRecipeName);
+                if (strNewRecipeName != null)
                 {
                     // Every table is emptied, so the new recipe file holds only PGPattern rows and
                     // empty station lists.
@@ -769,7 +769,7 @@ namespace PG_SERVER2.EDITOR
                         target.Rows.Add(dr);
                         ++i;
                     }
-                    WriteDsFileName(strPatternName);
+                    WriteDsFileName(strNewRecipeName);
                     LoadRecipeInfo();
                 }
             }

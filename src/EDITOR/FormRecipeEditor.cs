@@ -685,8 +685,7 @@ namespace PG_SERVER2.EDITOR
 
         private void WriteDsFileName(string dsFileName)
         {
-            string strTarget;
-            strTarget = MakeAbsolutePath(dsFileName);
+            string strTarget = MakeAbsolutePath(dsFileName);
             // After AcceptChanges no row carries pending changes, so the modify check in
             // WriteChangedXML sees the dataset as saved.
             dsRecipePatternList.AcceptChanges();

@@ -164,11 +164,11 @@ namespace PG_SERVER2.EDITOR
             {
                 // An empty table means rows are appended. A table that already has rows means they
                 // are updated in place.
-                bool bPattern = PatternTable.Rows.Count == 0;
+                bool bAppend = PatternTable.Rows.Count == 0;
                 foreach (DataRow row in dtsrc.AsEnumerable())
                 {
                     DataRow rowNew = null;
-                    if (bPattern)
+                    if (bAppend)
                         rowNew = PatternTable.NewRow();
                     else
                         rowNew = PatternTable.Rows[i];
@@ -197,7 +197,7 @@ namespace PG_SERVER2.EDITOR
                                 break;
                         }
                     }
-                    if (true == bPattern)
+                    if (true == bAppend)
                     {
                         PatternTable.Rows.Add(rowNew);
                     }
@@ -220,11 +220,11 @@ namespace PG_SERVER2.EDITOR
             // Same rule as the DataTable overload: an empty table gets new rows, and an existing
             // table is updated row by row. A line beyond the existing row count throws, and this
             // overload has no catch.
-            bool bPattern = PatternTable.Rows.Count == 0;
+            bool bAppend = PatternTable.Rows.Count == 0;
             foreach (string line in lines)
             {
                 string[] items = line.Split(',');
-                if (bPattern)
+                if (bAppend)
                     row = PatternTable.NewRow();
                 else
                     row = PatternTable.Rows[i];
@@ -263,7 +263,7 @@ namespace PG_SERVER2.EDITOR
                         default: row[j] = items[j]; break;
                     }
                 }
-                if (true == bPattern)
+                if (true == bAppend)
                 {
                     PatternTable.Rows.Add(row);
                 }

@@ -57,7 +57,7 @@ namespace PG_SERVER2.EDITOR
                 // Paths are relative to the working directory. For example, strDirectory "A" and
                 // PatternName "P" give ".\mtp\A\P.pattern".
                 string filepath = ".\\mtp\\" + strDirectory + "\\" + PatternName + ".pattern";
-                string filepath2 = ".\\mtp\\" + strDirectory + "\\" + exampleName;
+                string examplePath = ".\\mtp\\" + strDirectory + "\\" + exampleName;
 
                 // With no pattern name, the table is built from the exampleName file through the
                 // three-argument constructor.
@@ -67,7 +67,7 @@ namespace PG_SERVER2.EDITOR
                 }
                 else
                 {
-                    pattFile = new PatternFile(filepath, filepath2, false);
+                    pattFile = new PatternFile(filepath, examplePath, false);
                 }
 
                 if (pattFile.PatternTable.Rows.Count == 0)

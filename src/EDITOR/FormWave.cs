@@ -489,9 +489,9 @@ namespace PG_SERVER2.EDITOR
 				// In H mode the stored time is H time × count. For example, 8.6 × 2 = 17.2, stored
 				// as "17.200".
 				TimeScale = checkBoxEnH.Checked ? t_timeHDefine * timeHCount : TimeScale;
-				DataTable ds = (DataGridPatternDetail.DataSource as DataTable);
+				DataTable dt = (DataGridPatternDetail.DataSource as DataTable);
 
-				DataRow row = ds.Rows[index];
+				DataRow row = dt.Rows[index];
 				row[strVoltage] = voltage;
 				row[strTime] = TimeScale.ToString("F3");
                 // Rerun the click handler to refresh the chart and panels. It reads CurrentRow, so
@@ -520,9 +520,9 @@ namespace PG_SERVER2.EDITOR
 
 					int index = DataGridPatternDetail.CurrentRow.Index;
 
-					DataTable ds = (DataGridPatternDetail.DataSource as DataTable);
+					DataTable dt = (DataGridPatternDetail.DataSource as DataTable);
 
-					DataRow row = ds.Rows[index];
+					DataRow row = dt.Rows[index];
 					row["LoopStartNode"] = CycleStart;
 					row["LoopEndNode"] = CycleEnd;
 					row["LoopCount"] = CycleCount;

@@ -685,8 +685,7 @@ namespace PG_SERVER2.EDITOR
 
         private void WriteDsFileName(string dsFileName)
         {
-            string strTarget;
-            strTarget = MakeAbsolutePath(dsFileName);
+            string strTarget = MakeAbsolutePath(dsFileName);
             // After AcceptChanges no row carries pending changes, so the modify check in
             // WriteChangedXML sees the dataset as saved.
             dsRecipePatternList.AcceptChanges();
@@ -742,9 +741,9 @@ namespace PG_SERVER2.EDITOR
                     recipeName = DataGridRecipe.CurrentRow.Cells["Recipe"].Value.ToString();
                 // The proposed name is the selected recipe plus "new". With no row selected,
                 // recipeName is null and the proposal is just "new".
-                string strPatternName = recipeName + "new";
-                strPatternName = CustomWindows.InputBox("Please input New Recipe Name", "    new Recipe name", strPatternName);
-                if (strPatternName != null)
+                string strNewRecipeName = recipeName + "new";
+                strNewRecipeName = CustomWindows.InputBox("Please input New Recipe Name", "    new Recipe name", strNewRecipeName);
+                if (strNewRecipeName != null)
                 {
                     // Every table is emptied, so the new recipe file holds only PGPattern rows and
                     // empty station lists.
@@ -769,7 +768,7 @@ namespace PG_SERVER2.EDITOR
                         target.Rows.Add(dr);
                         ++i;
                     }
-                    WriteDsFileName(strPatternName);
+                    WriteDsFileName(strNewRecipeName);
                     LoadRecipeInfo();
                 }
             }
@@ -1283,11 +1282,11 @@ namespace PG_SERVER2.EDITOR
         {
             try
             {
-                string recipeName = null;
+                string patternName = null;
                 if (DataGridRecipe.SelectedCells.Count > 0)
                 {
-                    recipeName = DataGridPatternList.SelectedCells[0].Value.ToString();
-                    if (recipeName != null)
+                    patternName = DataGridPatternList.SelectedCells[0].Value.ToString();
+                    if (patternName != null)
                     {
                         string oldPattern = PGHost.strMtpPath + ModalName + "\\" + DataGridPatternList.CurrentRow.Cells["Name"].Value.ToString() + ".pattern";
                         string newPattern = CustomWindows.InputBox("Please input New pattern Name", "   New Pattern File Name", DataGridPatternList.CurrentRow.Cells["Name"].Value.ToString());

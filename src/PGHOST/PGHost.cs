@@ -390,18 +390,18 @@ namespace PG_SERVER2.PGHOST
         {
             // Returns -1 when the PG's current pattern is not in the station's list. PatternNames
             // must hold an entry for the current Pattern index, or the lookup throws.
-            int CurrentCnt = -1;
+            int CurrentIndex = -1;
             string strCurPatternName = this.PatternNames[(int)this.Pattern];
             string[] strPatternName = GetPatternNamesByClientID(stationID);
             for (uint i = 0; i < strPatternName.Count(); i++)
             {
                 if (strCurPatternName == strPatternName[i])
                 {
-                    CurrentCnt = (int)i;
+                    CurrentIndex = (int)i;
                     break;
                 }
             }
-            return CurrentCnt;
+            return CurrentIndex;
         }
 
         public bool Pattern_next(int stationID)

@@ -24,7 +24,7 @@ namespace PG_SERVER2.PGHOST
     {
         public EventHandler<LOG.LogEventArgs> EventLogMsg;
         string customer = string.Empty;
-        Dictionary<string, string> mDicPriorits = null;
+        Dictionary<string, string> mDicPriorities = null;
         private GammaIniFile StageIDIni = new GammaIniFile();
         /// <summary>
         /// 随机失败工位
@@ -925,7 +925,7 @@ namespace PG_SERVER2.PGHOST
                 this.DataSetPGPatternList.ReadXml(XMLPatternListFileName);
                 // Forces the defect-code priority map to be rebuilt from the new recipe on next
                 // use.
-                mDicPriorits = null;
+                mDicPriorities = null;
                 glXMLPatternsListFileName = XMLPatternListFileName;
 
                 #region 检查必须添加表
@@ -1625,7 +1625,7 @@ namespace PG_SERVER2.PGHOST
         private void FillFinalResult(DataTable dtDst)
         {
             bool bHasErrCode = false;
-            Dictionary<string, string> DicPriorits = this.DicPriorits;
+            Dictionary<string, string> DicPriorities = this.DicPriorities;
             ConfigValue cfg = FormMain.configvalue;
             // Runs only when the configured customer is t4. The first priority code found in the
             // table sets MTP_FINAL_RESULT and MTP_FINAL_CODE on every row. With none found, every
@@ -1633,7 +1633,7 @@ namespace PG_SERVER2.PGHOST
             if (cfg.Customer == "t4")
             {
                 string defCode = dicDFSCalcResult["GAMMA_DEFECT_CODE"];
-                foreach (var item in DicPriorits)
+                foreach (var item in DicPriorities)
                 {
                     string strFilter = string.Format("[{0}]='{1}'", defCode, item.Key);  //gamma错误代码栏
                     DataRow[] drs = dtDst.Select(strFilter);
@@ -1756,45 +1756,45 @@ namespace PG_SERVER2.PGHOST
 
         /// <summary>
         /// Built lazily from the DefectCode table and cached until LoadPGPatternList loads another
-        /// recipe and sets mDicPriorits back to null.
+        /// recipe and sets mDicPriorities back to null.
         /// </summary>
-        public Dictionary<string, string> DicPriorits
+        public Dictionary<string, string> DicPriorities
         {
             get
             {
-                if (mDicPriorits == null)
+                if (mDicPriorities == null)
                 {
-                    mDicPriorits = GetDefectCodePriority();
+                    mDicPriorities = GetDefectCodePriority();
                 }
-                return mDicPriorits;
+                return mDicPriorities;
             }
         }
         private void ReGrade(DataTable dtDst)
         {
             string defCode = dicDFSCalcResult["GAMMA_DEFECT_CODE"];
             string defGrade = dicDFSCalcResult["GAMMA_DEFECT_GRADE"];
-            // Each row's grade is the DefectCode looked up by its code in DicPriorits. Codes not
+            // Each row's grade is the DefectCode looked up by its code in DicPriorities. Codes not
             // in the map keep the pass grade set in ImportData.
             for (int i = 0; i < dtDst.Rows.Count; i++)
             {
                 string tmp = dtDst.Rows[i][defCode].ToString();
-                if (DicPriorits.ContainsKey(tmp))
-                    dtDst.Rows[i][defGrade] = this.DicPriorits[tmp];
+                if (DicPriorities.ContainsKey(tmp))
+                    dtDst.Rows[i][defGrade] = this.DicPriorities[tmp];
             }
             string strOk = DataSetPGPatternList.DefectCodes[0];
             string strWarning = this.strTestResult;
             bool bCodeFound = false;
             // Walks the priority map in its enumeration order and stops at the first code present
             // in the table. That code's DefectCode becomes strTestResult.
-            foreach (string key in this.DicPriorits.Keys)
+            foreach (string key in this.DicPriorities.Keys)
             {
                 String filter = String.Format(String.Format("[{0}]='{1}'", defCode, key));
                 DataRow[] dr = dtDst.Select(filter);
                 if (dr.Count() > 0)
                 {
                     bCodeFound = true;
-                    if (this.DicPriorits.ContainsKey(key))
-                        strWarning = this.DicPriorits[key];
+                    if (this.DicPriorities.ContainsKey(key))
+                        strWarning = this.DicPriorities[key];
                     break;
                 }
             }

@@ -1481,8 +1481,8 @@ namespace PG_SERVER2.PGHOST
             {
 
                 bool bOK = true;
-                bool bGammaChecked = false;
-                bool bSuccessed = false;
+                bool bGammaCIMUSE = false;
+                bool bChecked = false;
                 //方便直接使用配方中结果位置 禁止修改表中的列值
                 string defCode = dicDFSCalcResult["GAMMA_DEFECT_CODE"];
                 string defGrade = dicDFSCalcResult["GAMMA_DEFECT_GRADE"];
@@ -1496,8 +1496,8 @@ namespace PG_SERVER2.PGHOST
                     dtDst.Rows.Add(dstRow);
                     // CIMUSE decides whether efficiency, JNCD and the extra code rows are produced
                     // for this Gamma row.
-                    bool.TryParse(dtsrc.Rows[row]["CIMUSE"].ToString(), out bGammaChecked);
-                    bool bOKRow = TranslateRow(dtsrc, dstRow, row, out errCodes, ref bOK, out bSuccessed);
+                    bool.TryParse(dtsrc.Rows[row]["CIMUSE"].ToString(), out bGammaCIMUSE);
+                    bool bOKRow = TranslateRow(dtsrc, dstRow, row, out errCodes, ref bOK, out bChecked);
                     string[] ocpErrCodes = errCodes.OCPErrorCodes;
                     string[] preCheckErr = errCodes.PreCheckErrorCodes;
                     string[] jncdErrCodes = errCodes.JNCDErrorCodes;
@@ -1518,7 +1518,7 @@ namespace PG_SERVER2.PGHOST
                     dstRow[defGrade] = defGradeCodeOK;
                     // A row counted as OK, or one not flagged CIMUSE, has its gamma code cells
                     // cleared in the source Gamma table.
-                    bool bBeforeChecked = bOKRow || !bGammaChecked;
+                    bool bBeforeChecked = bOKRow || !bGammaCIMUSE;
                     if (bBeforeChecked)
                     {
                         //skip cell
@@ -1537,14 +1537,14 @@ namespace PG_SERVER2.PGHOST
                         dstRow["TEST_TIME"] = testTime.ToString("F2");
                     }
                     #endregion
-                    // bSuccessed holds the bChecked value from TranslateRow. For an unchecked row,
+                    // bChecked holds the bChecked column from TranslateRow. For an unchecked row,
                     // every BEF and AFT field except the 30 and 60 degree ones is blanked, before
                     // efficiency and JNCD are computed from those same cells.
-                    if (!bSuccessed)
+                    if (!bChecked)
                     {
                         FillRowResult(dstRow, EmptyField, "");
                     }
-                    if (bGammaChecked)
+                    if (bGammaCIMUSE)
                     {
                         DataRow rowSrc = dtsrc.Rows[row];
                         // CAL_EFFIC and CAL_JNCD read the values TranslateRow already copied into
@@ -1959,7 +1959,7 @@ namespace PG_SERVER2.PGHOST
             bool bSuccessed = false;
             bool.TryParse(dtsrc.Rows[j]["SUCCESSED"].ToString(), out bSuccessed);
             // The out parameter receives the bChecked column, not SUCCESSED; ImportData reads it
-            // as its bSuccessed.
+            // as its bChecked.
             bool.TryParse(dtsrc.Rows[j]["bChecked"].ToString(), out bChecked);
             var dicPair = new Dictionary<string, string>[2] { dicDFSMustFill, dicDFSResult };
             for (int i = 0; i < dicPair.Length; i++)

@@ -1430,12 +1430,12 @@ namespace PG_SERVER2.PGHOST
 
         private void FillRowResult(System.Data.DataRow row, string[] EmptyField, string emptyValue)
         {
-            string[] intParam = new string[] { "30", "60" };
+            string[] angleParam = new string[] { "30", "60" };
             foreach (var field in EmptyField)
             {
                 // Fields containing "30" or "60" are skipped, so the 30 and 60 degree readings are
                 // never blanked here.
-                if (field.Contains(intParam[0]) || field.Contains(intParam[1])) continue;
+                if (field.Contains(angleParam[0]) || field.Contains(angleParam[1])) continue;
                 row[field] = emptyValue;
             }//填充空值空白栏。
         }

@@ -2138,17 +2138,17 @@ namespace PG_SERVER2.PGHOST
             bool.TryParse(rowsrc["CAL_JNCD"].ToString(), out bCalc);
             string N_BEF_SIDE_JNCD = dicDFSCalcResult["BEF_SIDE_JNCD"];
             string N_AFT_SIDE_JNCD = dicDFSCalcResult["AFT_SIDE_JNCD"];
-            // x_ holds the before vertical x,y pair and y_ the before side pair. xy_AFT holds the
+            // xy_BEF_VERTICAL and xy_BEF_SIDE hold the before x,y pairs. xy_AFT holds the
             // after vertical x,y followed by the after side x,y. These DFS column names are fixed
             // here rather than taken from the calc map, so they must exist in the customer's field
             // list.
-            double[] x_ = new double[2], y_ = new double[2];
+            double[] xy_BEF_VERTICAL = new double[2], xy_BEF_SIDE = new double[2];
             double[] x = new double[2], y = new double[2];
             double[] xy_AFT = new double[4];
-            double.TryParse(rowDst["BEF_VERTICAL_X"].ToString(), out x_[0]);
-            double.TryParse(rowDst["BEF_VERTICAL_Y"].ToString(), out x_[1]);
-            double.TryParse(rowDst["BEF_SIDE_X"].ToString(), out y_[0]);
-            double.TryParse(rowDst["BEF_SIDE_Y"].ToString(), out y_[1]);
+            double.TryParse(rowDst["BEF_VERTICAL_X"].ToString(), out xy_BEF_VERTICAL[0]);
+            double.TryParse(rowDst["BEF_VERTICAL_Y"].ToString(), out xy_BEF_VERTICAL[1]);
+            double.TryParse(rowDst["BEF_SIDE_X"].ToString(), out xy_BEF_SIDE[0]);
+            double.TryParse(rowDst["BEF_SIDE_Y"].ToString(), out xy_BEF_SIDE[1]);
             double.TryParse(rowDst["AFT_VERTICAL_X"].ToString(), out xy_AFT[0]);
             double.TryParse(rowDst["AFT_VERTICAL_Y"].ToString(), out xy_AFT[1]);
             double.TryParse(rowDst["AFT_SIDE_X"].ToString(), out xy_AFT[2]);
@@ -2156,11 +2156,11 @@ namespace PG_SERVER2.PGHOST
             // u'v' values are written on every call. u_Values is reused, and each xy2uv call
             // overwrites it. Blank or unparsable x,y cells are read as 0.
             double[] u_Values = new double[2];
-            CommonLib.Gamma.OLED.xy2uv(x_, ref u_Values);
+            CommonLib.Gamma.OLED.xy2uv(xy_BEF_VERTICAL, ref u_Values);
             rowDst["BEF_VERTICAL_U"] = u_Values[0].ToString("F3");
             rowDst["BEF_VERTICAL_V"] = u_Values[1].ToString("F3");
 
-            CommonLib.Gamma.OLED.xy2uv(y_, ref u_Values);
+            CommonLib.Gamma.OLED.xy2uv(xy_BEF_SIDE, ref u_Values);
             rowDst["BEF_SIDE_U"] = u_Values[0].ToString("F3");
             rowDst["BEF_SIDE_V"] = u_Values[1].ToString("F3");
 
@@ -2178,7 +2178,7 @@ namespace PG_SERVER2.PGHOST
                     // The before JNCD compares vertical with side chromaticity from the before
                     // readings, and the after JNCD does the same with the after readings. Both get
                     // the station offset from OffsetJNCD.
-                    double JNCD = CommonLib.Gamma.OLED.GetJNCDInXY(x_, y_);
+                    double JNCD = CommonLib.Gamma.OLED.GetJNCDInXY(xy_BEF_VERTICAL, xy_BEF_SIDE);
                     JNCD = OffsetJNCD(JNCD);
                     rowDst[N_BEF_SIDE_JNCD] = JNCD.ToString("F3");
                     double JNCD_aft = CommonLib.Gamma.OLED.GetJNCDInXY(xy_AFT.Take(2).ToArray(), xy_AFT.Skip(2).ToArray());

@@ -665,7 +665,6 @@ namespace PG_SERVER2.PGHOST
         public static void ClearGammaPreResult(System.Data.DataTable dt)
         {
             int index = 0;
-            List<string> strerMessages = new List<string>();
             try
             {
                 #region 清空旧数据
@@ -676,7 +675,6 @@ namespace PG_SERVER2.PGHOST
                 // unchanged, with the error only logged.
                 dt.BeginInit();
                 dt.BeginLoadData();
-                int colNum = dt.Columns.Count;
                 string[] GammaClearFieldArray = {"Result L", "Result LX", "Result LY", "Flex L", "Flex LX", "Flex LY",
                 "Voltage R", "Voltage G", "Voltage B", "CostTime", "GammaCodeLv", "GammaCodeXY", "JNCDCode",
                 "Before L", "Before LX", "Before LY", "BeforeFlex L", "BeforeFlex LX", "BeforeFlex LY","StartTime"};
@@ -1313,7 +1311,6 @@ namespace PG_SERVER2.PGHOST
             bool bRet = false;
             try
             {
-                int iRow = 0;
                 DataTable DataTableGamma = DataSetPGPatternList.Tables["Gamma"];
                 // Only rows marked CHECK and SUCCESSED for this pattern are applied. With no such
                 // row, nothing is written and false is returned.
@@ -2143,7 +2140,6 @@ namespace PG_SERVER2.PGHOST
             // here rather than taken from the calc map, so they must exist in the customer's field
             // list.
             double[] xy_BEF_VERTICAL = new double[2], xy_BEF_SIDE = new double[2];
-            double[] x = new double[2], y = new double[2];
             double[] xy_AFT = new double[4];
             double.TryParse(rowDst["BEF_VERTICAL_X"].ToString(), out xy_BEF_VERTICAL[0]);
             double.TryParse(rowDst["BEF_VERTICAL_Y"].ToString(), out xy_BEF_VERTICAL[1]);

@@ -697,8 +697,7 @@ namespace PG_SERVER2.PGHOST
                 dt.EndLoadData();
                 dt.EndInit();
                 clockStart.Stop();
-                var TS = clockStart.ElapsedMilliseconds;
-                LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, "PG ClearGammaPreResult 消耗时间" + TS.ToString("F3"));
+                LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, "PG ClearGammaPreResult 消耗时间" + clockStart.ElapsedMilliseconds.ToString("F3"));
 
                 #endregion
             }
@@ -1166,9 +1165,8 @@ namespace PG_SERVER2.PGHOST
             // with the value stored on the PG. Without a PGPattern table, the computed value is 0.
             if (dtPGPattern != null)
                 CRCVal = CalcCRC32Value(dtPGPattern, PatternDirectory);
-            uint CRCtmpProgram = ReadRecipeCRC32();
 
-            return CRCtmpProgram == CRCVal;
+            return ReadRecipeCRC32() == CRCVal;
         }
 
         public bool Power_on()
@@ -1697,8 +1695,7 @@ namespace PG_SERVER2.PGHOST
                     LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, strLog);
                 }
             }
-            double finalValue = __JNCD + offset;
-            return finalValue;
+            return __JNCD + offset;
         }
 
         public void SendDVDataReport()
@@ -1711,8 +1708,7 @@ namespace PG_SERVER2.PGHOST
             dv.MakeDV(dataSet, strTestResult, dtTimeStarted, strPanelID);
 
             dv.PanelID = strPanelID;
-            ConnectManager connectManager = FormMain.ConnManager;
-            connectManager.SendDVDataReport(dv);
+            FormMain.ConnManager.SendDVDataReport(dv);
         }
 
         #region GAMMA
@@ -2289,13 +2285,11 @@ namespace PG_SERVER2.PGHOST
         private String[] MakeCalEmptyField(string[] strFieldNames)
         {
             //总能计算的只有前工位成对,后工位成对数据
-            string[] strResult = strFieldNames.Where(name => name.Contains("BEF") || name.Contains("AFT")).ToArray();
-            return strResult;
+            return strFieldNames.Where(name => name.Contains("BEF") || name.Contains("AFT")).ToArray();
         }
         private String[] MakeCalAFTEmptyField(string[] strFieldNames)
         {
-            string[] strResult = strFieldNames.Where(name => name.Contains("AFT")).ToArray();
-            return strResult;
+            return strFieldNames.Where(name => name.Contains("AFT")).ToArray();
         }
 
         public string DFSLocalPath { get; private set; }

@@ -929,15 +929,15 @@ namespace PG_SERVER2.PGHOST
                 // All seven tables must be present. A missing one throws, and the catch below logs it
                 // and returns false.
                 string[] strTableNameFC = new string[] { "Manual", "TP", "AOI", "Mura", "Gamma", "Align", "PGPattern" };
-                List<string> strExitsTableArray = new List<string>(8);
+                List<string> strExistsTableArray = new List<string>(8);
                 foreach (System.Data.DataTable table in this.DataSetPGPatternList.Tables)
                 {
-                    strExitsTableArray.Add(table.TableName);
+                    strExistsTableArray.Add(table.TableName);
                 }
                 foreach (string Tablename in strTableNameFC)
                 {
                     bool bFound = false;
-                    foreach (var tablename in strExitsTableArray)
+                    foreach (var tablename in strExistsTableArray)
                     {
                         if (tablename == Tablename)
                         {

@@ -24,7 +24,7 @@ namespace PG_SERVER2.PGHOST
     {
         public EventHandler<LOG.LogEventArgs> EventLogMsg;
         string customer = string.Empty;
-        Dictionary<string, string> mDicPriorits = null;
+        Dictionary<string, string> mDicPriorities = null;
         private GammaIniFile StageIDIni = new GammaIniFile();
         /// <summary>
         /// 随机失败工位
@@ -390,18 +390,18 @@ namespace PG_SERVER2.PGHOST
         {
             // Returns -1 when the PG's current pattern is not in the station's list. PatternNames
             // must hold an entry for the current Pattern index, or the lookup throws.
-            int CurrentCnt = -1;
+            int CurrentIndex = -1;
             string strCurPatternName = this.PatternNames[(int)this.Pattern];
             string[] strPatternName = GetPatternNamesByClientID(stationID);
             for (uint i = 0; i < strPatternName.Count(); i++)
             {
                 if (strCurPatternName == strPatternName[i])
                 {
-                    CurrentCnt = (int)i;
+                    CurrentIndex = (int)i;
                     break;
                 }
             }
-            return CurrentCnt;
+            return CurrentIndex;
         }
 
         public bool Pattern_next(int stationID)
@@ -665,7 +665,6 @@ namespace PG_SERVER2.PGHOST
         public static void ClearGammaPreResult(System.Data.DataTable dt)
         {
             int index = 0;
-            List<string> strerMessages = new List<string>();
             try
             {
                 #region 清空旧数据
@@ -676,7 +675,6 @@ namespace PG_SERVER2.PGHOST
                 // unchanged, with the error only logged.
                 dt.BeginInit();
                 dt.BeginLoadData();
-                int colNum = dt.Columns.Count;
                 string[] GammaClearFieldArray = {"Result L", "Result LX", "Result LY", "Flex L", "Flex LX", "Flex LY",
                 "Voltage R", "Voltage G", "Voltage B", "CostTime", "GammaCodeLv", "GammaCodeXY", "JNCDCode",
                 "Before L", "Before LX", "Before LY", "BeforeFlex L", "BeforeFlex LX", "BeforeFlex LY","StartTime"};
@@ -699,8 +697,7 @@ namespace PG_SERVER2.PGHOST
                 dt.EndLoadData();
                 dt.EndInit();
                 clockStart.Stop();
-                var TS = clockStart.ElapsedMilliseconds;
-                LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, "PG ClearGammaPreResult 消耗时间" + TS.ToString("F3"));
+                LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, "PG ClearGammaPreResult 消耗时间" + clockStart.ElapsedMilliseconds.ToString("F3"));
 
                 #endregion
             }
@@ -925,22 +922,22 @@ namespace PG_SERVER2.PGHOST
                 this.DataSetPGPatternList.ReadXml(XMLPatternListFileName);
                 // Forces the defect-code priority map to be rebuilt from the new recipe on next
                 // use.
-                mDicPriorits = null;
+                mDicPriorities = null;
                 glXMLPatternsListFileName = XMLPatternListFileName;
 
                 #region 检查必须添加表
                 // All seven tables must be present. A missing one throws, and the catch below logs it
                 // and returns false.
                 string[] strTableNameFC = new string[] { "Manual", "TP", "AOI", "Mura", "Gamma", "Align", "PGPattern" };
-                List<string> strExitsTableArray = new List<string>(8);
+                List<string> strExistsTableArray = new List<string>(8);
                 foreach (System.Data.DataTable table in this.DataSetPGPatternList.Tables)
                 {
-                    strExitsTableArray.Add(table.TableName);
+                    strExistsTableArray.Add(table.TableName);
                 }
                 foreach (string Tablename in strTableNameFC)
                 {
                     bool bFound = false;
-                    foreach (var tablename in strExitsTableArray)
+                    foreach (var tablename in strExistsTableArray)
                     {
                         if (tablename == Tablename)
                         {
@@ -1168,9 +1165,8 @@ namespace PG_SERVER2.PGHOST
             // with the value stored on the PG. Without a PGPattern table, the computed value is 0.
             if (dtPGPattern != null)
                 CRCVal = CalcCRC32Value(dtPGPattern, PatternDirectory);
-            uint CRCtmpProgram = ReadRecipeCRC32();
 
-            return CRCtmpProgram == CRCVal;
+            return ReadRecipeCRC32() == CRCVal;
         }
 
         public bool Power_on()
@@ -1313,7 +1309,6 @@ namespace PG_SERVER2.PGHOST
             bool bRet = false;
             try
             {
-                int iRow = 0;
                 DataTable DataTableGamma = DataSetPGPatternList.Tables["Gamma"];
                 // Only rows marked CHECK and SUCCESSED for this pattern are applied. With no such
                 // row, nothing is written and false is returned.
@@ -1430,12 +1425,12 @@ namespace PG_SERVER2.PGHOST
 
         private void FillRowResult(System.Data.DataRow row, string[] EmptyField, string emptyValue)
         {
-            string[] intParam = new string[] { "30", "60" };
+            string[] angleParam = new string[] { "30", "60" };
             foreach (var field in EmptyField)
             {
                 // Fields containing "30" or "60" are skipped, so the 30 and 60 degree readings are
                 // never blanked here.
-                if (field.Contains(intParam[0]) || field.Contains(intParam[1])) continue;
+                if (field.Contains(angleParam[0]) || field.Contains(angleParam[1])) continue;
                 row[field] = emptyValue;
             }//填充空值空白栏。
         }
@@ -1481,8 +1476,8 @@ namespace PG_SERVER2.PGHOST
             {
 
                 bool bOK = true;
-                bool bGammaChecked = false;
-                bool bSuccessed = false;
+                bool bGammaCIMUSE = false;
+                bool bChecked = false;
                 //方便直接使用配方中结果位置 禁止修改表中的列值
                 string defCode = dicDFSCalcResult["GAMMA_DEFECT_CODE"];
                 string defGrade = dicDFSCalcResult["GAMMA_DEFECT_GRADE"];
@@ -1496,8 +1491,8 @@ namespace PG_SERVER2.PGHOST
                     dtDst.Rows.Add(dstRow);
                     // CIMUSE decides whether efficiency, JNCD and the extra code rows are produced
                     // for this Gamma row.
-                    bool.TryParse(dtsrc.Rows[row]["CIMUSE"].ToString(), out bGammaChecked);
-                    bool bOKRow = TranslateRow(dtsrc, dstRow, row, out errCodes, ref bOK, out bSuccessed);
+                    bool.TryParse(dtsrc.Rows[row]["CIMUSE"].ToString(), out bGammaCIMUSE);
+                    bool bOKRow = TranslateRow(dtsrc, dstRow, row, out errCodes, ref bOK, out bChecked);
                     string[] ocpErrCodes = errCodes.OCPErrorCodes;
                     string[] preCheckErr = errCodes.PreCheckErrorCodes;
                     string[] jncdErrCodes = errCodes.JNCDErrorCodes;
@@ -1518,7 +1513,7 @@ namespace PG_SERVER2.PGHOST
                     dstRow[defGrade] = defGradeCodeOK;
                     // A row counted as OK, or one not flagged CIMUSE, has its gamma code cells
                     // cleared in the source Gamma table.
-                    bool bBeforeChecked = bOKRow || !bGammaChecked;
+                    bool bBeforeChecked = bOKRow || !bGammaCIMUSE;
                     if (bBeforeChecked)
                     {
                         //skip cell
@@ -1537,14 +1532,14 @@ namespace PG_SERVER2.PGHOST
                         dstRow["TEST_TIME"] = testTime.ToString("F2");
                     }
                     #endregion
-                    // bSuccessed holds the bChecked value from TranslateRow. For an unchecked row,
+                    // bChecked holds the bChecked column from TranslateRow. For an unchecked row,
                     // every BEF and AFT field except the 30 and 60 degree ones is blanked, before
                     // efficiency and JNCD are computed from those same cells.
-                    if (!bSuccessed)
+                    if (!bChecked)
                     {
                         FillRowResult(dstRow, EmptyField, "");
                     }
-                    if (bGammaChecked)
+                    if (bGammaCIMUSE)
                     {
                         DataRow rowSrc = dtsrc.Rows[row];
                         // CAL_EFFIC and CAL_JNCD read the values TranslateRow already copied into
@@ -1625,7 +1620,7 @@ namespace PG_SERVER2.PGHOST
         private void FillFinalResult(DataTable dtDst)
         {
             bool bHasErrCode = false;
-            Dictionary<string, string> DicPriorits = this.DicPriorits;
+            Dictionary<string, string> DicPriorities = this.DicPriorities;
             ConfigValue cfg = FormMain.configvalue;
             // Runs only when the configured customer is t4. The first priority code found in the
             // table sets MTP_FINAL_RESULT and MTP_FINAL_CODE on every row. With none found, every
@@ -1633,7 +1628,7 @@ namespace PG_SERVER2.PGHOST
             if (cfg.Customer == "t4")
             {
                 string defCode = dicDFSCalcResult["GAMMA_DEFECT_CODE"];
-                foreach (var item in DicPriorits)
+                foreach (var item in DicPriorities)
                 {
                     string strFilter = string.Format("[{0}]='{1}'", defCode, item.Key);  //gamma错误代码栏
                     DataRow[] drs = dtDst.Select(strFilter);
@@ -1700,8 +1695,7 @@ namespace PG_SERVER2.PGHOST
                     LOG.LogStorage.Logs.Add(LOG.LogLevel.INFO, strLog);
                 }
             }
-            double finalValue = __JNCD + offset;
-            return finalValue;
+            return __JNCD + offset;
         }
 
         public void SendDVDataReport()
@@ -1714,8 +1708,7 @@ namespace PG_SERVER2.PGHOST
             dv.MakeDV(dataSet, strTestResult, dtTimeStarted, strPanelID);
 
             dv.PanelID = strPanelID;
-            ConnectManager connectManager = FormMain.ConnManager;
-            connectManager.SendDVDataReport(dv);
+            FormMain.ConnManager.SendDVDataReport(dv);
         }
 
         #region GAMMA
@@ -1756,45 +1749,45 @@ namespace PG_SERVER2.PGHOST
 
         /// <summary>
         /// Built lazily from the DefectCode table and cached until LoadPGPatternList loads another
-        /// recipe and sets mDicPriorits back to null.
+        /// recipe and sets mDicPriorities back to null.
         /// </summary>
-        public Dictionary<string, string> DicPriorits
+        public Dictionary<string, string> DicPriorities
         {
             get
             {
-                if (mDicPriorits == null)
+                if (mDicPriorities == null)
                 {
-                    mDicPriorits = GetDefectCodePriority();
+                    mDicPriorities = GetDefectCodePriority();
                 }
-                return mDicPriorits;
+                return mDicPriorities;
             }
         }
         private void ReGrade(DataTable dtDst)
         {
             string defCode = dicDFSCalcResult["GAMMA_DEFECT_CODE"];
             string defGrade = dicDFSCalcResult["GAMMA_DEFECT_GRADE"];
-            // Each row's grade is the DefectCode looked up by its code in DicPriorits. Codes not
+            // Each row's grade is the DefectCode looked up by its code in DicPriorities. Codes not
             // in the map keep the pass grade set in ImportData.
             for (int i = 0; i < dtDst.Rows.Count; i++)
             {
                 string tmp = dtDst.Rows[i][defCode].ToString();
-                if (DicPriorits.ContainsKey(tmp))
-                    dtDst.Rows[i][defGrade] = this.DicPriorits[tmp];
+                if (DicPriorities.ContainsKey(tmp))
+                    dtDst.Rows[i][defGrade] = this.DicPriorities[tmp];
             }
             string strOk = DataSetPGPatternList.DefectCodes[0];
             string strWarning = this.strTestResult;
             bool bCodeFound = false;
             // Walks the priority map in its enumeration order and stops at the first code present
             // in the table. That code's DefectCode becomes strTestResult.
-            foreach (string key in this.DicPriorits.Keys)
+            foreach (string key in this.DicPriorities.Keys)
             {
                 String filter = String.Format(String.Format("[{0}]='{1}'", defCode, key));
                 DataRow[] dr = dtDst.Select(filter);
                 if (dr.Count() > 0)
                 {
                     bCodeFound = true;
-                    if (this.DicPriorits.ContainsKey(key))
-                        strWarning = this.DicPriorits[key];
+                    if (this.DicPriorities.ContainsKey(key))
+                        strWarning = this.DicPriorities[key];
                     break;
                 }
             }
@@ -1959,7 +1952,7 @@ namespace PG_SERVER2.PGHOST
             bool bSuccessed = false;
             bool.TryParse(dtsrc.Rows[j]["SUCCESSED"].ToString(), out bSuccessed);
             // The out parameter receives the bChecked column, not SUCCESSED; ImportData reads it
-            // as its bSuccessed.
+            // as its bChecked.
             bool.TryParse(dtsrc.Rows[j]["bChecked"].ToString(), out bChecked);
             var dicPair = new Dictionary<string, string>[2] { dicDFSMustFill, dicDFSResult };
             for (int i = 0; i < dicPair.Length; i++)
@@ -2138,17 +2131,16 @@ namespace PG_SERVER2.PGHOST
             bool.TryParse(rowsrc["CAL_JNCD"].ToString(), out bCalc);
             string N_BEF_SIDE_JNCD = dicDFSCalcResult["BEF_SIDE_JNCD"];
             string N_AFT_SIDE_JNCD = dicDFSCalcResult["AFT_SIDE_JNCD"];
-            // x_ holds the before vertical x,y pair and y_ the before side pair. xy_AFT holds the
+            // xy_BEF_VERTICAL and xy_BEF_SIDE hold the before x,y pairs. xy_AFT holds the
             // after vertical x,y followed by the after side x,y. These DFS column names are fixed
             // here rather than taken from the calc map, so they must exist in the customer's field
             // list.
-            double[] x_ = new double[2], y_ = new double[2];
-            double[] x = new double[2], y = new double[2];
+            double[] xy_BEF_VERTICAL = new double[2], xy_BEF_SIDE = new double[2];
             double[] xy_AFT = new double[4];
-            double.TryParse(rowDst["BEF_VERTICAL_X"].ToString(), out x_[0]);
-            double.TryParse(rowDst["BEF_VERTICAL_Y"].ToString(), out x_[1]);
-            double.TryParse(rowDst["BEF_SIDE_X"].ToString(), out y_[0]);
-            double.TryParse(rowDst["BEF_SIDE_Y"].ToString(), out y_[1]);
+            double.TryParse(rowDst["BEF_VERTICAL_X"].ToString(), out xy_BEF_VERTICAL[0]);
+            double.TryParse(rowDst["BEF_VERTICAL_Y"].ToString(), out xy_BEF_VERTICAL[1]);
+            double.TryParse(rowDst["BEF_SIDE_X"].ToString(), out xy_BEF_SIDE[0]);
+            double.TryParse(rowDst["BEF_SIDE_Y"].ToString(), out xy_BEF_SIDE[1]);
             double.TryParse(rowDst["AFT_VERTICAL_X"].ToString(), out xy_AFT[0]);
             double.TryParse(rowDst["AFT_VERTICAL_Y"].ToString(), out xy_AFT[1]);
             double.TryParse(rowDst["AFT_SIDE_X"].ToString(), out xy_AFT[2]);
@@ -2156,11 +2148,11 @@ namespace PG_SERVER2.PGHOST
             // u'v' values are written on every call. u_Values is reused, and each xy2uv call
             // overwrites it. Blank or unparsable x,y cells are read as 0.
             double[] u_Values = new double[2];
-            CommonLib.Gamma.OLED.xy2uv(x_, ref u_Values);
+            CommonLib.Gamma.OLED.xy2uv(xy_BEF_VERTICAL, ref u_Values);
             rowDst["BEF_VERTICAL_U"] = u_Values[0].ToString("F3");
             rowDst["BEF_VERTICAL_V"] = u_Values[1].ToString("F3");
 
-            CommonLib.Gamma.OLED.xy2uv(y_, ref u_Values);
+            CommonLib.Gamma.OLED.xy2uv(xy_BEF_SIDE, ref u_Values);
             rowDst["BEF_SIDE_U"] = u_Values[0].ToString("F3");
             rowDst["BEF_SIDE_V"] = u_Values[1].ToString("F3");
 
@@ -2178,7 +2170,7 @@ namespace PG_SERVER2.PGHOST
                     // The before JNCD compares vertical with side chromaticity from the before
                     // readings, and the after JNCD does the same with the after readings. Both get
                     // the station offset from OffsetJNCD.
-                    double JNCD = CommonLib.Gamma.OLED.GetJNCDInXY(x_, y_);
+                    double JNCD = CommonLib.Gamma.OLED.GetJNCDInXY(xy_BEF_VERTICAL, xy_BEF_SIDE);
                     JNCD = OffsetJNCD(JNCD);
                     rowDst[N_BEF_SIDE_JNCD] = JNCD.ToString("F3");
                     double JNCD_aft = CommonLib.Gamma.OLED.GetJNCDInXY(xy_AFT.Take(2).ToArray(), xy_AFT.Skip(2).ToArray());
@@ -2293,13 +2285,11 @@ namespace PG_SERVER2.PGHOST
         private String[] MakeCalEmptyField(string[] strFieldNames)
         {
             //总能计算的只有前工位成对,后工位成对数据
-            string[] strResult = strFieldNames.Where(name => name.Contains("BEF") || name.Contains("AFT")).ToArray();
-            return strResult;
+            return strFieldNames.Where(name => name.Contains("BEF") || name.Contains("AFT")).ToArray();
         }
         private String[] MakeCalAFTEmptyField(string[] strFieldNames)
         {
-            string[] strResult = strFieldNames.Where(name => name.Contains("AFT")).ToArray();
-            return strResult;
+            return strFieldNames.Where(name => name.Contains("AFT")).ToArray();
         }
 
         public string DFSLocalPath { get; private set; }

@@ -686,7 +686,7 @@ namespace PG_SERVER2.PGHOST
             string strXMLRecipeFileName = AllPatternListName;
         }
 
-        public event EventHandler<string> RecipeChage;
+        public event EventHandler<string> RecipeChange;
 
         public string AllPatternListName
         {
@@ -696,14 +696,14 @@ namespace PG_SERVER2.PGHOST
 
                 strXMLRecipeFileName = CommonLib.Crypt.Config.ReadConfig("AllPatternListName"); ;
                 AddMsg("载入配置,上次的Recipe文件名为" + strXMLRecipeFileName,TRACE);
-                RecipeChage?.Invoke(this, Path.GetFileNameWithoutExtension(strXMLRecipeFileName));
+                RecipeChange?.Invoke(this, Path.GetFileNameWithoutExtension(strXMLRecipeFileName));
                 return strXMLRecipeFileName;
             }
             set
             {
                 CommonLib.Crypt.Config.WriteConfig("AllPatternListName", value);
                 AddMsg("写入新配置,本次的Recipe文件名为" + value, TRACE);
-                RecipeChage?.Invoke(this, Path.GetFileNameWithoutExtension(value));
+                RecipeChange?.Invoke(this, Path.GetFileNameWithoutExtension(value));
                 PGHostLoadPGPatternList(value);
             }
         }

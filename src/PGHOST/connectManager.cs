@@ -47,7 +47,6 @@ namespace PG_SERVER2.PGHOST
 
             Assembly asm = Assembly.GetExecutingAssembly();
             string path = Path.GetDirectoryName(asm.CodeBase);
-            string strLogPath = ".\\RabbitMQLOG";
 
             string strRabbitMQEnCyptPassword = FormMain.configvalue.strRabbitMQEnCyptPassword;
             string strRabbitMQPassword = Crypt.DESCrypt.DecryptDES(strRabbitMQEnCyptPassword, strRabbitMQUserName);
@@ -1049,8 +1048,6 @@ namespace PG_SERVER2.PGHOST
                 #region ---
 
                 string localIp = "0.0.0.0";
-                List<string> ipSpan24 = new List<string>();
-                List<string> ipSpan1 = new List<string>();
                 List<string> IPMAC = new List<string>(12);
 
    
@@ -1260,7 +1257,6 @@ namespace PG_SERVER2.PGHOST
                 {
                     SetAppState(AppState.Started);
 
-                    string strMsg = string.Format("({0}:{1})", IpAddress, Port);
                     AddMsg(string.Format("$Server Start OK -> ({0}:{1})", IpAddress, Port), TRACE);
                 }
                 else
@@ -1369,7 +1365,6 @@ namespace PG_SERVER2.PGHOST
                     else
                     {
                         string strBytes = Encoding.Default.GetString(bb_tmp, pointindex + headSize, len);
-                        string strInfo = string.Format(" > [{0} OnReceive] -> {1}", connId, strBytes);
                         ClientInfo clientInfo = extra.Get(connId);
                         HandleResult result = ProcessReceive(connId, Encoding.Default.GetBytes(strBytes), iLen, clientInfo);
                         pointindex = pointindex + headSize + len + EndSize;
@@ -1782,7 +1777,6 @@ namespace PG_SERVER2.PGHOST
             txAck.ID = rxCmd.ID;
             txAck.ErrorCode = "NONE";
 
-            string[] PatternNames = new string[3];
             PGHost PG = null;
             try
             {

@@ -78,19 +78,15 @@ namespace PG_SERVER2.PGHOST
         }
         private int GetStationID(string UserId)
         {
-            string strClientID = string.Empty;
-
             if (UserId.ToUpper().Contains("MANUAL"))
                 UserId = "MANUAL";
 
             if (UserId.ToUpper().Contains("MURA"))
                 UserId = "Mura";
 
-            strClientID = UserId;
-
             int iStationType = 0;
             eStationType stationType = eStationType.Gamma;
-            if (Enum.TryParse<eStationType>(strClientID, out stationType))
+            if (Enum.TryParse<eStationType>(UserId, out stationType))
             {
                 iStationType = Convert.ToInt32(stationType);
             }
@@ -693,7 +689,7 @@ namespace PG_SERVER2.PGHOST
             {
                 string strXMLRecipeFileName = string.Empty;
 
-                strXMLRecipeFileName = CommonLib.Crypt.Config.ReadConfig("AllPatternListName"); ;
+                strXMLRecipeFileName = CommonLib.Crypt.Config.ReadConfig("AllPatternListName");
                 AddMsg("载入配置,上次的Recipe文件名为" + strXMLRecipeFileName,TRACE);
                 RecipeChange?.Invoke(this, Path.GetFileNameWithoutExtension(strXMLRecipeFileName));
                 return strXMLRecipeFileName;
@@ -889,8 +885,7 @@ namespace PG_SERVER2.PGHOST
                     }
                     else
                     {
-                        string msg1 = "Stage_ID " + strStage_ID + " 重复";
-                        throw new Exception(msg1);
+                        throw new Exception("Stage_ID " + strStage_ID + " 重复");
                     }
                 }
                 PGHostLoadPGPatternList(AllPatternListName);
@@ -1104,8 +1099,7 @@ namespace PG_SERVER2.PGHOST
                     IPs.Add(dr["IP_Address"].ToString());
                 }
                 BindStageAndIP();
-                string[] strIPS = IPs.ToArray();
-                ScanMACOnline(strIPS);
+                ScanMACOnline(IPs.ToArray());
             }
             catch (Exception e1) {
                 AddMsg(e1.Message + "\n" + e1.StackTrace, ERROR);

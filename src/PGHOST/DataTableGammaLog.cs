@@ -117,11 +117,11 @@ namespace PG_SERVER2.PGHOST
             {
                 string FileFullName = string.Empty;
                 string strSaveStatisticsInfoPath = string.Empty;
-                string strSheetNameName = string.Empty;
+                string SheetName = string.Empty;
                 // File and sheet are chosen from the end time, so a test finishing after midnight
                 // goes to the next day's file.
                 var FileN = GetPathAndFileName(dtEnd, ref strSaveStatisticsInfoPath, ref FileFullName);
-                strSheetNameName = $"{FileN}_Gamma调节详细结果";
+                SheetName = $"{FileN}_Gamma调节详细结果";
 
                 lock (this.Rows.SyncRoot)
                 {
@@ -153,7 +153,7 @@ namespace PG_SERVER2.PGHOST
                     // in this order to avoid deadlock.
                     lock (FileLock)
                     {
-                        ExcelFileHelper.ExportToExcel(this, strSheetNameName, FileFullName);
+                        ExcelFileHelper.ExportToExcel(this, SheetName, FileFullName);
                     }
                 }
             }

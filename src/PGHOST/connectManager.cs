@@ -597,8 +597,7 @@ namespace PG_SERVER2.PGHOST
                 return new Dictionary<TKey, TValue>();
             else
             {
-                Dictionary<TKey, TValue> jsonDict = JsonConvert.DeserializeObject<Dictionary<TKey, TValue>>(jsonStr);
-                return jsonDict;
+                return JsonConvert.DeserializeObject<Dictionary<TKey, TValue>>(jsonStr);
             }
         }
 

@@ -47,7 +47,6 @@ namespace PG_SERVER2.PGHOST
 
             Assembly asm = Assembly.GetExecutingAssembly();
             string path = Path.GetDirectoryName(asm.CodeBase);
-            string strLogPath = ".\\RabbitMQLOG";
 
             string strRabbitMQEnCyptPassword = FormMain.configvalue.strRabbitMQEnCyptPassword;
             string strRabbitMQPassword = Crypt.DESCrypt.DecryptDES(strRabbitMQEnCyptPassword, strRabbitMQUserName);
@@ -79,19 +78,15 @@ namespace PG_SERVER2.PGHOST
         }
         private int GetStationID(string UserId)
         {
-            string strClientID = string.Empty;
-
             if (UserId.ToUpper().Contains("MANUAL"))
                 UserId = "MANUAL";
 
             if (UserId.ToUpper().Contains("MURA"))
                 UserId = "Mura";
 
-            strClientID = UserId;
-
             int iStationType = 0;
             eStationType stationType = eStationType.Gamma;
-            if (Enum.TryParse<eStationType>(strClientID, out stationType))
+            if (Enum.TryParse<eStationType>(UserId, out stationType))
             {
                 iStationType = Convert.ToInt32(stationType);
             }
@@ -602,8 +597,7 @@ namespace PG_SERVER2.PGHOST
                 return new Dictionary<TKey, TValue>();
             else
             {
-                Dictionary<TKey, TValue> jsonDict = JsonConvert.DeserializeObject<Dictionary<TKey, TValue>>(jsonStr);
-                return jsonDict;
+                return JsonConvert.DeserializeObject<Dictionary<TKey, TValue>>(jsonStr);
             }
         }
 
@@ -686,7 +680,7 @@ namespace PG_SERVER2.PGHOST
             string strXMLRecipeFileName = AllPatternListName;
         }
 
-        public event EventHandler<string> RecipeChage;
+        public event EventHandler<string> RecipeChange;
 
         public string AllPatternListName
         {
@@ -694,16 +688,16 @@ namespace PG_SERVER2.PGHOST
             {
                 string strXMLRecipeFileName = string.Empty;
 
-                strXMLRecipeFileName = CommonLib.Crypt.Config.ReadConfig("AllPatternListName"); ;
+                strXMLRecipeFileName = CommonLib.Crypt.Config.ReadConfig("AllPatternListName");
                 AddMsg("载入配置,上次的Recipe文件名为" + strXMLRecipeFileName,TRACE);
-                RecipeChage?.Invoke(this, Path.GetFileNameWithoutExtension(strXMLRecipeFileName));
+                RecipeChange?.Invoke(this, Path.GetFileNameWithoutExtension(strXMLRecipeFileName));
                 return strXMLRecipeFileName;
             }
             set
             {
                 CommonLib.Crypt.Config.WriteConfig("AllPatternListName", value);
                 AddMsg("写入新配置,本次的Recipe文件名为" + value, TRACE);
-                RecipeChage?.Invoke(this, Path.GetFileNameWithoutExtension(value));
+                RecipeChange?.Invoke(this, Path.GetFileNameWithoutExtension(value));
                 PGHostLoadPGPatternList(value);
             }
         }
@@ -890,8 +884,7 @@ namespace PG_SERVER2.PGHOST
                     }
                     else
                     {
-                        string msg1 = "Stage_ID " + strStage_ID + " 重复";
-                        throw new Exception(msg1);
+                        throw new Exception("Stage_ID " + strStage_ID + " 重复");
                     }
                 }
                 PGHostLoadPGPatternList(AllPatternListName);
@@ -1049,8 +1042,6 @@ namespace PG_SERVER2.PGHOST
                 #region ---
 
                 string localIp = "0.0.0.0";
-                List<string> ipSpan24 = new List<string>();
-                List<string> ipSpan1 = new List<string>();
                 List<string> IPMAC = new List<string>(12);
 
    
@@ -1107,8 +1098,7 @@ namespace PG_SERVER2.PGHOST
                     IPs.Add(dr["IP_Address"].ToString());
                 }
                 BindStageAndIP();
-                string[] strIPS = IPs.ToArray();
-                ScanMACOnline(strIPS);
+                ScanMACOnline(IPs.ToArray());
             }
             catch (Exception e1) {
                 AddMsg(e1.Message + "\n" + e1.StackTrace, ERROR);
@@ -1260,7 +1250,6 @@ namespace PG_SERVER2.PGHOST
                 {
                     SetAppState(AppState.Started);
 
-                    string strMsg = string.Format("({0}:{1})", IpAddress, Port);
                     AddMsg(string.Format("$Server Start OK -> ({0}:{1})", IpAddress, Port), TRACE);
                 }
                 else
@@ -1369,7 +1358,6 @@ namespace PG_SERVER2.PGHOST
                     else
                     {
                         string strBytes = Encoding.Default.GetString(bb_tmp, pointindex + headSize, len);
-                        string strInfo = string.Format(" > [{0} OnReceive] -> {1}", connId, strBytes);
                         ClientInfo clientInfo = extra.Get(connId);
                         HandleResult result = ProcessReceive(connId, Encoding.Default.GetBytes(strBytes), iLen, clientInfo);
                         pointindex = pointindex + headSize + len + EndSize;
@@ -1782,7 +1770,6 @@ namespace PG_SERVER2.PGHOST
             txAck.ID = rxCmd.ID;
             txAck.ErrorCode = "NONE";
 
-            string[] PatternNames = new string[3];
             PGHost PG = null;
             try
             {

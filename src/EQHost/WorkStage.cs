@@ -86,8 +86,7 @@ namespace PG_SERVER2.EQHost
 
             if (FormMain.configvalue.EnWarning2EQ)
             {
-                ConnectManager cm = FormMain.ConnManager;
-                cm.SendAlarm(AlarmCode, AlarmMessage);
+                FormMain.ConnManager.SendAlarm(AlarmCode, AlarmMessage);
             }
         }
 
@@ -294,8 +293,7 @@ namespace PG_SERVER2.EQHost
         }
         void SendCJND2EQ(PACKET_JNCD packJNCD)
         {
-            ConnectManager cm = FormMain.ConnManager;
-            cm.SendJNCDResult(packJNCD);
+            FormMain.ConnManager.SendJNCDResult(packJNCD);
         }
 
         /// <summary>
@@ -493,9 +491,8 @@ namespace PG_SERVER2.EQHost
         public void SendResult()
         {
             INSPECTRESULT_IPC2EQ_RPT eqResult = ClassHostRPT2EQRPT(this.EQResult);
-            ConnectManager cm = FormMain.ConnManager;
             // Only HostResult is sent.
-            cm.Insp_Result(this.HostResult);
+            FormMain.ConnManager.Insp_Result(this.HostResult);
         }
 
         public bool Connect(EQ_Conn Server, string IP, ushort Port)

@@ -304,7 +304,7 @@ namespace PG_SERVER2.EQHost
         {
 
             bool bResult = true;
-            int i = 0, cnt = pgHost.Count();
+            int i = 0;
             for (i = 0; i < pgHost.Count(); i++)
             {
                 if (pgHost[i] != null)
@@ -320,7 +320,7 @@ namespace PG_SERVER2.EQHost
         {
 
             bool bResult = true;
-            int i = 0, cnt = pgHost.Count();
+            int i = 0;
             for (i = 0; i < pgHost.Count(); i++)
             {
                 if (pgHost[i] != null)

@@ -776,7 +776,7 @@ namespace EQHost
                     case AVI_PACKET_LOT_END:
                         // The first body byte follows the 8-byte header. A frame with no body
                         // throws here, and the exception is caught below without a reply.
-                        byte boxEndBit = buf[8];
+                        byte boxEndBit = buf[AVI_PACKET_HEADER_LEN];
                         // Lot end reuses the alarm-clear subscribers, which must check nBufType.
                         // Their return value is not used.
                         OnAlarmClearChange?.Invoke(this, nBufType, buf);

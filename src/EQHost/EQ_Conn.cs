@@ -1103,8 +1103,7 @@ namespace EQHost
             // Only the last character of InstId is used as the position, for example "..._2" gives
             // 2. A non-digit there makes Convert throw.
             int Pos = Convert.ToInt32(InstId.Substring(InstId.Length - 1, 1));//HW有下划线 角度发送不要下划线
-            bool r = SendFlexInstAngel2EQ(Angel, Pos);
-            if (!r)
+            if (!SendFlexInstAngel2EQ(Angel, Pos))
             {
                 // A failed send throws, so the wait for feedback is never started.
                 throw new Exception(string.Format("发送 {0} 色分仪旋转{1}度失败!!!EQ没有联机?", Pos, Angel));

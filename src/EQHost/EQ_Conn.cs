@@ -840,20 +840,20 @@ namespace EQHost
         /// <summary>
         /// CELLLOADING_RPT 转 CellLoadRPT 类,工作站需要用到
         /// </summary>
-        /// <param name="classRpt"></param>
+        /// <param name="structRpt"></param>
         /// <returns></returns>
-        public static CellLoadRPT structCellLoadRPT2CellLoadRPT(CELLLOADING_RPT classRpt)
+        public static CellLoadRPT structCellLoadRPT2CellLoadRPT(CELLLOADING_RPT structRpt)
         {
             CellLoadRPT result = new CellLoadRPT();
             // Trim('\0') removes the zero padding from both ends of the fixed-size fields.
-            result.result[0].strcellID = Encoding.Default.GetString(classRpt.cellIDA).Trim('\0');
-            result.result[1].strcellID = Encoding.Default.GetString(classRpt.cellIDB).Trim('\0');
-            result.result[0].inspMOD = classRpt.inspModA;
-            result.result[1].inspMOD = classRpt.inspModB;
-            result.result[0].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDA).Trim('\0');
-            result.result[1].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDB).Trim('\0');
-            result.strProductID = Encoding.Default.GetString(classRpt.prodID).Trim('\0');
-            result.strRecipeID = Encoding.Default.GetString(classRpt.recipeID).Trim('\0');
+            result.result[0].strcellID = Encoding.Default.GetString(structRpt.cellIDA).Trim('\0');
+            result.result[1].strcellID = Encoding.Default.GetString(structRpt.cellIDB).Trim('\0');
+            result.result[0].inspMOD = structRpt.inspModA;
+            result.result[1].inspMOD = structRpt.inspModB;
+            result.result[0].strWorkStageID = Encoding.Default.GetString(structRpt.workStageIDA).Trim('\0');
+            result.result[1].strWorkStageID = Encoding.Default.GetString(structRpt.workStageIDB).Trim('\0');
+            result.strProductID = Encoding.Default.GetString(structRpt.prodID).Trim('\0');
+            result.strRecipeID = Encoding.Default.GetString(structRpt.recipeID).Trim('\0');
 
             return result;
 

@@ -921,7 +921,7 @@ namespace EQHost
         }
 
         //测试用
-        long postJsonMsg(byte[] strJson)
+        long postJsonMsg(byte[] jsonBody)
         {
             return 0;
         }

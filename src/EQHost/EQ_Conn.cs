@@ -776,7 +776,7 @@ namespace EQHost
                     case AVI_PACKET_LOT_END:
                         // The first body byte follows the 8-byte header. A frame with no body
                         // throws here, and the exception is caught below without a reply.
-                        byte boxEndBit = buf[8];
+                        byte boxEndBit = buf[AVI_PACKET_HEADER_LEN];
                         // Lot end reuses the alarm-clear subscribers, which must check nBufType.
                         // Their return value is not used.
                         OnAlarmClearChange?.Invoke(this, nBufType, buf);
@@ -840,20 +840,20 @@ namespace EQHost
         /// <summary>
         /// CELLLOADING_RPT 转 CellLoadRPT 类,工作站需要用到
         /// </summary>
-        /// <param name="classRpt"></param>
+        /// <param name="structRpt"></param>
         /// <returns></returns>
-        public static CellLoadRPT structCellLoadRPT2CellLoadRPT(CELLLOADING_RPT classRpt)
+        public static CellLoadRPT structCellLoadRPT2CellLoadRPT(CELLLOADING_RPT structRpt)
         {
             CellLoadRPT result = new CellLoadRPT();
             // Trim('\0') removes the zero padding from both ends of the fixed-size fields.
-            result.result[0].strcellID = Encoding.Default.GetString(classRpt.cellIDA).Trim('\0');
-            result.result[1].strcellID = Encoding.Default.GetString(classRpt.cellIDB).Trim('\0');
-            result.result[0].inspMOD = classRpt.inspModA;
-            result.result[1].inspMOD = classRpt.inspModB;
-            result.result[0].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDA).Trim('\0');
-            result.result[1].strWorkStageID = Encoding.Default.GetString(classRpt.workStageIDB).Trim('\0');
-            result.strProductID = Encoding.Default.GetString(classRpt.prodID).Trim('\0');
-            result.strRecipeID = Encoding.Default.GetString(classRpt.recipeID).Trim('\0');
+            result.result[0].strcellID = Encoding.Default.GetString(structRpt.cellIDA).Trim('\0');
+            result.result[1].strcellID = Encoding.Default.GetString(structRpt.cellIDB).Trim('\0');
+            result.result[0].inspMOD = structRpt.inspModA;
+            result.result[1].inspMOD = structRpt.inspModB;
+            result.result[0].strWorkStageID = Encoding.Default.GetString(structRpt.workStageIDA).Trim('\0');
+            result.result[1].strWorkStageID = Encoding.Default.GetString(structRpt.workStageIDB).Trim('\0');
+            result.strProductID = Encoding.Default.GetString(structRpt.prodID).Trim('\0');
+            result.strRecipeID = Encoding.Default.GetString(structRpt.recipeID).Trim('\0');
 
             return result;
 
@@ -921,7 +921,7 @@ namespace EQHost
         }
 
         //测试用
-        long postJsonMsg(byte[] strJson)
+        long postJsonMsg(byte[] jsonBody)
         {
             return 0;
         }
@@ -1103,8 +1103,7 @@ namespace EQHost
             // Only the last character of InstId is used as the position, for example "..._2" gives
             // 2. A non-digit there makes Convert throw.
             int Pos = Convert.ToInt32(InstId.Substring(InstId.Length - 1, 1));//HW有下划线 角度发送不要下划线
-            bool r = SendFlexInstAngel2EQ(Angel, Pos);
-            if (!r)
+            if (!SendFlexInstAngel2EQ(Angel, Pos))
             {
                 // A failed send throws, so the wait for feedback is never started.
                 throw new Exception(string.Format("发送 {0} 色分仪旋转{1}度失败!!!EQ没有联机?", Pos, Angel));

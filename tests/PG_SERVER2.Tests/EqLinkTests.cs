@@ -117,8 +117,7 @@ namespace PG_SERVER2.Tests
             link = eq.AcceptTcpClient();
             link.NoDelay = true;
             link.GetStream().ReadTimeout = 5000;
-            EQ_Conn c = conn;
-            ProgramFixture.WaitUntil(() => c.bConnected, 5000);
+            ProgramFixture.WaitUntil(() => conn.bConnected, 5000);
             return conn;
         }
 
